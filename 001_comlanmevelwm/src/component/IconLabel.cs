@@ -1,0 +1,65 @@
+using System;
+using com.lanmevel.wm.lorvirex;
+using com.lanmevel.wm.toolkit.ui;
+using com.lanmevel.wm.toolkit.C;
+
+namespace com.lanmevel.wm.component
+{
+    /// <summary>
+    /// Underlined section heading with an optional count after it.
+    /// </summary>
+    public class IconLabel : Component
+    {
+        public static readonly PRIVOLIXFont TEXT_FONT = App.fontDefaultBig;
+        public static readonly int HEIGHT = TEXT_FONT.getHeight();
+        public static readonly int TEXT_COLOR = unchecked((int)0xff0888d2);
+        public static readonly int NUMBER_COLOR = unchecked((int)0xff0888d2);
+        private String text, numberText = null;
+        private int textWidth;
+
+        public IconLabel(int width, int type): base(width, HEIGHT)
+        {
+            setEnabled(false);
+            // Types other than 1 to 4 map to string id 45 + type - 1000, e.g. type 1002 gives 47.
+            int resId = 45 + type - 1000;
+            switch (type)
+            {
+                case 1:
+                case 3:
+                    resId = 44;
+                    break;
+                case 2:
+                    resId = 43;
+                    break;
+                case 4:
+                    resId = 42;
+                    break;
+            }
+            text = App.getString(resId);
+            textWidth = TEXT_FONT.stringWidth(text);
+        }
+
+        override public void onPaint(PRIVOLIXGraphics g)
+        {
+            g.setFont(TEXT_FONT);
+            g.setColor(TEXT_COLOR);
+            g.drawString(text, 12, 0, PRIVOLIXDef.LEFT | PRIVOLIXDef.TOP);
+            if (numberText != null)
+            {
+                g.setColor(NUMBER_COLOR);
+                // The count is drawn 2 px past the label, which starts at x 12.
+                g.drawString(numberText, textWidth + 14, 0,
+                    PRIVOLIXDef.LEFT | PRIVOLIXDef.TOP);
+            }
+            g.setColor(TEXT_COLOR);
+            g.drawLine(2, height - 1, width - 3, height - 1);
+        }
+
+        public void setNumber(int number)
+        {
+            // The text is only set here; nothing here invalidates, so a repaint must come from
+            // elsewhere.
+            numberText = "(" + number + ")";
+        }
+    }
+}

@@ -1,0 +1,174 @@
+using System;
+using com.lanmevel.wm.lorvirex;
+using com.lanmevel.wm.toolkit.ui;
+using org.json.me;
+using com.lanmevel.wm.toolkit.C;
+
+namespace com.lanmevel.wm.component
+{
+    /// <summary>
+    /// Soft-key bar: left and right buttons cut from one image, with the current time drawn in the
+    /// middle.
+    /// </summary>
+    public class MenuBar : Component
+    {
+        public static readonly PNGImage imageNormal = PRIVOLIXApplication.loadIImage("/images/softkey_off.png");
+        public static readonly PNGImage imageDown = PRIVOLIXApplication.loadIImage("/images/softkey_on.png");
+        private static readonly int IMAGE_WIDTH = imageNormal.getWidth();
+        public static readonly int HEIGHT = imageNormal.getHeight();
+        public static readonly int BUTTON_WIDTH = 81;
+        public static readonly int TEXT_MARGIN = 9;
+        private String lastTime = null;
+        private int softKeyLeft, softKeyRight;
+        private int offsetLeft, offsetRight;
+        private bool pointed;
+        private int pointerKeyCode;
+
+        /// <summary>
+        /// The right key is only shown once App.getState() reaches 1; -1 leaves it empty.
+        /// </summary>
+        public MenuBar(int width): this(width, 15,
+            App.getState() >= 1 ? 12 : -1)
+        {
+        }
+
+        public MenuBar(int width, int softKeyLeft, int softKeyRight): base(width,
+            HEIGHT)
+        {
+            setFgColor(-1);
+            lastTime = App.getTimeString();
+            setSoftKeyLeft(softKeyLeft);
+            setSoftKeyRight(softKeyRight);
+        }
+
+        public int getSoftKeyLeft()
+        {
+            return softKeyLeft;
+        }
+
+        public void setSoftKeyLeft(int softKeyLeft)
+        {
+            this.softKeyLeft = softKeyLeft;
+            // Centres the label inside the button less its margin, e.g. width 81, margin 9 and a
+            // 40 px label give (81-9-40)>>1 = 16.
+            this.offsetLeft = (BUTTON_WIDTH - TEXT_MARGIN -
+                App.fontDefaultBig.stringWidth(App.getString(
+                this.softKeyLeft))) >> 1;
+        }
+
+        public int getSoftKeyRight()
+        {
+            return softKeyRight;
+        }
+
+        public void setSoftKeyRight(int softKeyRight)
+        {
+            this.softKeyRight = softKeyRight;
+            this.offsetRight = (BUTTON_WIDTH - TEXT_MARGIN -
+                App.fontDefaultBig.stringWidth(App.getString(
+                this.softKeyRight))) >> 1;
+        }
+
+        override public void onPaint(PRIVOLIXGraphics g)
+        {
+            // The left button takes the rightmost BUTTON_WIDTH pixels of the image and the right
+            // button the leftmost, so one image serves both sides.
+            g.drawRegion(isPointed() && softKeyLeft != -1
+                && pointerKeyCode == 112 ?
+                imageDown : imageNormal, IMAGE_WIDTH - BUTTON_WIDTH,
+                0, BUTTON_WIDTH, HEIGHT, 0, 0, 0, PRIVOLIXDef.LEFT | PRIVOLIXDef.TOP);
+            g.drawRegion(isPointed() && softKeyRight != -1
+                && pointerKeyCode == 113 ?
+                imageDown : imageNormal, 0, 0, BUTTON_WIDTH, HEIGHT, 0,
+                width - BUTTON_WIDTH, 0, PRIVOLIXDef.LEFT | PRIVOLIXDef.TOP);
+            g.setFont(App.fontDefaultBig);
+            g.setColor(-1);
+            // A negative key id means no label; the button image is still drawn.
+            if(softKeyLeft >= 0)
+            {
+                g.drawString(App.getString(softKeyLeft), offsetLeft,
+                    height >> 1, PRIVOLIXDef.LEFT | PRIVOLIXDef.VCENTER);
+            }
+            if (softKeyRight >= 0)
+            {
+                // The right label is right-aligned, so offsetRight is measured inward from the
+                // right edge.
+                g.drawString(App.getString(softKeyRight), width -
+                    offsetRight, height >> 1, PRIVOLIXDef.RIGHT |
+                    PRIVOLIXDef.VCENTER);
+            }
+            g.setFont(App.fontDefaultNormal);
+            // The clock takes a fixed colour while app data is loaded from file.
+            g.setColor(App.appDataLoadFromFile ? unchecked((int)0xff0888d2) : getFgColor());
+            g.drawString(lastTime, width >> 1, (height >> 1) + 2,
+                PRIVOLIXDef.HCENTER | PRIVOLIXDef.VCENTER);
+        }
+
+        override public void onNextFrame()
+        {
+            String s = App.getTimeString();
+            // Repaints only when the time string changes, so a steady minute costs no redraw.
+            if(lastTime.Equals(s))
+            {
+                setValid(true);
+            }
+            else
+            {
+                lastTime = s;
+                setValid(false);
+            }
+        }
+
+        /// <summary>
+        /// Maps a touch to key code 112 on the left button, 113 on the right, and 0 between them.
+        /// </summary>
+        private int pointerMapToKeyCode(int px, int py)
+        {
+            int keyCode = 0;
+            if(px >= 0 && px < BUTTON_WIDTH)
+            {
+                keyCode = 112;
+            }
+            else if (px >= width - BUTTON_WIDTH && px < width)
+            {
+                keyCode = 113;
+            }
+            return keyCode;
+        }
+
+        override public bool onPointerPressed(int px, int py)
+        {
+            pointerKeyCode = pointerMapToKeyCode(px, py);
+            return base.onPointerPressed(px, py);
+        }
+
+        override public bool onPointerDragged(int px, int py)
+        {
+            pointerKeyCode = pointerMapToKeyCode(px, py);
+            return base.onPointerDragged(px, py);
+        }
+
+        override public bool onPointerReleased(int px, int py)
+        {
+            // The key code is taken from the release point, so dragging off a button before
+            // letting go sends 0 to the parent.
+            if (isPointed() && parent != null)
+            {
+                pointerKeyCode = pointerMapToKeyCode(px, py);
+                ((Component) parent).onKeyPressed(pointerKeyCode);
+            }
+            setPointed(false);
+            return true;
+        }
+
+        public bool isPointed()
+        {
+            return pointed;
+        }
+
+        public void setPointed(bool pointed)
+        {
+            this.pointed = pointed;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using com.lanmevel.qclib;
+using com.lanmevel.wm.component;
+using com.lanmevel.wm.toolkit.ui;
+
+namespace com.lanmevel.wm.lorvirex
+{
+	public class ViewAbout : AppView
+	{
+		public static readonly PNGImage imageLanmeVelLogo = PRIVOLIXApplication.loadIImage("/images/about_lanmevel_logo.png");
+		
+		/// <summary>
+		/// About screen showing text strings, the version and build, then a logo.
+		/// </summary>
+		public ViewAbout() : base(1)
+		{
+			titleBar = new TitleBar(App.getString(61), width);
+			
+			String aboutText = App.getString(95) + 
+				"\n\n" + App.getString(96) + 
+				"\n" + App.getString(97)	+ " " + App.APPLICATION_VERSION + "." + App.APPLICATION_BUILD + "\n\n";
+			TextView tvAbout = new TextView(aboutText, App.fontDefaultNormal, getContentWidth());
+			tvAbout.setFgColor(-1);
+			tvAbout.setMargins(App.VIEW_MARGIN_TOP, App.VIEW_MARGIN_BOTTOM, App.TITLE_MARGIN_LEFT, App.TITLE_MARGIN_LEFT);
+			tvAbout.setY(TitleBar.HEIGHT);
+			
+			Picture pctLanmeVel = new Picture(imageLanmeVelLogo);
+			// The logo goes right below the text block, so the text height must be known before
+			// layout.
+			pctLanmeVel.setY(TitleBar.HEIGHT + tvAbout.getHeight());
+			
+			menuBar = new MenuBar(width, 16, -1);
+			
+			addSubview(titleBar, Component.TOP);
+			addSubview(tvAbout);
+			addSubview(pctLanmeVel, Component.HCENTER);
+			addSubview(menuBar, Component.BOTTOM);
+		}
+	}
+}

@@ -1,0 +1,109 @@
+ using System;
+using com.lanmevel.wm.component;
+using com.lanmevel.wm.toolkit.net;
+using com.lanmevel.wm.toolkit.ui;
+using org.json.me;
+
+namespace com.lanmevel.wm.lorvirex
+{
+	/// <summary>
+	/// The view that contains a list of packages in an app for purchase
+	/// </summary>
+	public class ViewPurchase : AppDataView
+	{
+		private JSONObject contentToPurchase;
+
+		public ViewPurchase(JSONObject contentToPurchase) : base(contentToPurchase, 0) {
+			this.contentToPurchase = contentToPurchase;
+			this.titleBar = new TitleBar(App.getString(Resource.POPUP_TITLE), width);
+			// The scroll area fills the space between the title bar and the menu bar; one scroll
+			// step is a quarter of its height.
+			ssvContents = new ShadowScrollView(width, this.height-TitleBar.HEIGHT-MenuBar.HEIGHT, Component.BOTTOM);
+			ssvContents.setY(TitleBar.HEIGHT);
+			ssvContents.setScrollStepY(ssvContents.getHeight()>>2);
+			menuBar = new MenuBar(width, 16, 60);
+			menuBar.setFgColor(unchecked((int)0xFF000000));
+			
+			addSubview(titleBar, Component.TOP);
+			addSubview(ssvContents);
+			addSubview(menuBar, Component.BOTTOM);
+
+			// Builds the package list right away from the data the view was made with.
+			onData(contentToPurchase);
+		}
+		
+		public JSONObject getContentToPurchase(){
+			return contentToPurchase;
+		}
+
+		public override void onData(JSONObject jo) {
+			// Clears old content first so calling onData again replaces the list instead of adding
+			// to it.
+			ssvContents.clearContent();
+			ssvContents.setFgColor(unchecked((int)0xFF000000));
+			try {
+				JSONArray packages = jo.getJSONArray("packages");
+				int itemWidth = ssvContents.getContentWidth();
+				View packagesOnDemandContainer = new View(itemWidth, 0);
+				packagesOnDemandContainer.setMargins(4, 4, 0, 0);
+				packagesOnDemandContainer.setLayout(new SimpleLayout(Component.VERTICAL, 2));
+				packagesOnDemandContainer.setAutoSize(Component.VERTICAL);
+				View packagesRentContainer = new ShadowView(itemWidth, true);
+				packagesRentContainer.setMargins(4, 4, 0, 0);
+				packagesRentContainer.setLayout(new SimpleLayout(Component.VERTICAL, 2));
+				packagesRentContainer.setAutoSize(Component.VERTICAL);
+				int length1 = 0;
+				int length2 = 0;
+				// Unknown package ids are skipped; PPD packages go to the add-to-library group and
+				// all other types to the rent group.
+				for(int i=0;i<packages.Length;i++){
+					String id = packages.getString(i);
+					JSONObject packageJo = App.getPackageById(id);
+					if(packageJo!=null){
+						String name = packageJo.getString("name");
+						TextView title = new TextView(name, App.fontDefaultBig, itemWidth - App.TITLE_MARGIN_LEFT);
+						title.setFgColor(unchecked((int)0xFF0888D2));
+						title.setX(App.TITLE_MARGIN_LEFT);
+						View subContainer = new View(itemWidth, 0);
+						subContainer.setAutoSize(Component.VERTICAL);
+						subContainer.setMargins(2, 0, App.VIEW_MARGIN_LEFT, App.VIEW_MARGIN_RIGHT);
+						TextView priceTextView = new TextView(App.priceToString(packageJo.optInt("price")), App.fontDefaultNormal);
+						priceTextView.setFgColor(unchecked((int)0xFF0888D2));
+						// The description gets whatever width is left after the price and a
+						// 4-pixel gap.
+						int descWidth = subContainer.getContentWidth()-4-priceTextView.getWidth();
+						TextView desc = new TextView(packageJo.optString("desc", name), App.fontDefaultNormal, descWidth);
+						subContainer.addSubview(desc, Component.LEFT);
+						subContainer.addSubview(priceTextView, Component.RIGHT|Component.BOTTOM);
+						String actionName = packageJo.getString("type");
+						if(actionName.Equals("PPD")){
+							ActionButton btn = new ActionButton(PRIVOLIXAction.ACTION_VIEW_ADD_TO_LIBRARY, packageJo, App.getString(Resource.BUTTON_ADD_TO_LIBRARY));
+							btn.setX(App.VIEW_MARGIN_LEFT);
+							packagesOnDemandContainer.addSubview(title);
+							packagesOnDemandContainer.addSubview(subContainer);
+							packagesOnDemandContainer.addSubview(btn);
+							length1++;
+						}else{
+							ActionButton btn = new ActionButton(PRIVOLIXAction.ACTION_VIEW_RENT, packageJo, App.getString(Resource.BUTTON_RENT));
+							btn.setX(App.VIEW_MARGIN_LEFT);
+							packagesRentContainer.addSubview(title);
+							packagesRentContainer.addSubview(subContainer);
+							packagesRentContainer.addSubview(btn);
+							length2++;
+						}
+					}
+				}
+				// Empty groups aren't added, so with no valid packages the scroll view stays
+				// empty.
+				if(length1>0){
+					ssvContents.addSubview(packagesOnDemandContainer);
+				}
+				if(length2>0){
+					ssvContents.addSubview(packagesRentContainer);
+				}
+			} catch (JSONException) {
+			}
+			base.onData(jo);
+		}
+	}
+}

@@ -1,0 +1,315 @@
+using System;
+using com.lanmevel.wm.toolkit.ui;
+using com.lanmevel.wm.component;
+using org.json.me;
+
+namespace com.lanmevel.wm.lorvirex
+{
+    public class ViewSearch : AppDataView
+    {
+        #region CONSTANTS
+        public static readonly int[] supportedTypes = { 1, 2, 3, 4, 1000, 1001, 1002, 1003, 1004, 1005, 1006, 1007 };
+        #endregion
+
+        private class MoreButton : ActionButton
+        {
+            int type;
+            ViewSearch view;
+
+            public MoreButton(ViewSearch view, String text, int type)
+                : base(text)
+            {
+                this.view = view;
+                x = App.VIEW_MARGIN_LEFT;
+                this.type = type;
+            }
+
+            public override void onKeySelectPressed()
+            {
+                App.saveCurrentToHistory();
+                // This opens a single-type search with the current keyword and the already loaded
+                // data, so nothing is fetched again. The section to return to is fixed at 2.
+                App.showContent(new ViewSearch(view.searchBar.getText(), view.viewData, type, 2));
+            }
+        }
+
+        SearchBar searchBar;
+
+        private int type;
+        private int totalPage;
+        private int currentPage;
+
+        private int sectionToReturn;
+
+        public ViewSearch(int sectionToReturn)
+            : this("", null, Filter.ALL, sectionToReturn)
+        {
+        }
+
+        public ViewSearch(String keyword, JSONObject jo)
+            : this(keyword, jo, Filter.ALL, 2)
+        {
+        }
+
+        public ViewSearch(String keyword, JSONObject jo, int sectionToReturn)
+            : this(keyword, jo, Filter.ALL, sectionToReturn)
+        {
+        }
+
+        private ViewSearch(String keyword, JSONObject jo, int type, int sectionToReturn)
+            : base(jo)
+        {
+            this.type = type;
+
+            setSectionToReturn(sectionToReturn);
+
+            titleBar = new TitleBar(App.getString(58), width);
+            menuBar = new MenuBar(width, 16, 60);
+            menuBar.setFgColor(-16777216);
+            ssvContents = new ShadowScrollView(width, height - titleBar.getHeight() - MenuBar.HEIGHT);
+
+            searchBar = new SearchBar(ssvContents.getContentWidth());
+            searchBar.setText(keyword);
+
+            setLayout(new SimpleLayout());
+            addSubview(titleBar);
+            addSubview(ssvContents);
+            addSubview(menuBar);
+
+            currentPage = 1;
+            totalPage = 1;
+
+            onData(viewData);
+        }
+
+        private void addContentItem(View viewSearchResults, JSONArray contentArray, int currentType, int contentSize)
+        {
+            int contentWidth = viewSearchResults.getContentWidth();
+            int numResult = contentArray.Length;
+
+            IconLabel iconLabel = new IconLabel(contentWidth, currentType);
+            iconLabel.setNumber(numResult);
+            ShadowView shadow = new ShadowView(contentWidth);
+
+            // In the all-types view every group starts at its first item. In a single-type view
+            // the start is offset by whole pages of 1000 items, so page 2 begins at index 1000.
+            int index = (type == Filter.ALL) ? 0 : ((currentPage - 1) * 1000);
+            // When the whole result set has more than 15 items, each group in the all-types view
+            // shows only 3 items. A "more" button below the group then opens that type on its own.
+            int num = (type == Filter.ALL) ? ((contentSize > 15) ? 3 : 1000) : 1000;
+            shadow.bind(contentArray, index, num);
+
+            viewSearchResults.addSubview(iconLabel);
+            viewSearchResults.addSubview(shadow);
+            // The "more" button needs the same two conditions as the 3-item cap, so it only
+            // appears when items are really hidden.
+            if (type == Filter.ALL && numResult > 3 && contentSize > 15)
+            {
+                viewSearchResults.addSubview(new MoreButton(this, App.getString(19), currentType));
+            }
+        }
+
+        private JSONArray[] createResultArrays(JSONArray contents)
+        {
+            JSONArray[] results;
+            if (type == Filter.ALL)
+            {
+                results = new JSONArray[supportedTypes.Length];
+            }
+            else
+            {
+                results = new JSONArray[1];
+            }
+
+            // Entries that are not JSON objects are skipped silently. Slots stay null until their
+            // first item arrives, so empty groups show nothing.
+            for (int i = 0; i < contents.Length; i++)
+            {
+                JSONObject jo = null;
+                try
+                {
+                    jo = contents.getJSONObject(i);
+                }
+                catch (JSONException) { }
+
+                if (jo != null)
+                {
+                    int content_type = jo.optInt(TAG_TYPE, 0);
+
+                    if (type == Filter.ALL)
+                    {
+                        // Content type 1 maps to slot 0, types 1 to 4 map to slots 0 to 3, and
+                        // types from NodeType.TV_EPISODE upward are shifted to start at slot 4,
+                        // matching the order of supportedTypes. For example, TV_EPISODE + 2 goes
+                        // to slot 6. Anything that lands outside the array is dropped.
+                        int trueType = (content_type >= NodeType.TV_EPISODE) ? (content_type - NodeType.TV_EPISODE + 4) : (content_type - 1);
+
+                        // An unknown or missing type (optInt falls back to 0) gives slot -1, and
+                        // this check skips it.
+                        if (trueType >= 0 && trueType < supportedTypes.Length)
+                        {
+                            if (results[trueType] == null)
+                            {
+                                results[trueType] = new JSONArray();
+                            }
+                            results[trueType].put(jo);
+                        }
+                    }
+                    else if (content_type == type)
+                    {
+                        if (results[0] == null)
+                        {
+                            results[0] = new JSONArray();
+                        }
+                        results[0].put(jo);
+                    }
+                }
+            }
+            return results;
+        }
+
+        public override void onData(JSONObject jo)
+        {
+            Component firstSearchResult = null;
+
+            // Every call rebuilds the whole list from the cached data, which is how the page keys
+            // redraw the view.
+            ssvContents.clearContent();
+            ssvContents.addSubview(searchBar);
+
+            JSONArray jaContent = null;
+            int contentSize = 0;
+
+            // "More like this" results take priority over the plain contents array, and only the
+            // plain results get a count caption.
+            if (jo != null && (jaContent = jo.optJSONArray(TAG_MORE_LIKE_THIS)) != null)
+            {
+                contentSize = jaContent.Length;
+
+                TextView tv = new TextView(App.getString(29), App.fontDefaultNormal);
+                tv.setX(App.VIEW_MARGIN_LEFT);
+                ssvContents.addSubview(tv);
+            }
+            else if (jo != null && (jaContent = jo.optJSONArray(TAG_CONTENTS)) != null)
+            {
+                contentSize = jaContent.Length;
+
+                string number = contentSize + " " + ((contentSize == 1) ? App.getString(27) : App.getString(28));
+                TextView tv = new TextView(number, App.fontDefaultNormal);
+                tv.setX(App.VIEW_MARGIN_LEFT);
+                ssvContents.addSubview(tv);
+            }
+
+            if (contentSize > 0)
+            {
+                View viewSearchResults = new ShadowView(ssvContents.getContentWidth(), true);
+                viewSearchResults.setAutoSize(VERTICAL);
+                viewSearchResults.setLayout(new SimpleLayout(VERTICAL, 1));
+
+                int numResultsToDistinct = 0;
+                JSONArray[] resultArrays = createResultArrays(jaContent);
+
+                for (int i = 0; i < resultArrays.Length; i++)
+                {
+                    JSONArray results = resultArrays[i];
+
+                    if (results != null)
+                    {
+                        if (type == Filter.ALL)
+                        {
+                            addContentItem(viewSearchResults, results, supportedTypes[i], contentSize);
+                            viewSearchResults.addSubview(new View(0, 6));
+                        }
+                        else
+                        {
+                            // A single-type view fills only slot 0, so the first non-null slot
+                            // holds every matching item and the loop can stop there.
+                            numResultsToDistinct = results.Length;
+                            addContentItem(viewSearchResults, results, type, contentSize);
+                            break;
+                        }
+                    }
+                }
+
+                if (firstSearchResult == null)
+                {
+                    firstSearchResult = viewSearchResults.getFirstFocusableLeaf();
+                }
+
+                if (type != Filter.ALL)
+                {
+                    // Page count rounds up: 2500 items give 2 + 1 = 3 pages. Zero matches give 0
+                    // pages, so no page bar is shown.
+                    totalPage = numResultsToDistinct / 1000 + ((numResultsToDistinct % 1000 == 0) ? 0 : 1);
+
+                    if (totalPage > 1)
+                    {
+                        viewSearchResults.addSubview(new PageBar(viewSearchResults.getContentWidth(), currentPage, totalPage, -16777216));
+                    }
+                }
+
+                ssvContents.addSubview(viewSearchResults);
+            }
+
+            if (firstSearchResult != null)
+            {
+                setFocusTo(firstSearchResult);
+            }
+
+            base.onData(jo);
+        }
+
+        public override int onKeyPressed(int keyCode)
+        {
+            switch (keyCode)
+            {
+                // Key 35 moves to the next page and key 42 to the previous one. Both do nothing at
+                // the last or first page, and the key then passes through.
+                case 35:
+                    if (currentPage < totalPage)
+                    {
+                        currentPage++;
+                        onData(viewData);
+                        updateFocus();
+                        // Once a page change has been handled, the key code is replaced by -9999
+                        // so the base view does not act on the key as well.
+                        keyCode = -9999;
+                    }
+                    break;
+
+                case 42:
+                    if (currentPage > 1)
+                    {
+                        currentPage--;
+                        onData(viewData);
+                        updateFocus();
+                        keyCode = -9999;
+                    }
+                    break;
+            }
+
+            return base.onKeyPressed(keyCode);
+        }
+
+        public String getKeyword()
+        {
+            return searchBar.getText();
+        }
+
+        public void setKeyword(String keyword)
+        {
+            searchBar.setText(keyword);
+        }
+
+        public int getSectionToReturn()
+        {
+            return sectionToReturn;
+        }
+
+        public void setSectionToReturn(int sectionToReturn)
+        {
+            this.sectionToReturn = sectionToReturn;
+        }
+
+    }
+}
