@@ -13,7 +13,9 @@ namespace com.lanmevel.wm.toolkit.ui
 		// KeyCodes are adopted from Windows.Forms Key Values
 
 		public const int VK_UNKNOWN = 0;
+		public const int VK_TAB = 9;
 		public const int VK_FIRE = 13; //Enter
+		public const int VK_SPACE = 32;
 		public const int VK_NUM0 = 48;
 		public const int VK_NUM1 = 49;
 		public const int VK_NUM2 = 50;

@@ -46,32 +46,32 @@ namespace com.lanmevel.wm.toolkit.ui
         /// </summary>
         public static readonly int[][][] valAlpha = new int[][][]{
 				      new int[][]{
-				      new int[]{ Component.KEY_NUM,49,50,51,52,53,54,55,56,57,48,45,61, Component.KEY_BACKSPACE },
-				      new int[]{ Component.KEY_TAB,113,119,101,114,116,121,117,105,111,112,91,93 },
-				      new int[]{ Component.KEY_CAP,97,115,100,102,103,104,106,107,108,59,39,13 },
-				      new int[]{ Component.KEY_SHIFT,122,120,99,118,98,110,109,44,46,47,13 },
-				      new int[]{ Component.KEY_CTRL,Component.KEY_LOCALE_FRENCH,96,92,32,Component.KEY_DOWN,Component.KEY_UP,Component.KEY_LEFT,Component.KEY_RIGHT },
+				      new int[]{ KeyConstants.SWITCH_NUM,49,50,51,52,53,54,55,56,57,48,45,61, KeyConstants.VK_CLEAR },
+				      new int[]{ KeyConstants.VK_TAB,113,119,101,114,116,121,117,105,111,112,91,93 },
+				      new int[]{ KeyConstants.SWITCH_CAP,97,115,100,102,103,104,106,107,108,59,39,13 },
+				      new int[]{ KeyConstants.SWITCH_SHIFT,122,120,99,118,98,110,109,44,46,47,13 },
+				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,96,92,32,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
 				      },
 				      new int[][]{
-				      new int[]{ Component.KEY_NUM,33,64,35,36,37,94,38,42,40,41,95,43,255 },
-				      new int[]{ Component.KEY_TAB,81,87,69,82,84,89,85,73,79,80,123,125 },
-				      new int[]{ Component.KEY_CAP,65,83,68,70,71,72,74,75,76,58,34,13 },
-				      new int[]{ Component.KEY_SHIFT,90,88,67,86,66,78,77,60,62,63,13 },
-				      new int[]{ Component.KEY_CTRL,Component.KEY_LOCALE_FRENCH,126,124,32,Component.KEY_DOWN,Component.KEY_UP,Component.KEY_LEFT,Component.KEY_RIGHT },
+				      new int[]{ KeyConstants.SWITCH_NUM,33,64,35,36,37,94,38,42,40,41,95,43,255 },
+				      new int[]{ KeyConstants.VK_TAB,81,87,69,82,84,89,85,73,79,80,123,125 },
+				      new int[]{ KeyConstants.SWITCH_CAP,65,83,68,70,71,72,74,75,76,58,34,13 },
+				      new int[]{ KeyConstants.SWITCH_SHIFT,90,88,67,86,66,78,77,60,62,63,13 },
+				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,126,124,32,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
 				      },
 				      new int[][]{
-				      new int[]{ Component.KEY_NUM,191,161,162,8364,163,165,167,182,177,176,171,187,8 },
-				      new int[]{ Component.KEY_TAB,224,225,226,227,228,229,230,231,240,232,233,234 },
-				      new int[]{ Component.KEY_CAP,235,236,237,238,239,241,248,339,242,243,244,13 },
-				      new int[]{ Component.KEY_SHIFT,245,246,223,254,249,250,251,252,253,181,13 },
-				      new int[]{ Component.KEY_CTRL,Component.KEY_LOCALE_FRENCH,174,169,32,Component.KEY_DOWN,Component.KEY_UP,Component.KEY_LEFT,Component.KEY_RIGHT },
+				      new int[]{ KeyConstants.SWITCH_NUM,191,161,162,8364,163,165,167,182,177,176,171,187,8 },
+				      new int[]{ KeyConstants.VK_TAB,224,225,226,227,228,229,230,231,240,232,233,234 },
+				      new int[]{ KeyConstants.SWITCH_CAP,235,236,237,238,239,241,248,339,242,243,244,13 },
+				      new int[]{ KeyConstants.SWITCH_SHIFT,245,246,223,254,249,250,251,252,253,181,13 },
+				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,174,169,32,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
 				      },
 				      new int[][]{
-				      new int[]{ Component.KEY_NUM,191,161,162,8364,163,165,167,182,177,176,171,187,255 },
-				      new int[]{ Component.KEY_TAB,192,193,194,195,196,197,198,199,208,200,201,202 },
-				      new int[]{ Component.KEY_CAP,203,204,205,206,207,209,216,338,210,211,212,13 },
-				      new int[]{ Component.KEY_SHIFT,213,214,223,222,217,218,219,220,221,181,13 },
-				      new int[]{ Component.KEY_CTRL,-10004,174,169,32,Component.KEY_DOWN,Component.KEY_UP,Component.KEY_LEFT,Component.KEY_RIGHT },
+				      new int[]{ KeyConstants.SWITCH_NUM,191,161,162,8364,163,165,167,182,177,176,171,187,255 },
+				      new int[]{ KeyConstants.VK_TAB,192,193,194,195,196,197,198,199,208,200,201,202 },
+				      new int[]{ KeyConstants.SWITCH_CAP,203,204,205,206,207,209,216,338,210,211,212,13 },
+				      new int[]{ KeyConstants.SWITCH_SHIFT,213,214,223,222,217,218,219,220,221,181,13 },
+				      new int[]{ KeyConstants.SWITCH_CTRL,-10004,174,169,32,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
 				      }
 				      };
         /// <summary>
@@ -92,10 +92,10 @@ namespace com.lanmevel.wm.toolkit.ui
         /// A 0 value is a gap: it is never drawn, highlighted or sent as a key.
         /// </summary>
         public static readonly int[][] valNum = new int[][]{
-				      new int[]{ Component.KEY_NUM,91,93,123,125,0,55,56,57,0,35,37,61, Component.KEY_BACKSPACE },
+				      new int[]{ KeyConstants.SWITCH_NUM,91,93,123,125,0,55,56,57,0,35,37,61, KeyConstants.VK_CLEAR },
 				      new int[]{ 94,44,46,60,62,0,52,53,54,0,43,45,42,47 },
 				      new int[]{ 171,187,58,92,124,0,49,50,51,0,-10006,-10005,-10007,-10008 },
-				      new int[]{ 36,162,8364,163,165,0,40,48,41,0,Component.KEY_TAB,Component.KEY_SPACE,13 }
+				      new int[]{ 36,162,8364,163,165,0,40,48,41,0,KeyConstants.VK_TAB,KeyConstants.VK_SPACE,13 }
 				      };
         private static KeypadView theKeypadView;
 
@@ -119,7 +119,7 @@ namespace com.lanmevel.wm.toolkit.ui
                 else if (this.attachedInput is TextInputView)
                 {
                     this.inputMode = ((TextInputView)this.attachedInput).getMode();
-                    this.isFrench = ((TextInput)this.attachedInput).getLocale().ToLower().StartsWith("fr");
+                    this.isFrench = ((TextInputView)this.attachedInput).getLocale().ToLower().StartsWith("fr");
                 }
             }
             // In uppercase input mode CAP starts on, and onPointerReleased will not let it be
@@ -167,7 +167,7 @@ namespace com.lanmevel.wm.toolkit.ui
         {
             switch (keyCode)
             {
-                case Component.KEY_ENTER:
+                case KeyConstants.VK_FIRE:
                     confirm();
                     break;
                 case 112:
@@ -176,7 +176,7 @@ namespace com.lanmevel.wm.toolkit.ui
             }
             // Every key is reported as consumed, so nothing passes through the keypad to views
             // behind it.
-            return KEYCODE_FOCUS_MOVED;
+            return KeyConstants.CONSUMED;
         }
 
         public override void onPaint(PRIVOLIXGraphics g)
@@ -216,11 +216,11 @@ namespace com.lanmevel.wm.toolkit.ui
                     // are under the finger.
                     bool isSelected =
                             (keyDownVal == val)
-							|| (val == Component.KEY_NUM && isNum)
-							|| (val == Component.KEY_CAP && isCap)
-							|| (val == Component.KEY_SHIFT && isShift)
-							|| (val == Component.KEY_CTRL && isCtrl)
-							|| (val == Component.KEY_LOCALE_FRENCH && isFrench);
+							|| (val == KeyConstants.SWITCH_NUM && isNum)
+							|| (val == KeyConstants.SWITCH_CAP && isCap)
+							|| (val == KeyConstants.SWITCH_SHIFT && isShift)
+							|| (val == KeyConstants.SWITCH_CTRL && isCtrl)
+							|| (val == KeyConstants.SWITCH_FRENCH && isFrench);
                     int cx = coxAlpha[n - 1][m];
                     g.setColor(fgColor);
                     if (isSelected)
@@ -241,7 +241,7 @@ namespace com.lanmevel.wm.toolkit.ui
                     {
                         case 255:
                             g.setFont(new PRIVOLIXFont("Tahoma", 7, FontStyle.Regular));
-                            g.drawString("Del", prevX + 3, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                            g.drawString("Del", prevX + 3, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             g.setFont(getFont());
                             break;
                         case 13:
@@ -254,56 +254,56 @@ namespace com.lanmevel.wm.toolkit.ui
                                 g.drawLine(233, 56, 233, 51);
                             }
                             break;
-                        case Component.KEY_NUM:
+                        case KeyConstants.SWITCH_NUM:
                             g.setFont(new PRIVOLIXFont("Tahoma", 7, FontStyle.Bold));
-                            g.drawString("1", 1, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
-                            g.drawString("2", 6, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
-                            g.drawString("3", 12, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                            g.drawString("1", 1, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
+                            g.drawString("2", 6, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
+                            g.drawString("3", 12, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             g.setFont(getFont());
                             break;
-                        case Component.KEY_TAB:
-                            g.drawString("Tab", prevX + 2, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                        case KeyConstants.VK_TAB:
+                            g.drawString("Tab", prevX + 2, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             break;
-                        case Component.KEY_CAP:
-                            g.drawString("CAP", prevX + 2, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                        case KeyConstants.SWITCH_CAP:
+                            g.drawString("CAP", prevX + 2, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             break;
-                        case Component.KEY_SHIFT:
-                            g.drawString("Shift", prevX + 2, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                        case KeyConstants.SWITCH_SHIFT:
+                            g.drawString("Shift", prevX + 2, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             break;
-                        case Component.KEY_CTRL:
-                            g.drawString("Ctl", prevX + 3, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                        case KeyConstants.SWITCH_CTRL:
+                            g.drawString("Ctl", prevX + 3, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             break;
-                        case Component.KEY_LOCALE_FRENCH:
-                            g.drawString("áü", tx, ty, Component.ANCHOR_HCENTER | Component.ANCHOR_VCENTER);
+                        case KeyConstants.SWITCH_FRENCH:
+                            g.drawString("áü", tx, ty, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
                             break;
-                        case Component.KEY_BACKSPACE:
+                        case KeyConstants.VK_CLEAR:
                             // Icons use absolute coordinates tied to the 240-wide table above, so
                             // they must move with any change to the edges.
                             g.fillTriangle(225, 8, 230, 3, 230, 13);
                             g.fillRect(230, 6, 4, 5);
                             break;
-                        case Component.KEY_DOWN:
+                        case KeyConstants.VK_DOWN:
                             g.drawLine(174, 73, 176, 76);
                             g.drawLine(178, 73, 176, 76);
                             g.drawLine(176, 68, 176, 75);
                             break;
-                        case Component.KEY_UP:
+                        case KeyConstants.VK_UP:
                             g.drawLine(192, 71, 194, 68);
                             g.drawLine(196, 71, 194, 68);
                             g.drawLine(194, 69, 194, 76);
                             break;
-                        case Component.KEY_LEFT:
+                        case KeyConstants.VK_LEFT:
                             g.drawLine(211, 70, 208, 72);
                             g.drawLine(211, 74, 208, 72);
                             g.drawLine(209, 72, 216, 72);
                             break;
-                        case Component.KEY_RIGHT:
+                        case KeyConstants.VK_RIGHT:
                             g.drawLine(231, 70, 234, 72);
                             g.drawLine(231, 74, 234, 72);
                             g.drawLine(226, 72, 233, 72);
                             break;
                         default:
-                            g.drawChar((char)val, tx, ty, Component.ANCHOR_HCENTER | Component.ANCHOR_VCENTER);
+                            g.drawChar((char)val, tx, ty, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
                             break;
                     }
                     prevX = cx;
@@ -330,7 +330,7 @@ namespace com.lanmevel.wm.toolkit.ui
                     int val = valNum[n - 1][m - 1];
                     // KEY_NUM is always highlighted here, because this page is only painted while
                     // isNum is true.
-                    bool isSelected = (val != 0 && (keyDownVal == val || val == Component.KEY_NUM));
+                    bool isSelected = (val != 0 && (keyDownVal == val || val == KeyConstants.SWITCH_NUM));
                     int cx = coxNum[n - 1][m];
                     g.setColor(fgColor);
                     if (isSelected)
@@ -346,41 +346,41 @@ namespace com.lanmevel.wm.toolkit.ui
                     int ty = prevY + ((curY - prevY) >> 1) + 2;
                     switch (val)
                     {
-                        case Component.KEY_DOWN:
+                        case KeyConstants.VK_DOWN:
                             g.drawLine(167, 51, 169, 54);
                             g.drawLine(171, 51, 169, 54);
                             g.drawLine(169, 46, 169, 53);
                             break;
-                        case Component.KEY_UP:
+                        case KeyConstants.VK_UP:
                             g.drawLine(187, 49, 189, 46);
                             g.drawLine(191, 49, 189, 46);
                             g.drawLine(189, 47, 189, 54);
                             break;
-                        case Component.KEY_LEFT:
+                        case KeyConstants.VK_LEFT:
                             g.drawLine(208, 48, 205, 50);
                             g.drawLine(208, 52, 205, 50);
                             g.drawLine(204, 50, 211, 50);
                             break;
-                        case Component.KEY_RIGHT:
+                        case KeyConstants.VK_RIGHT:
                             g.drawLine(230, 48, 233, 50);
                             g.drawLine(230, 52, 233, 50);
                             g.drawLine(225, 50, 232, 50);
                             break;
-                        case Component.KEY_TAB:
-                            g.drawString("Tab", prevX + 2, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                        case KeyConstants.VK_TAB:
+                            g.drawString("Tab", prevX + 2, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             break;
-                        case Component.KEY_BACKSPACE:
+                        case KeyConstants.VK_CLEAR:
                             g.fillTriangle(224, 10, 229, 5, 229, 15);
                             g.fillRect(229, 8, 4, 5);
                             break;
-                        case Component.KEY_SPACE:
-                            g.drawString("Space", prevX + 2, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                        case KeyConstants.VK_SPACE:
+                            g.drawString("Space", prevX + 2, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             break;
-                        case Component.KEY_NUM:
+                        case KeyConstants.SWITCH_NUM:
                             g.setFont(new PRIVOLIXFont("Tahoma", 7, FontStyle.Bold));
-                            g.drawString("1", 1, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
-                            g.drawString("2", 6, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
-                            g.drawString("3", 12, ty, Component.ANCHOR_LEFT | Component.ANCHOR_VCENTER);
+                            g.drawString("1", 1, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
+                            g.drawString("2", 6, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
+                            g.drawString("3", 12, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             g.setFont(getFont());
                             break;
                         case 13:
@@ -391,7 +391,7 @@ namespace com.lanmevel.wm.toolkit.ui
                         default:
                             if (val != 0)
                             {
-                                g.drawChar((char)val, tx, ty, Component.ANCHOR_HCENTER | Component.ANCHOR_VCENTER);
+                                g.drawChar((char)val, tx, ty, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
                             }
                             break;
                     }
@@ -537,14 +537,14 @@ namespace com.lanmevel.wm.toolkit.ui
             int keyPressed = this.keyDownVal;
             switch (this.keyDownVal)
             {
-                case Component.KEY_NUM:
+                case KeyConstants.SWITCH_NUM:
                     isNum = !isNum;
                     keyPressed = 0;
                     // Mode keys mark the whole view for redraw because every label changes;
                     // keyPressed 0 stops them from reaching the input.
                     setValid(false);
                     break;
-                case Component.KEY_CAP:
+                case KeyConstants.SWITCH_CAP:
                     // Caps cannot be turned off while the input is in uppercase mode.
                     if ((inputMode & TextInput.UPPERCASE) == 0)
                     {
@@ -553,17 +553,17 @@ namespace com.lanmevel.wm.toolkit.ui
                     keyPressed = 0;
                     setValid(false);
                     break;
-                case Component.KEY_SHIFT:
+                case KeyConstants.SWITCH_SHIFT:
                     isShift = !isShift;
                     keyPressed = 0;
                     setValid(false);
                     break;
-                case Component.KEY_CTRL:
+                case KeyConstants.SWITCH_CTRL:
                     isCtrl = !isCtrl;
                     keyPressed = 0;
                     // Ctrl changes no labels, so the view is not marked for redraw.
                     break;
-                case Component.KEY_LOCALE_FRENCH:
+                case KeyConstants.SWITCH_FRENCH:
                     isFrench = !isFrench;
                     keyPressed = 0;
                     setValid(false);
@@ -591,7 +591,7 @@ namespace com.lanmevel.wm.toolkit.ui
                     }
                     if (prevCursorIndex < newCursorIndex)
                     {
-                        keyPressed = Component.KEY_BACKSPACE;
+                        keyPressed = KeyConstants.VK_CLEAR;
                     }
                     else
                     {
@@ -602,7 +602,7 @@ namespace com.lanmevel.wm.toolkit.ui
             if (keyPressed != 0)
             {
                 // The letter-page enter key covers two cells, so both halves are redrawn.
-                if (!isNum && keyPressed == Component.KEY_ENTER)
+                if (!isNum && keyPressed == KeyConstants.VK_FIRE)
                 {
                     repaint(2, 12);
                     repaint(3, 11);
@@ -612,10 +612,10 @@ namespace com.lanmevel.wm.toolkit.ui
                     repaint(this.keyDownRow, this.keyDownCol);
                 }
                 // Shift, ctrl and the French page last for one typed key. Caps is left as it is.
-                if (this.keyDownVal != Component.KEY_NUM
-                        && this.keyDownVal != Component.KEY_SHIFT
-                        && this.keyDownVal != Component.KEY_CTRL
-                        && this.keyDownVal != Component.KEY_LOCALE_FRENCH)
+                if (this.keyDownVal != KeyConstants.SWITCH_NUM
+                        && this.keyDownVal != KeyConstants.SWITCH_SHIFT
+                        && this.keyDownVal != KeyConstants.SWITCH_CTRL
+                        && this.keyDownVal != KeyConstants.SWITCH_FRENCH)
                 {
                     if (isShift)
                     {

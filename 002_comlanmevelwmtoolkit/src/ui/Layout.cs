@@ -228,21 +228,21 @@ namespace com.lanmevel.wm.toolkit.ui
             switch (keyCode)
             {
 
-                case Component.KEY_LEFT:
-                case Component.KEY_UP:
+                case KeyConstants.VK_LEFT:
+                case KeyConstants.VK_UP:
                     if (moveFocusToPrev(view))
                     {
                         // Reporting the key as consumed tells the caller focus moved; an unhandled
                         // key comes back unchanged.
-                        result = Component.KEYCODE_FOCUS_MOVED;
+                        result = KeyConstants.CONSUMED;
                     }
                     break;
 
-                case Component.KEY_RIGHT:
-                case Component.KEY_DOWN:
+                case KeyConstants.VK_RIGHT:
+                case KeyConstants.VK_DOWN:
                     if (moveFocusToNext(view))
                     {
-                        result = Component.KEYCODE_FOCUS_MOVED;
+                        result = KeyConstants.CONSUMED;
                     }
                     break;
             }

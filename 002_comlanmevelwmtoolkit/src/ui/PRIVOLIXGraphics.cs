@@ -4,7 +4,6 @@ using System.Drawing.Text;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using com.lanmevel.wm.toolkit.ui;
-using com.lanmevel.wm.toolkit.platform;
 
 namespace com.lanmevel.wm.toolkit.ui
 {
@@ -351,7 +350,7 @@ namespace com.lanmevel.wm.toolkit.ui
             Rectangle r = new Rectangle(0, 0, bufferImage.Width, bufferImage.Height);
             // The whole buffer is locked as 32-bit ARGB, so each pixel is four bytes and a row is
             // Width * 4 bytes long.
-            BitmapData data = bufferImage.LockBits(r, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            System.Drawing.Imaging.BitmapData data = bufferImage.LockBits(r, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             int size = bufferImage.Width * bufferImage.Height * 4;
             byte[] pixels = new byte[size];
 

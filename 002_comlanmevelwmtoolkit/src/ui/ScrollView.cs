@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.lanmevel.wm.toolkit.events;
 
 namespace com.lanmevel.wm.toolkit.ui
 {

@@ -98,42 +98,42 @@ namespace com.lanmevel.wm.toolkit.ui
             switch (keyCode)
             {
 
-                case Component.KEY_LEFT:
+                case KeyConstants.VK_LEFT:
                     if (axis == Component.HORIZONTAL)
                     {
                         if (moveFocusToPrev(view))
                         {
-                            result = Component.KEYCODE_FOCUS_MOVED;
+                            result = KeyConstants.CONSUMED;
                         }
                     }
                     break;
 
-                case Component.KEY_UP:
+                case KeyConstants.VK_UP:
                     if (axis == Component.VERTICAL)
                     {
                         if (moveFocusToPrev(view))
                         {
-                            result = Component.KEYCODE_FOCUS_MOVED;
+                            result = KeyConstants.CONSUMED;
                         }
                     }
                     break;
 
-                case Component.KEY_RIGHT:
+                case KeyConstants.VK_RIGHT:
                     if (axis == Component.HORIZONTAL)
                     {
                         if (moveFocusToNext(view))
                         {
-                            result = Component.KEYCODE_FOCUS_MOVED;
+                            result = KeyConstants.CONSUMED;
                         }
                     }
                     break;
 
-                case Component.KEY_DOWN:
+                case KeyConstants.VK_DOWN:
                     if (axis == Component.VERTICAL)
                     {
                         if (moveFocusToNext(view))
                         {
-                            result = Component.KEYCODE_FOCUS_MOVED;
+                            result = KeyConstants.CONSUMED;
                         }
                     }
                     break;

@@ -365,7 +365,7 @@ namespace com.lanmevel.wm.toolkit.ui
 			int cursorIndex=textInput.getCursorIndex();
 			switch(keyCode)
 			{
-				case Key.UP:
+				case KeyConstants.VK_UP:
 				{
 					if(cursorIndex==0)
 					{
@@ -373,12 +373,12 @@ namespace com.lanmevel.wm.toolkit.ui
 						{
 							// The move has been handled here, so the key is passed on as NONE and
 							// the parent does not scroll as well.
-							retCode=Key.NONE; //block key up to parent class
+							retCode=KeyConstants.VK_UNKNOWN; //block key up to parent class
 						}
 					}
 					break;
 				}
-				case Key.DOWN:
+				case KeyConstants.VK_DOWN:
 				{
 					// DOWN leaves the line only from its end, and lands at the start of the next
 					// line.
@@ -386,28 +386,28 @@ namespace com.lanmevel.wm.toolkit.ui
 					{
 						if(moveDown(0))
 						{
-							retCode=Key.NONE; //block key down to parent class
+							retCode=KeyConstants.VK_UNKNOWN; //block key down to parent class
 						}
 					}
 					break;
 				}
-				case Key.LEFT:
+				case KeyConstants.VK_LEFT:
 				{
 					if(moveUp(cursorIndex))
 					{
-						retCode=Key.NONE; //block key left to parent class
+						retCode=KeyConstants.VK_UNKNOWN; //block key left to parent class
 					}
 					break;
 				}
-				case Key.RIGHT:
+				case KeyConstants.VK_RIGHT:
 				{
 					if(moveDown(cursorIndex))
 					{
-						retCode=Key.NONE; //block key right to parent class
+						retCode=KeyConstants.VK_UNKNOWN; //block key right to parent class
 					}
 					break;
 				}
-				case Key.BACKSPACE:
+				case KeyConstants.VK_CLEAR:
 				{
 						// Backspace at the start of a confirmed line first moves to the end of the
 						// previous line, so the base handler then deletes the character there.
@@ -418,7 +418,7 @@ namespace com.lanmevel.wm.toolkit.ui
 						}
 						break;
 				}
-				case Key.ENTER:
+				case KeyConstants.VK_FIRE:
 				{
 					//confirm the line text
 					textInput.setConfirmed(true);
@@ -429,7 +429,7 @@ namespace com.lanmevel.wm.toolkit.ui
 			//2. post-process
 			switch(keyCode)
 			{
-				case Key.ENTER: //new line per enter
+				case KeyConstants.VK_FIRE: //new line per enter
 				{
 					// A line break counts toward the limit, so it is inserted only while the total
 					// is below maxCharacters.
@@ -439,19 +439,19 @@ namespace com.lanmevel.wm.toolkit.ui
 					}
 					break;
 				}
-				case Key.BACKSPACE: //update text on key
-                case Key.NUM0:
-                case Key.NUM1:
-                case Key.NUM2:
-                case Key.NUM3:
-                case Key.NUM4:
-                case Key.NUM5:
-                case Key.NUM6:
-                case Key.NUM7:
-                case Key.NUM8:
-                case Key.NUM9:
-                case Key.POUND:
-                case Key.STAR:
+				case KeyConstants.VK_CLEAR: //update text on key
+                case KeyConstants.VK_NUM0:
+                case KeyConstants.VK_NUM1:
+                case KeyConstants.VK_NUM2:
+                case KeyConstants.VK_NUM3:
+                case KeyConstants.VK_NUM4:
+                case KeyConstants.VK_NUM5:
+                case KeyConstants.VK_NUM6:
+                case KeyConstants.VK_NUM7:
+                case KeyConstants.VK_NUM8:
+                case KeyConstants.VK_NUM9:
+                case KeyConstants.VK_POUND:
+                case KeyConstants.VK_STAR:
 				{
 					updateText();
 					break;

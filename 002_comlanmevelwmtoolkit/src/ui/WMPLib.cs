@@ -1,4 +1,3 @@
-using WMPLib;
 
 namespace com.lanmevel.wm.toolkit.ui {
     
@@ -90,6 +89,29 @@ namespace com.lanmevel.wm.toolkit.ui {
         
         /// <remarks/>
         uint GetThumbnail(uint thumbWidth, uint thumbHeight, out IImage thumbImage);
+    }
+    
+    /// <remarks/>
+    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
+    [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+    [System.Runtime.InteropServices.GuidAttribute("327ABDA7-072B-11D3-9D7B-0000F81EF32E")]
+    [System.Runtime.InteropServices.ComImportAttribute()]
+    public interface IImagingFactory {
+        
+        /// <remarks/>
+        uint CreateImageFromStream();
+        
+        /// <remarks/>
+        uint CreateImageFromFile(string filename, out IImage image);
+        
+        /// <remarks/>
+        uint CreateImageFromBuffer();
+        
+        /// <remarks/>
+        uint CreateNewBitmap();
+        
+        /// <remarks/>
+        uint CreateBitmapFromImage(IImage image, uint width, uint height, PixelFormatID pixelFormat, InterpolationHint hints, out IBitmapImage bitmap);
     }
     
     /// <remarks/>
