@@ -16,6 +16,8 @@ namespace com.lanmevel.wm.toolkit.ui
 		public const int VK_TAB = 9;
 		public const int VK_FIRE = 13; //Enter
 		public const int VK_SPACE = 32;
+		public const int VK_PAGE_UP = 33;
+		public const int VK_PAGE_DOWN = 34;
 		public const int VK_NUM0 = 48;
 		public const int VK_NUM1 = 49;
 		public const int VK_NUM2 = 50;

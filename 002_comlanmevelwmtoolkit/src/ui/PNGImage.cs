@@ -23,7 +23,7 @@ namespace com.lanmevel.wm.toolkit.ui
         public PNGImage(string path) 
         {
             
-            IImagingFactory factory = (IImagingFactory)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("327ABDA8-072B-11D3-9D7B-0000F81EF32E")));
+            IImagingFactory factory = new ImagingFactory();
             factory.CreateImageFromFile(path, out this.iimage);
             ImageInfo info;
             iimage.GetImageInfo(out info);
@@ -95,7 +95,7 @@ namespace com.lanmevel.wm.toolkit.ui
             IBitmapImage iBitmapImage;
             BitmapData bitmapData;
             System.Drawing.Rectangle rect;
-            IImagingFactory factory = (IImagingFactory)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("327ABDA8-072B-11D3-9D7B-0000F81EF32E")));
+            IImagingFactory factory = new ImagingFactory();
             factory.CreateBitmapFromImage(this.iimage, (uint)pixelWidth, (uint)pixelHeight, PixelFormatID.PixelFormat32bppARGB, InterpolationHint.InterpolationHintDefault, out iBitmapImage);
 
             rect = new System.Drawing.Rectangle(0, 0, this.pixelWidth, this.pixelHeight);

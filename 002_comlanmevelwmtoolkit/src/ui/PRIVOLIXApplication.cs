@@ -36,7 +36,7 @@ namespace com.lanmevel.wm.toolkit.ui
             canvas = new PRIVOLIXCanvas();
             // The directory of the executing assembly. loadImage, loadIImage and saveIImage append
             // their argument to it directly, so that argument must begin with a path separator.
-            path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
         }
 
         public void Start()

@@ -78,10 +78,6 @@ namespace com.lanmevel.wm.toolkit.ui
             //Clear to white
             graphics.Clear(Color.White);
 
-            // The device context is kept for the life of the object and is used by BitBlt and
-            // PNGImage.Draw. Dispose releases it before disposing the Graphics.
-            hdc = graphics.GetHdc();
-
             translateX = 0;
             translateY = 0;
             clipX = 0;
@@ -92,7 +88,6 @@ namespace com.lanmevel.wm.toolkit.ui
 
         public void Dispose()
         {
-            graphics.ReleaseHdc(hdc);
             graphics.Dispose();
         }
 		#endregion
@@ -213,7 +208,10 @@ namespace com.lanmevel.wm.toolkit.ui
             else if ((anchor & VCENTER) == VCENTER)
                 y -= (height >> 1);
 
+            // The device context is taken only for the call: while it is out, the Graphics can't draw.
+            hdc = graphics.GetHdc();
             img.Draw(hdc, x + translateX, y + translateY);
+            graphics.ReleaseHdc(hdc);
         }
 
 		public void drawLine(int x1, int y1, int x2, int y2)
@@ -418,7 +416,9 @@ namespace com.lanmevel.wm.toolkit.ui
 			
 			
 			// The source coordinates are not translated; only the destination is.
+			hdc = graphics.GetHdc();
 			src.Draw(hdc, x_src, y_src, width, height, x_dest + translateX, y_dest + translateY);
+			graphics.ReleaseHdc(hdc);
 
 		}
        
