@@ -5,6 +5,7 @@ namespace com.lanmevel.wm.component
 	using PRIVOLIXFont = com.lanmevel.wm.toolkit.ui.PRIVOLIXFont;
 	using PRIVOLIXApplication = com.lanmevel.wm.toolkit.ui.PRIVOLIXApplication;
 	using PNGImage = com.lanmevel.wm.toolkit.ui.PNGImage;
+	using KeyConstants = com.lanmevel.wm.toolkit.ui.KeyConstants;
 	using App = com.lanmevel.wm.lorvirex.App;
 
 	/// <summary>
@@ -58,9 +59,9 @@ namespace com.lanmevel.wm.component
 		{
 			switch (keyCode)
 			{
-				case PRIVOLIXApplication.KEYCODE_SELECT:
+				case KeyConstants.VK_FIRE:
 					onKeySelectPressed();
-					keyCode = CONSUME_BACK_KEY;
+					keyCode = KeyConstants.CONSUMED;
 					break;
 			}
 

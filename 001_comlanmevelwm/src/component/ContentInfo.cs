@@ -4,7 +4,6 @@ using com.lanmevel.wm.toolkit;
 using com.lanmevel.wm.toolkit.ui;
 using org.json.me;
 using com.lanmevel.wm.lorvirex;
-using com.lanmevel.wm.toolkit.C;
 
 namespace com.lanmevel.wm.component
 {
@@ -204,7 +203,7 @@ namespace com.lanmevel.wm.component
                 {
                     g.drawImage(i < starNumber ? imageStarOn :
                         imageStarOff, sx + i * START_WIDTH,
-                        START_VCENTER, PRIVOLIXDef.VCENTER | PRIVOLIXDef.LEFT);
+                        START_VCENTER, PRIVOLIXGraphics.VCENTER | PRIVOLIXGraphics.LEFT);
                 }
             }
             g.setColor(COLOR_SEPARATOR);

@@ -1,5 +1,4 @@
  using System;
-using com.lanmevel.wm.toolkit.net;
 using com.lanmevel.wm.toolkit.ui;
 using org.json.me;
 using com.lanmevel.wm.lorvirex;
@@ -128,7 +127,7 @@ namespace com.lanmevel.wm.component
 		}
 
 		public override int onKeyPressed(int keyCode){
-			if(keyCode==CustomInputKey.KEY_ENTER){
+			if(keyCode==KeyConstants.VK_FIRE){
 				// Enter on the item already playing stops playback and leaves the player view
 				// instead of restarting it.
 				if(nowPlaying){
@@ -151,10 +150,10 @@ namespace com.lanmevel.wm.component
 						ja.put(item);
 					}
 					App.createCategoryToPlay(ja);
-					App.actionHandler(PRIVOLIXAction.ACTION_VIEW_PLAY, item);
+					App.actionHandler(App.ACTION_OPEN, item);
 				}
 				// The key is consumed so the base class and parent don't act on Enter again.
-				keyCode = Math.INVALID_ACTION_CODE;
+				keyCode = KeyConstants.CONSUMED;
 			}
 			return base.onKeyPressed(keyCode);
 		}
@@ -213,7 +212,7 @@ namespace com.lanmevel.wm.component
 				if(isFocused()){
 					// A tap on an already focused item acts like Enter; the first tap only focuses
 					// it.
-					onKeyPressed(CustomInputKey.KEY_ENTER);
+					onKeyPressed(KeyConstants.VK_FIRE);
 				}
 			}
 			return true;

@@ -1,7 +1,6 @@
 using System;
 using com.lanmevel.wm.lorvirex;
 using com.lanmevel.wm.toolkit.ui;
-using com.lanmevel.wm.toolkit.C;
 
 namespace com.lanmevel.wm.component
 {
@@ -43,13 +42,13 @@ namespace com.lanmevel.wm.component
         {
             g.setFont(TEXT_FONT);
             g.setColor(TEXT_COLOR);
-            g.drawString(text, 12, 0, PRIVOLIXDef.LEFT | PRIVOLIXDef.TOP);
+            g.drawString(text, 12, 0, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
             if (numberText != null)
             {
                 g.setColor(NUMBER_COLOR);
                 // The count is drawn 2 px past the label, which starts at x 12.
                 g.drawString(numberText, textWidth + 14, 0,
-                    PRIVOLIXDef.LEFT | PRIVOLIXDef.TOP);
+                    PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
             }
             g.setColor(TEXT_COLOR);
             g.drawLine(2, height - 1, width - 3, height - 1);

@@ -2,7 +2,6 @@ using System;
 using com.lanmevel.wm.lorvirex;
 using com.lanmevel.wm.toolkit.ui;
 using org.json.me;
-using com.lanmevel.wm.toolkit.C;
 
 namespace com.lanmevel.wm.component
 {
@@ -76,32 +75,32 @@ namespace com.lanmevel.wm.component
             g.drawRegion(isPointed() && softKeyLeft != -1
                 && pointerKeyCode == 112 ?
                 imageDown : imageNormal, IMAGE_WIDTH - BUTTON_WIDTH,
-                0, BUTTON_WIDTH, HEIGHT, 0, 0, 0, PRIVOLIXDef.LEFT | PRIVOLIXDef.TOP);
+                0, BUTTON_WIDTH, HEIGHT, 0, 0, 0, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
             g.drawRegion(isPointed() && softKeyRight != -1
                 && pointerKeyCode == 113 ?
                 imageDown : imageNormal, 0, 0, BUTTON_WIDTH, HEIGHT, 0,
-                width - BUTTON_WIDTH, 0, PRIVOLIXDef.LEFT | PRIVOLIXDef.TOP);
+                width - BUTTON_WIDTH, 0, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
             g.setFont(App.fontDefaultBig);
             g.setColor(-1);
             // A negative key id means no label; the button image is still drawn.
             if(softKeyLeft >= 0)
             {
                 g.drawString(App.getString(softKeyLeft), offsetLeft,
-                    height >> 1, PRIVOLIXDef.LEFT | PRIVOLIXDef.VCENTER);
+                    height >> 1, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
             }
             if (softKeyRight >= 0)
             {
                 // The right label is right-aligned, so offsetRight is measured inward from the
                 // right edge.
                 g.drawString(App.getString(softKeyRight), width -
-                    offsetRight, height >> 1, PRIVOLIXDef.RIGHT |
-                    PRIVOLIXDef.VCENTER);
+                    offsetRight, height >> 1, PRIVOLIXGraphics.RIGHT |
+                    PRIVOLIXGraphics.VCENTER);
             }
             g.setFont(App.fontDefaultNormal);
             // The clock takes a fixed colour while app data is loaded from file.
             g.setColor(App.appDataLoadFromFile ? unchecked((int)0xff0888d2) : getFgColor());
             g.drawString(lastTime, width >> 1, (height >> 1) + 2,
-                PRIVOLIXDef.HCENTER | PRIVOLIXDef.VCENTER);
+                PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
         }
 
         override public void onNextFrame()

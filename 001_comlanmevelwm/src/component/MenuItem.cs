@@ -36,7 +36,7 @@ namespace com.lanmevel.wm.component
 			{
 				g.setColor(-16217902);
 				g.fillRect(0, 0, width, height);
-				g.drawImage(imageFocus, 1, height >> 1, Graphics.LEFT | Graphics.VCENTER);
+				g.drawImage(imageFocus, 1, height >> 1, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
 			}
 			else
 			{
@@ -45,7 +45,7 @@ namespace com.lanmevel.wm.component
 			}
 			g.setColor(-1);
 			g.setFont(com.lanmevel.wm.lorvirex.App.fontDefaultNormal);
-			g.drawString(text, com.lanmevel.wm.lorvirex.App.VIEW_MARGIN_LEFT, height >> 1, Graphics.LEFT | Graphics.VCENTER);
+			g.drawString(text, com.lanmevel.wm.lorvirex.App.VIEW_MARGIN_LEFT, height >> 1, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
 		}
 	}
 }

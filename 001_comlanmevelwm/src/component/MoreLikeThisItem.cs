@@ -4,6 +4,7 @@ namespace com.lanmevel.wm.component
 	using org.json.me;
 
 	using PNGImage = com.lanmevel.wm.toolkit.ui.PNGImage;
+	using KeyConstants = com.lanmevel.wm.toolkit.ui.KeyConstants;
 	using Component = com.lanmevel.wm.toolkit.ui.Component;
 	using PRIVOLIXFont = com.lanmevel.wm.toolkit.ui.PRIVOLIXFont;
 	using PRIVOLIXGraphics = com.lanmevel.wm.toolkit.ui.PRIVOLIXGraphics;
@@ -99,13 +100,13 @@ namespace com.lanmevel.wm.component
 		{
 			if (action == 22)
 			{
-				if (keyCode == PRIVOLIXApplication.KEYCODE_SELECT)
+				if (keyCode == KeyConstants.VK_FIRE)
 				{
 					// Selecting with zero stars is turned into a consumed key, so no rating is
 					// submitted.
 					if (starNumber == 0)
 					{
-						keyCode = Component.CONSUME_BACK_KEY;
+						keyCode = KeyConstants.CONSUMED;
 					}
 					else
 					{
@@ -123,13 +124,13 @@ namespace com.lanmevel.wm.component
 						}
 					}
 				}
-				else if (keyCode == PRIVOLIXApplication.KEYCODE_RIGHT)
+				else if (keyCode == KeyConstants.VK_RIGHT)
 				{
 					// Stars stay within 0..5.
 					starNumber = System.Math.Min(5, starNumber + 1);
 					setValid(false);
 				}
-				else if (keyCode == PRIVOLIXApplication.KEYCODE_LEFT)
+				else if (keyCode == KeyConstants.VK_LEFT)
 				{
 					starNumber = System.Math.Max(0, starNumber - 1);
 					setValid(false);
@@ -203,7 +204,7 @@ namespace com.lanmevel.wm.component
 				{
 					if (px < width - RATING_WIDTH + STAR_OFFSET)
 					{
-						onKeyPressed(PRIVOLIXApplication.KEYCODE_LEFT);
+						onKeyPressed(KeyConstants.VK_LEFT);
 					}
 					else if (px < width - STAR_OFFSET - App.VIEW_MARGIN_RIGHT)
 					{
@@ -212,7 +213,7 @@ namespace com.lanmevel.wm.component
 					}
 					else
 					{
-						onKeyPressed(PRIVOLIXApplication.KEYCODE_RIGHT);
+						onKeyPressed(KeyConstants.VK_RIGHT);
 					}
 					return true;
 				}

@@ -1,7 +1,6 @@
 using com.lanmevel.wm.lorvirex;
 using org.json.me;
 using com.lanmevel.wm.toolkit.ui;
-using com.lanmevel.wm.toolkit.C;
 
 namespace com.lanmevel.wm.component
 {
@@ -44,23 +43,23 @@ namespace com.lanmevel.wm.component
 
         override public void onPaint(PRIVOLIXGraphics g)
         {
-            g.drawImage(imageBackground, 0, 0, PRIVOLIXDef.TOP | PRIVOLIXDef.LEFT);
+            g.drawImage(imageBackground, 0, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
             // An index of -1 follows the app's current section instead of a fixed one.
             int si = index == -1 ? App.getSectionIndex() : index;
             g.drawImage(icons[1][si], width >> 1, (height >> 1) - 4,
-                PRIVOLIXDef.HCENTER | PRIVOLIXDef.VCENTER);
+                PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
             // Side icons cycle through the three sections, e.g. with si = 2 the left shows (2+1)%3
             // = 0 and the right (2+2)%3 = 1.
             g.drawImage(icons[isPointed() && pointerKeyCode == -10007
                 ? 1 : 0][(si + 1) % icons[0].Length], (width >> 1) - width / 3, height >> 1,
-                PRIVOLIXDef.HCENTER | PRIVOLIXDef.VCENTER);
+                PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
             g.drawImage(icons[isPointed() && pointerKeyCode == -10008
                 ? 1 : 0][(si + 2) % icons[0].Length], (width >> 1) + width / 3, height >> 1,
-                PRIVOLIXDef.HCENTER | PRIVOLIXDef.VCENTER);
+                PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
             g.setFont(App.fontDefaultNormal);
             g.setColor(-1);
             g.drawString(names[si], width >> 1, TEXT_BOTTOM,
-                    PRIVOLIXDef.HCENTER | PRIVOLIXDef.BOTTOM);
+                    PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.BOTTOM);
         }
 
         public int getIndex()

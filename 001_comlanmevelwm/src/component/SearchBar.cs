@@ -38,7 +38,7 @@ namespace com.lanmevel.wm.component
 		public SearchBar(int width) : base(width, SearchBar.HEIGHT) {
 			setFont(App.fontDefaultNormal);
 
-			btnGo = new ActionButton(App.getString(Resource.SEARCH));
+			btnGo = new ActionButton(App.getString(App.MENU_OPTION_SEARCH));
 			int buttonWidth = btnGo.getWidth();
 			// The Search button sits at the right edge, and the text frame ends 3 pixels left of
 			// it.
@@ -81,31 +81,31 @@ namespace com.lanmevel.wm.component
 
 		public override int onKeyPressed(int keyCode){
 			switch (keyCode){
-			case CustomInputKey.KEY_LEFT:
+			case KeyConstants.VK_LEFT:
 				// At either end of confirmed text, Left and Right are returned unhandled so the
 				// parent can move focus out of the bar.
 				if(ti.isConfirmed()&&ti.getCursorIndex()==0){
 					return keyCode;
 				}
 				break;
-			case CustomInputKey.KEY_RIGHT:
+			case KeyConstants.VK_RIGHT:
 				if(ti.isConfirmed()&&ti.getCursorIndex()==ti.getText().Length){
 					return keyCode;
 				}
 				break;
-			case CustomInputKey.KEY_ENTER:
+			case KeyConstants.VK_FIRE:
 				String keyword = ti.getText();
 				// Search runs only once the app state is no longer not-loaded; searches need at
 				// least 2 characters, and a shorter one shows a message instead.
-				if(App.getState()!=App.STATE_NOT_LOADED){
+				if(App.getState()!=App.STATE_OFFLINE){
 					if(keyword.Length<2){
-						String info = App.replaceString(App.getString(Resource.SEARCH_FEATURE_KEYWORD_REQUEST), "<x>", ""+2);
+						String info = App.replaceString(App.getString(App.MESSAGE_SEARCH_KEYWORD), "<x>", ""+2);
 						App.showInfoMessage("Search", info);
 					}else{
 						App.userAgent.search(keyword);
 					}
 				}
-				keyCode = Math.INVALID_ACTION_CODE;
+				keyCode = KeyConstants.CONSUMED;
 				break;
 			}
 			return base.onKeyPressed(keyCode);
@@ -165,7 +165,7 @@ namespace com.lanmevel.wm.component
 					// A tap right of BUTTON_X acts as Search; any other tap on the focused bar
 					// opens the shared keypad, built once and reused.
 					if(px>buttonX && px<width){
-						parent.onKeyPressed(CustomInputKey.KEY_ENTER);
+						parent.onKeyPressed(KeyConstants.VK_FIRE);
 					}else{
 						if(keypad==null){
 							keypad = new KeypadView(ti);

@@ -338,11 +338,11 @@ namespace com.lanmevel.wm.component
         {
             g.setFont(App.fontDefaultNormal);
             g.setColor(base.getFgColor());
-            g.drawString(currentPage + "/" + totalPage, width >> 1, 0, Graphics.TOP | Graphics.HCENTER);
+            g.drawString(currentPage + "/" + totalPage, width >> 1, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.HCENTER);
             if (currentPage > 1)
-                g.drawString("[*] Prev", 12, 0, Graphics.TOP | Graphics.LEFT);
+                g.drawString("[*] Prev", 12, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
             if (currentPage < totalPage)
-                g.drawString("Next [#]", width - 6, 0, Graphics.TOP | Graphics.RIGHT);
+                g.drawString("Next [#]", width - 6, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.RIGHT);
         }
     } //PageBar
 }

@@ -364,7 +364,13 @@ namespace com.lanmevel.wm.lorvirex {
         }
 
         public static void enableBacklight(bool enable)
-        {}
+        {
+            ((App)application).Release();
+            if (enable)
+            {
+                ((App)application).Activate();
+            }
+        }
         
         protected override void onSizeChange(int width, int height)
         {
@@ -858,6 +864,11 @@ namespace com.lanmevel.wm.lorvirex {
 
         public static void cleanIcons()
         {
+            // Icons are the only .png files in the cache (see AppUserAgent, ACTION_CONTENT_ICON).
+            foreach (string file in Directory.GetFiles(path + "/cache", "*.png"))
+            {
+                File.Delete(file);
+            }
         }
   
         public static JSONObject loadJSONObject(string rsName)

@@ -1,7 +1,6 @@
 using org.json.me;
 using com.lanmevel.wm.toolkit.ui;
 using com.lanmevel.wm.toolkit.util;
-using com.lanmevel.wm.qpasdk;
 using com.lanmevel.wm.component;
 
 namespace com.lanmevel.wm.lorvirex
@@ -79,8 +78,8 @@ namespace com.lanmevel.wm.lorvirex
                         // last focusable leaf; this assumes menuBar is set.
                         Component last = getLastFocusableLeaf();
                         if(last != null && last is SearchBar){
-                            menuBar.setSoftKeyLeft(MenuBar.MENU_BACK);
-                            menuBar.setSoftKeyRight(MenuBar.MENU_HELP);
+                            menuBar.setSoftKeyLeft(App.BUTTON_BACK);
+                            menuBar.setSoftKeyRight(App.MENU_OPTION_HELP);
                         }
 
                         if (navigateBar != null) {
@@ -90,7 +89,7 @@ namespace com.lanmevel.wm.lorvirex
                         if (navigateBar != null) {
                             // Section arrows are active only in the favourites state, and never
                             // while the search bar has focus.
-                            navigateBar.setEnabled(App.getState() == App.ST_FAVORITES);
+                            navigateBar.setEnabled(App.getState() == App.STATE_LOAD_SUCCESS);
                         }
                     }
                 }
@@ -120,11 +119,11 @@ namespace com.lanmevel.wm.lorvirex
 
         public override int onKeyPressed(int keyCode)
         {
-            bool reposition = keyCode == PRIVOLIXKeys.DOWN || keyCode == PRIVOLIXKeys.UP;
+            bool reposition = keyCode == KeyConstants.VK_DOWN || keyCode == KeyConstants.VK_UP;
 
             switch (keyCode)
             {
-                case PRIVOLIXKeys.LEFT:
+                case KeyConstants.VK_LEFT:
                     if (navigateBar != null) {
                         // Adding 2 modulo 3 steps back one of the three sections and wraps: 0
                         // becomes 2.
@@ -133,7 +132,7 @@ namespace com.lanmevel.wm.lorvirex
                         keyCode = -9999;
                     }
                     break;
-                case PRIVOLIXKeys.RIGHT:
+                case KeyConstants.VK_RIGHT:
                     if (navigateBar != null) {
                         App.setSectionIndex((App.getSectionIndex() + 1)
                             % 3);
@@ -141,13 +140,10 @@ namespace com.lanmevel.wm.lorvirex
                     }
                     break;
 
-                case PRIVOLIXKeys.SOFT_KEY_2:
+                case KeyConstants.VK_SOFT2:
                     // This assumes menuBar is set. The help soft key opens help but is not marked
                     // handled, so it still reaches the base view.
-                    if (menuBar.getSoftKeyRight() == MenuBar.MENU_CLEAR) {
-                        App.actionHandler(App.ACTION_CLEARALL, null);
-                        keyCode = -9999;
-                    } else if (menuBar.getSoftKeyRight() == MenuBar.MENU_HELP) {
+                    if (menuBar.getSoftKeyRight() == App.MENU_OPTION_HELP) {
                         App.showDialog(new ViewHelp());
                     }
                     break;
@@ -162,7 +158,7 @@ namespace com.lanmevel.wm.lorvirex
 
             switch (keyCode)
             {
-                case PRIVOLIXKeys.CANCEL:
+                case KeyConstants.VK_CLEAR:
                     // Only non-root views go back on CANCEL; on a root view CANCEL is passed on.
                     if (!isRoot) {
                         App.goBack();
@@ -177,7 +173,7 @@ namespace com.lanmevel.wm.lorvirex
         public override void onPaint(PRIVOLIXGraphics g)
         {
             base.onPaint(g);
-            if (App.getState() == App.ST_FAVORITES
+            if (App.getState() == App.STATE_LOAD_SUCCESS
                 && navigateBar != null && navigateBar.isEnabled()) {
                 int x = navigateBar.getX();
                 int y = navigateBar.getY();

@@ -2,6 +2,7 @@ namespace com.lanmevel.wm.lorvirex
 {
 	using Component = com.lanmevel.wm.toolkit.ui.Component;
 	using FocusableComponent = com.lanmevel.wm.toolkit.ui.FocusableComponent;
+	using KeyConstants = com.lanmevel.wm.toolkit.ui.KeyConstants;
 	using EventListener = com.lanmevel.wm.toolkit.ui.EventListener;
 	using Layout = com.lanmevel.wm.toolkit.ui.Layout;
 	using PRIVOLIXApplication = com.lanmevel.wm.toolkit.ui.PRIVOLIXApplication;
@@ -98,8 +99,8 @@ namespace com.lanmevel.wm.lorvirex
 			bool processed = false;
 			switch (keyCode)
 			{
-				case PRIVOLIXApplication.KEYCODE_RIGHT:
-				case PRIVOLIXApplication.KEYCODE_LEFT:
+				case KeyConstants.VK_RIGHT:
+				case KeyConstants.VK_LEFT:
 				// Like left and right, these keys move between buttons; when a button has focus,
 				// the auto-confirm countdown is cancelled.
 				case -10006:
@@ -110,7 +111,7 @@ namespace com.lanmevel.wm.lorvirex
 						duration = 0;
 					}
 					break;
-				case PRIVOLIXApplication.KEYCODE_SELECT:
+				case KeyConstants.VK_FIRE:
 					processed = true;
 					break;
 				// Back, digit and these other keys are consumed so they cannot reach views under
@@ -128,7 +129,7 @@ namespace com.lanmevel.wm.lorvirex
 				case 57:
 				case 112:
 				case 113:
-					keyCode = CONSUME_BACK_KEY;
+					keyCode = KeyConstants.CONSUMED;
 					viewDialog.setValid(false);
 					if (getActiveLeafComponent() != null)
 					{
@@ -152,7 +153,7 @@ namespace com.lanmevel.wm.lorvirex
 				PRIVOLIXApplication.canvas.resetClip();
 			}
 			// Every key is reported as consumed, keeping input from the views beneath.
-			return CONSUME_BACK_KEY;
+			return KeyConstants.CONSUMED;
 		}
 
 		public override void onNextFrame()
@@ -162,7 +163,7 @@ namespace com.lanmevel.wm.lorvirex
 			// turns it off.
 			if (duration > 0 && frameCounter >= duration * PRIVOLIXCanvas.getFramePerSecond())
 			{
-				onKeyPressed(PRIVOLIXApplication.KEYCODE_SELECT);
+				onKeyPressed(KeyConstants.VK_FIRE);
 				frameCounter = 0;
 			}
 			frameCounter++;

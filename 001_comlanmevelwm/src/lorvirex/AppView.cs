@@ -1,10 +1,7 @@
 using System;
-using System.Windows.Forms;
 using org.json.me;
-using com.lanmevel.wm.toolkit.me;
 using com.lanmevel.wm.toolkit.util;
 using com.lanmevel.wm.toolkit.ui;
-using com.lanmevel.wm.qpasdk;
 using com.lanmevel.wm.component;
 
 namespace com.lanmevel.wm.lorvirex
@@ -115,35 +112,35 @@ namespace com.lanmevel.wm.lorvirex
 
                 // all keys to the player while playing
                 if (App.mediaPlayer != null && App.mediaPlayer.isFullscreen()) {
-                    App.actionHandler(App.ACTION_KEY_PRESSED, null);
+                    App.actionHandler(App.ACTION_NORMAL_SCREEN, null);
                     // While the player is fullscreen, every key goes to the player and the view
                     // ignores it.
                     return -9999;
                 }
 
                 switch (keyCode) {
-                    case PRIVOLIXKeys.SOFT_KEY_1:
+                    case KeyConstants.VK_SOFT1:
                         if (menuBar != null) {
                             // back & cancel
-                            if (menuBar.getSoftKeyLeft() == MenuBar.MENU_BACK) {
+                            if (menuBar.getSoftKeyLeft() == App.BUTTON_BACK) {
                                 if (this == PRIVOLIXApplication.canvas.getContent()) {
                                     App.goBack();
                                 }else if(this == PRIVOLIXApplication.canvas.getDialog()) {
                                     App.dismissDialog();
                                 }
-                            } else if (menuBar.getSoftKeyLeft() == MenuBar.MENU_OPTIONS) {
+                            } else if (menuBar.getSoftKeyLeft() == App.BUTTON_OPTION) {
                                 App.showMenu();
-                            } else if (menuBar.getSoftKeyLeft() == MenuBar.MENU_EXIT) {
-                                App.actionHandler(App.ACTION_EXIT,null);
+                            } else if (menuBar.getSoftKeyLeft() == App.BUTTON_EXIT) {
+                                App.actionHandler(App.BUTTON_EXIT,null);
                             }
                         }
                         // The left soft key is always consumed, even when there is no menu bar or
                         // it has no action.
                         keyCode = -9999;
                         break;
-                    case PRIVOLIXKeys.SOFT_KEY_2:
+                    case KeyConstants.VK_SOFT2:
                         if (menuBar != null) {
-                            if (menuBar.getSoftKeyRight() == MenuBar.MENU_OPTIONS) {
+                            if (menuBar.getSoftKeyRight() == App.BUTTON_OPTION) {
                                 App.showMenu();
                             }
                             keyCode = -9999;
@@ -162,7 +159,7 @@ namespace com.lanmevel.wm.lorvirex
 
                 // catch the unhandled cancel for dialogs
                 switch (keyCode) {
-                    case PRIVOLIXKeys.CANCEL:
+                    case KeyConstants.VK_CLEAR:
                         if (viewType == TYPE_DIALOG){
                             if (this == PRIVOLIXApplication.canvas.getContent()) {
                                 App.goBack();
@@ -238,7 +235,7 @@ namespace com.lanmevel.wm.lorvirex
                 base.onNextFrame();
 
                 // pending favorites
-                if (App.getState() == App.ST_FAVORITES) {
+                if (App.getState() == App.STATE_LOAD_SUCCESS) {
                     finishPendingCounter++;
                     if (finishPendingCounter % FINISH_PENDING_INTERVAL == 0) {
                         // The counter goes back to 0 whatever the call returns, so the next call
@@ -262,7 +259,7 @@ namespace com.lanmevel.wm.lorvirex
 
                 // key holding
                 int keyCode = PRIVOLIXApplication.canvas.getHoldingKeyCode();
-                if (keyCode == PRIVOLIXKeys.DOWN || keyCode == PRIVOLIXKeys.UP) {
+                if (keyCode == KeyConstants.VK_DOWN || keyCode == KeyConstants.VK_UP) {
                     // The first condition matches counts 8, 10, 12 and so on; the second fires the
                     // first repeat at exactly 6.
                     if (++keyRepeatCounter > keyRepeatInitail

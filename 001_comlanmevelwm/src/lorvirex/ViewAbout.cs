@@ -1,5 +1,4 @@
 using System;
-using com.lanmevel.qclib;
 using com.lanmevel.wm.component;
 using com.lanmevel.wm.toolkit.ui;
 

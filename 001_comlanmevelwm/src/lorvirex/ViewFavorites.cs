@@ -7,8 +7,8 @@ namespace com.lanmevel.wm.lorvirex
 {
     public class ViewFavorites : AppDataView
     {
-        public static readonly int[] types = { NodeType.TV_SERIES, NodeType.MOVIE, NodeType.CLIP };
-        public static readonly String[] names = { App.getString(App.STR_SCREEN_TVSERIES_NET), App.getString(App.STR_SCREEN_MOVIES_NET), App.getString(App.STR_SCREEN_CLIPS) };
+        public static readonly int[] types = { App.CONTENT_TYPE_LIVE_VIDEO, App.CONTENT_TYPE_LIVE_AUDIO, App.CONTENT_TYPE_VIDEO_CLIPS };
+        public static readonly String[] names = { App.getString(App.MENU_MAIN_TV), App.getString(App.MENU_MAIN_RADIO), App.getString(App.MENU_MAIN_CLIPS) };
         private int initailSectionIndex;
         private int currentSectionIndex;
         private int totalPage;
@@ -20,23 +20,23 @@ namespace com.lanmevel.wm.lorvirex
         {
             this.contentToAdd = contentToAdd;
 
-            initailSectionIndex = NavigateBar.TAB_TYPE_OTHERS;
+            initailSectionIndex = App.SECTION_CLIPS;
             
             if (this.contentToAdd != null)
             {
-                int type = this.contentToAdd.optInt(TAG_TYPE, NodeType.CLIP);
+                int type = this.contentToAdd.optInt("type", App.CONTENT_TYPE_VIDEO_CLIPS);
                 
-                if (type == NodeType.TV_SERIES)
+                if (type == App.CONTENT_TYPE_LIVE_VIDEO)
                 {
-                    initailSectionIndex = NavigateBar.TAB_TYPE_TVSERIES;
+                    initailSectionIndex = App.SECTION_TV;
                 }
-                else if (type == NodeType.MOVIE)
+                else if (type == App.CONTENT_TYPE_LIVE_AUDIO)
                 {
-                    initailSectionIndex = NavigateBar.TAB_TYPE_MOVIES;
+                    initailSectionIndex = App.SECTION_RADIO;
                 }
             }
 
-            titleBar = new TitleBar(App.getString(App.STR_FAVORITES), width);
+            titleBar = new TitleBar(App.getString(App.DIALOG_FAVES_TITLE), width);
 
             navigateBar = new NavigateBar(width, initailSectionIndex);
 
@@ -67,7 +67,7 @@ namespace com.lanmevel.wm.lorvirex
         {
             // French builds put " - " between the category name and the title, while other locales
             // use a single space.
-            titleBar.setText(names[currentSectionIndex] + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(App.STR_FAVORITES));
+            titleBar.setText(names[currentSectionIndex] + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(App.DIALOG_FAVES_TITLE));
 
             // The list height is set again on every call, to whatever room the title, navigation
             // and menu bars leave.
@@ -101,8 +101,8 @@ namespace com.lanmevel.wm.lorvirex
                     View viewChangeFavorite = new View(w, 0);
                     viewChangeFavorite.setMargins(2, 0, 0, 0);
 
-                    ActionButton btnAdd = new ActionButton(App.ACTION_ADD_FAVORITE, contentToAdd, App.getString(App.STR_BUTTON_ADD));
-                    String confirmMsg = App.replaceString(App.getString(App.STR_FAVORITES_CONFIRM_ADD), "<x>", "\"" + contentToAdd.optString(TAG_NAME) + "\"");
+                    ActionButton btnAdd = new ActionButton(App.BUTTON_ADD_TO_FAVES, contentToAdd, App.getString(App.BUTTON_ADD));
+                    String confirmMsg = App.replaceString(App.getString(App.DIALOG_ADD_TO_FAVES_TEXT), "<x>", "\"" + contentToAdd.optString("name") + "\"");
 
                     // The text width is reduced by both half margins, the 2-pixel left margin and
                     // the button width, so the text wraps before it reaches the button.
@@ -155,7 +155,7 @@ namespace com.lanmevel.wm.lorvirex
                 if(totalPage > 1) {
                     ssvContents.addSubview(new PageBar(w, currentPage, totalPage, -1));
                 }
-                menuBar.setSoftKeyLeft(App.STR_MY_PLAYLISTS);
+                menuBar.setSoftKeyLeft(App.BUTTON_DELETE);
             } 
             else
             {
@@ -183,15 +183,15 @@ namespace com.lanmevel.wm.lorvirex
 
             switch (keyCode)
             {       
-                case PRIVOLIXKeypad.KEY_PRIVOLIX_SHIFT_TAB:
+                case KeyConstants.VK_LEFT:
                     // Adding 2 modulo the tab count steps back one tab with wraparound, assuming
                     // there are three tabs.
-                    setSectionIndex((currentSectionIndex + 2) % NavigateBar.TAB_TYPE_LENGTH);
+                    setSectionIndex((currentSectionIndex + 2) % types.Length);
                     keyCode = -9999;
                     break;
 
-                case PRIVOLIXKeypad.KEY_TAB:
-                    setSectionIndex((currentSectionIndex + 1) % NavigateBar.TAB_TYPE_LENGTH);
+                case KeyConstants.VK_RIGHT:
+                    setSectionIndex((currentSectionIndex + 1) % types.Length);
                     keyCode = -9999;
                     break;
 
@@ -211,7 +211,7 @@ namespace com.lanmevel.wm.lorvirex
                         if (selectedComponent != null && selectedComponent is ContentListItem)
                         {
                             JSONObject selectedContent = ((ContentListItem)selectedComponent).getActionData();
-                            App.actionHandler(App.ACTION_REMOVE_FAVORITE, selectedContent);
+                            App.actionHandler(App.BUTTON_DELETE, selectedContent);
                         }
                         keyCode = -9999;
                     }

@@ -2,7 +2,6 @@ using System;
 using org.json.me;
 using com.lanmevel.wm.toolkit.ui;
 using com.lanmevel.wm.toolkit.util;
-using com.lanmevel.wm.qpasdk;
 using com.lanmevel.wm.component;
 
 namespace com.lanmevel.wm.lorvirex
@@ -28,7 +27,7 @@ namespace com.lanmevel.wm.lorvirex
 
             string name = category.optString("name", "unknown");
             if (name.Equals("ALL VIDEO CLIPS")) {
-                name = App.getString(App.S44_ALL_VIDEO_CLIPS);
+                name = App.getString(App.MENU_MAIN_CLIPS);
 
                 if (this.isRoot) {
                     // Insert categories
@@ -43,9 +42,9 @@ namespace com.lanmevel.wm.lorvirex
                         // places, so building the view again does not add them twice.
                         if (data1 == null || !data1.optString("id").Equals("-1")) {
                             data1 = new JSONObject("{id: \"-1\","
-                                + "name: \"" + App.getString(App.S63_RECENTLY_ADDED) + "\","
+                                + "name: \"" + App.getString(App.MENU_OPTION_TOP_TEN) + "\","
                                 + "type: " + 3 + ","
-                                + "descr: \"" + App.getString(App.S103_TOP_LATEST_MEDIA_CLIPS) + "\","
+                                + "descr: \"" + App.getString(App.DESC_TOP_TEN) + "\","
                                 + "isCategory: true}");
                             contents.insertAt(0, data1);
                         }
@@ -54,9 +53,9 @@ namespace com.lanmevel.wm.lorvirex
                         if (data2 == null || !data2.optString("id").Equals("-3")) {
                             // Resume play
                             data2 = new JSONObject("{id: \"-3\","
-                                + "name: \"" + App.getString(App.S64_RESUME_PLAY) + "\","
+                                + "name: \"" + App.getString(App.MENU_OPTION_RECOMMENDED) + "\","
                                 + "type: " + 3 + ","
-                                + "descr: \"" + App.getString(App.S104_CONTENINUE_VIDEOS_FROM_LAST_PLAYED) + "\","
+                                + "descr: \"" + App.getString(App.DESC_RECOMMENDED) + "\","
                                 + "isCategory: true}");
                             contents.insertAt(1, data2);
                         }
@@ -73,16 +72,16 @@ namespace com.lanmevel.wm.lorvirex
                     catch (JSONException) { }
                 }
             } else if (name.Equals("ALL LIVE VIDEO")) {
-                name = App.getString(App.S42_ALL_LIVE_VIDEO);
+                name = App.getString(App.MENU_MAIN_TV);
             } else if (name.Equals("ALL LIVE AUDIO")) {
-                name = App.getString(App.S43_ALL_LIVE_AUDIO);
+                name = App.getString(App.MENU_MAIN_RADIO);
             }
 
             titleBar = new TitleBar(name, width);
             navigateBar = new NavigateBar(width, App.getSectionIndex());
             menuBar = new MenuBar(width,
-                isRoot ? MenuBar.MENU_EXIT : MenuBar.MENU_BACK,
-                MenuBar.MENU_OPTIONS);
+                isRoot ? App.BUTTON_EXIT : App.BUTTON_BACK,
+                App.BUTTON_OPTION);
 
             // The list gets whatever height is left after the fixed bars and the optional search
             // and info panels.
@@ -146,11 +145,11 @@ namespace com.lanmevel.wm.lorvirex
 
         public override int onKeyPressed(int keyCode)
         {
-            bool reposition = keyCode == PRIVOLIXKeys.DOWN || keyCode == PRIVOLIXKeys.UP;
+            bool reposition = keyCode == KeyConstants.VK_DOWN || keyCode == KeyConstants.VK_UP;
 
             switch (keyCode)
             {
-                case PRIVOLIXKeys.POUND:
+                case KeyConstants.VK_POUND:
                     if (currentPage < totalPage) {
                         currentPage++;
                         onData(viewData);
@@ -159,7 +158,7 @@ namespace com.lanmevel.wm.lorvirex
                     keyCode = -9999;
                     break;
 
-                case PRIVOLIXKeys.STAR:
+                case KeyConstants.VK_STAR:
                     if (currentPage > 1) {
                         currentPage--;
                         onData(viewData);

@@ -3,7 +3,6 @@ using com.lanmevel.wm.component;
 using com.lanmevel.wm.toolkit;
 using com.lanmevel.wm.toolkit.ui;
 using org.json.me;
-using com.lanmevel.wm.toolkit.C;
 
 namespace com.lanmevel.wm.lorvirex
 {

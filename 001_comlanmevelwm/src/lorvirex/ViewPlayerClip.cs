@@ -393,31 +393,31 @@ namespace com.lanmevel.wm.lorvirex
 			{
 				try
 				{
-					g.drawImage(playerBg, width >> 1, 0, Graphics.TOP | Graphics.HCENTER);
+					g.drawImage(playerBg, width >> 1, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.HCENTER);
 					PNGImage btnPlay = view.playerState == 400 ? btnPauseOn : btnPlayOn;
 					// Holding a seek key or pointer dims the centre button and lights the matching
 					// arrow. The list arrows light only for pointer input.
 					if(holdingKeyCode == -10007 || (isPointed() && pointerKeyCode == -10007))
 					{
 						btnPlay = btnPlay == btnPauseOn ? btnPauseOff : btnPlayOff;
-						g.drawImage(btnRewindOn, ARROW_LEFT_LEFT, ARROW_LEFT_TOP, Graphics.LEFT | Graphics.TOP);
+						g.drawImage(btnRewindOn, ARROW_LEFT_LEFT, ARROW_LEFT_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 					}
 					else if(holdingKeyCode == -10008 || (isPointed() && pointerKeyCode == -10008))
 					{
 						btnPlay = btnPlay == btnPauseOn ? btnPauseOff : btnPlayOff;
-						g.drawImage(btnFastForwardOn, ARROW_RIGHT_LEFT, ARROW_RIGHT_TOP, Graphics.LEFT | Graphics.TOP);
+						g.drawImage(btnFastForwardOn, ARROW_RIGHT_LEFT, ARROW_RIGHT_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 					}
 					else if(isPointed() && pointerKeyCode == -10005)
 					{
 						btnPlay = btnPlay == btnPauseOn ? btnPauseOff : btnPlayOff;
-						g.drawImage(btnListUpOn, ARROW_UP_LEFT, ARROW_UP_TOP, Graphics.LEFT | Graphics.TOP);
+						g.drawImage(btnListUpOn, ARROW_UP_LEFT, ARROW_UP_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 					}
 					else if(isPointed() && pointerKeyCode == -10006)
 					{
 						btnPlay = btnPlay == btnPauseOn ? btnPauseOff : btnPlayOff;
-						g.drawImage(btnListDownOn, ARROW_DOWN_LEFT, ARROW_DOWN_TOP, Graphics.LEFT | Graphics.TOP);
+						g.drawImage(btnListDownOn, ARROW_DOWN_LEFT, ARROW_DOWN_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 					}
-					g.drawImage(btnPlay, width >> 1, CENTER_FRAME_VCENTER, Graphics.VCENTER | Graphics.HCENTER);
+					g.drawImage(btnPlay, width >> 1, CENTER_FRAME_VCENTER, PRIVOLIXGraphics.VCENTER | PRIVOLIXGraphics.HCENTER);
 					
 					//draw progress bar
 					if(view.playerStarted && mediaDuration > 0)
@@ -433,7 +433,7 @@ namespace com.lanmevel.wm.lorvirex
 						{
 							time = " " + time;
 						}
-						g.drawString(time, TIMER_START, TIMER_TOP, Graphics.LEFT | Graphics.TOP);
+						g.drawString(time, TIMER_START, TIMER_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 						
 						// Fill is proportional to position. Example: SLIDER_WIDTH 202, time 30 of
 						// 120 gives 200 * 30 / 120 = 50 px, clamped to 200.
@@ -447,7 +447,7 @@ namespace com.lanmevel.wm.lorvirex
 						if(sliderWidth > 0)
 						{
 							g.drawRegion(progressFill, 0, 0, sliderWidth, PROGRESS_FILL_HEIGHT, 0,
-									SLIDER_START + 1, PROGRESS_FILL_TOP, Graphics.LEFT | Graphics.TOP);
+									SLIDER_START + 1, PROGRESS_FILL_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 						}
 					}
 				}

@@ -18,7 +18,7 @@ namespace com.lanmevel.wm.lorvirex
 		{
 			isLive = true;
 			contentToPlay.remove("savedMediaTime");
-			titleBar = new TitleBar(App.getString(Resource.TERM_VIEW_CHANNEL), width);
+			titleBar = new TitleBar(App.getString(App.MENU_MAIN_RADIO), width);
 			
 			contentInfo = new ContentInfo(width, contentToPlay, true);
 			contentInfo.setY(TitleBar.HEIGHT);
@@ -59,7 +59,7 @@ namespace com.lanmevel.wm.lorvirex
 			
 			navigateBar = new NavigateBar(width, 1);
 			// The radio menu is shown only once the app state has reached launched.
-			int menuHeight = App.getState()>=App.STATE_LAUNCHED?PRIVOLIXAction.MENU_RADIO:-1;
+			int menuHeight = App.getState()>=App.STATE_LOGIN_SUCCESS?App.BUTTON_FAVES:-1;
 			menuBar = new MenuBar(width, 16, menuHeight);
 
 			setLayout(new SimpleLayout());
@@ -73,9 +73,9 @@ namespace com.lanmevel.wm.lorvirex
 
 		public override int onKeyPressed(int keyCode) {
 			switch(keyCode){
-			case CustomInputKey.KEY_UP:
-			case CustomInputKey.KEY_DOWN:
-			case CustomInputKey.KEY_ENTER:
+			case KeyConstants.VK_UP:
+			case KeyConstants.VK_DOWN:
+			case KeyConstants.VK_FIRE:
 				// Up, Down and Enter always go to the channel list, and every key is reported as
 				// handled.
 				ssvContents.onKeyPressed(keyCode);
@@ -85,7 +85,7 @@ namespace com.lanmevel.wm.lorvirex
 				base.onKeyPressed(keyCode);
 				break;
 			}
-			return Math.INVALID_ACTION_CODE;
+			return KeyConstants.CONSUMED;
 		}
 
 		public override void onNextFrame()

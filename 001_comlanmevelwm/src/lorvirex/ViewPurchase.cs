@@ -1,6 +1,5 @@
  using System;
 using com.lanmevel.wm.component;
-using com.lanmevel.wm.toolkit.net;
 using com.lanmevel.wm.toolkit.ui;
 using org.json.me;
 
@@ -15,7 +14,7 @@ namespace com.lanmevel.wm.lorvirex
 
 		public ViewPurchase(JSONObject contentToPurchase) : base(contentToPurchase, 0) {
 			this.contentToPurchase = contentToPurchase;
-			this.titleBar = new TitleBar(App.getString(Resource.POPUP_TITLE), width);
+			this.titleBar = new TitleBar(App.getString(App.MENU_OPTION_SUBSCRIPTIONS), width);
 			// The scroll area fills the space between the title bar and the menu bar; one scroll
 			// step is a quarter of its height.
 			ssvContents = new ShadowScrollView(width, this.height-TitleBar.HEIGHT-MenuBar.HEIGHT, Component.BOTTOM);
@@ -77,14 +76,14 @@ namespace com.lanmevel.wm.lorvirex
 						subContainer.addSubview(priceTextView, Component.RIGHT|Component.BOTTOM);
 						String actionName = packageJo.getString("type");
 						if(actionName.Equals("PPD")){
-							ActionButton btn = new ActionButton(PRIVOLIXAction.ACTION_VIEW_ADD_TO_LIBRARY, packageJo, App.getString(Resource.BUTTON_ADD_TO_LIBRARY));
+							ActionButton btn = new ActionButton(App.ACTION_CONFIRM_PURCHASE, packageJo, App.getString(App.BUTTON_PURCHASE));
 							btn.setX(App.VIEW_MARGIN_LEFT);
 							packagesOnDemandContainer.addSubview(title);
 							packagesOnDemandContainer.addSubview(subContainer);
 							packagesOnDemandContainer.addSubview(btn);
 							length1++;
 						}else{
-							ActionButton btn = new ActionButton(PRIVOLIXAction.ACTION_VIEW_RENT, packageJo, App.getString(Resource.BUTTON_RENT));
+							ActionButton btn = new ActionButton(App.ACTION_CONFIRM_SUBSCRIBE, packageJo, App.getString(App.BUTTON_SUBSCRIBE));
 							btn.setX(App.VIEW_MARGIN_LEFT);
 							packagesRentContainer.addSubview(title);
 							packagesRentContainer.addSubview(subContainer);

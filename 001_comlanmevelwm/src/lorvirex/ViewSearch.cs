@@ -42,17 +42,17 @@ namespace com.lanmevel.wm.lorvirex
         private int sectionToReturn;
 
         public ViewSearch(int sectionToReturn)
-            : this("", null, Filter.ALL, sectionToReturn)
+            : this("", null, App.CONTENT_TYPE_ALL, sectionToReturn)
         {
         }
 
         public ViewSearch(String keyword, JSONObject jo)
-            : this(keyword, jo, Filter.ALL, 2)
+            : this(keyword, jo, App.CONTENT_TYPE_ALL, 2)
         {
         }
 
         public ViewSearch(String keyword, JSONObject jo, int sectionToReturn)
-            : this(keyword, jo, Filter.ALL, sectionToReturn)
+            : this(keyword, jo, App.CONTENT_TYPE_ALL, sectionToReturn)
         {
         }
 
@@ -93,17 +93,17 @@ namespace com.lanmevel.wm.lorvirex
 
             // In the all-types view every group starts at its first item. In a single-type view
             // the start is offset by whole pages of 1000 items, so page 2 begins at index 1000.
-            int index = (type == Filter.ALL) ? 0 : ((currentPage - 1) * 1000);
+            int index = (type == App.CONTENT_TYPE_ALL) ? 0 : ((currentPage - 1) * 1000);
             // When the whole result set has more than 15 items, each group in the all-types view
             // shows only 3 items. A "more" button below the group then opens that type on its own.
-            int num = (type == Filter.ALL) ? ((contentSize > 15) ? 3 : 1000) : 1000;
+            int num = (type == App.CONTENT_TYPE_ALL) ? ((contentSize > 15) ? 3 : 1000) : 1000;
             shadow.bind(contentArray, index, num);
 
             viewSearchResults.addSubview(iconLabel);
             viewSearchResults.addSubview(shadow);
             // The "more" button needs the same two conditions as the 3-item cap, so it only
             // appears when items are really hidden.
-            if (type == Filter.ALL && numResult > 3 && contentSize > 15)
+            if (type == App.CONTENT_TYPE_ALL && numResult > 3 && contentSize > 15)
             {
                 viewSearchResults.addSubview(new MoreButton(this, App.getString(19), currentType));
             }
@@ -112,7 +112,7 @@ namespace com.lanmevel.wm.lorvirex
         private JSONArray[] createResultArrays(JSONArray contents)
         {
             JSONArray[] results;
-            if (type == Filter.ALL)
+            if (type == App.CONTENT_TYPE_ALL)
             {
                 results = new JSONArray[supportedTypes.Length];
             }
@@ -134,15 +134,15 @@ namespace com.lanmevel.wm.lorvirex
 
                 if (jo != null)
                 {
-                    int content_type = jo.optInt(TAG_TYPE, 0);
+                    int content_type = jo.optInt("type", 0);
 
-                    if (type == Filter.ALL)
+                    if (type == App.CONTENT_TYPE_ALL)
                     {
                         // Content type 1 maps to slot 0, types 1 to 4 map to slots 0 to 3, and
-                        // types from NodeType.TV_EPISODE upward are shifted to start at slot 4,
+                        // types from App.EXTERNAL_CONTENT_TYPE_RINGTONE upward are shifted to start at slot 4,
                         // matching the order of supportedTypes. For example, TV_EPISODE + 2 goes
                         // to slot 6. Anything that lands outside the array is dropped.
-                        int trueType = (content_type >= NodeType.TV_EPISODE) ? (content_type - NodeType.TV_EPISODE + 4) : (content_type - 1);
+                        int trueType = (content_type >= App.EXTERNAL_CONTENT_TYPE_RINGTONE) ? (content_type - App.EXTERNAL_CONTENT_TYPE_RINGTONE + 4) : (content_type - 1);
 
                         // An unknown or missing type (optInt falls back to 0) gives slot -1, and
                         // this check skips it.
@@ -182,7 +182,7 @@ namespace com.lanmevel.wm.lorvirex
 
             // "More like this" results take priority over the plain contents array, and only the
             // plain results get a count caption.
-            if (jo != null && (jaContent = jo.optJSONArray(TAG_MORE_LIKE_THIS)) != null)
+            if (jo != null && (jaContent = jo.optJSONArray("moreLikeThis")) != null)
             {
                 contentSize = jaContent.Length;
 
@@ -190,7 +190,7 @@ namespace com.lanmevel.wm.lorvirex
                 tv.setX(App.VIEW_MARGIN_LEFT);
                 ssvContents.addSubview(tv);
             }
-            else if (jo != null && (jaContent = jo.optJSONArray(TAG_CONTENTS)) != null)
+            else if (jo != null && (jaContent = jo.optJSONArray("contents")) != null)
             {
                 contentSize = jaContent.Length;
 
@@ -215,7 +215,7 @@ namespace com.lanmevel.wm.lorvirex
 
                     if (results != null)
                     {
-                        if (type == Filter.ALL)
+                        if (type == App.CONTENT_TYPE_ALL)
                         {
                             addContentItem(viewSearchResults, results, supportedTypes[i], contentSize);
                             viewSearchResults.addSubview(new View(0, 6));
@@ -236,7 +236,7 @@ namespace com.lanmevel.wm.lorvirex
                     firstSearchResult = viewSearchResults.getFirstFocusableLeaf();
                 }
 
-                if (type != Filter.ALL)
+                if (type != App.CONTENT_TYPE_ALL)
                 {
                     // Page count rounds up: 2500 items give 2 + 1 = 3 pages. Zero matches give 0
                     // pages, so no page bar is shown.

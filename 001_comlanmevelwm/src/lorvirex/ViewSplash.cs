@@ -41,7 +41,7 @@ namespace com.lanmevel.wm.lorvirex
             // The logo is drawn only when there is no message, as the two share the same space.
             if (tvMessage == null)
             {
-                g.drawImage(splashLogo, width >> 1, LOGO_VCENTER, PRIVOLIXDef.VCENTER | PRIVOLIXDef.HCENTER);
+                g.drawImage(splashLogo, width >> 1, LOGO_VCENTER, PRIVOLIXGraphics.VCENTER | PRIVOLIXGraphics.HCENTER);
             }
         }
 

@@ -21,8 +21,8 @@ namespace com.lanmevel.wm.lorvirex
             // 160 pixel area.
             ssvContents.setScrollStepY(ssvContents.getHeight() >> 2);
 
-            menuBar = new MenuBar(width, 16, (int) App.Action_Login);
-            menuBar.setFgColor(Color.BLACK);
+            menuBar = new MenuBar(width, 16, (int) App.ACTION_LOGIN);
+            menuBar.setFgColor(App.BLACK);
 
             addSubview(titleBar, Component.TOP);
             addSubview(ssvContents);
@@ -36,7 +36,7 @@ namespace com.lanmevel.wm.lorvirex
             // Rebuilds the whole list on each call, so clearing first keeps earlier entries from
             // being shown twice.
             ssvContents.clearContent();
-            ssvContents.setFgColor(Color.BLACK);
+            ssvContents.setFgColor(App.BLACK);
 
             try
             {
@@ -68,19 +68,19 @@ namespace com.lanmevel.wm.lorvirex
                 for (int i = 0; i < ja.Length; i++)
                 {
                     JSONObject jo = ja.getJSONObject(i);
-                    int status = jo.getInt(AppProtocol.ATTR_STATUS);
-                    String type = jo.getString(AppProtocol.ATTR_TYPE);
-                    int price = jo.optInt(AppProtocol.ATTR_PRICE, 0);
+                    int status = jo.getInt("status");
+                    String type = jo.getString("type");
+                    int price = jo.optInt("price", 0);
                     // Only subscribed entries with a price above zero count as services, so free
                     // subscriptions are never listed.
-                    if (status == AppProtocol.STATUS_SUBSCRIBED && price > 0)
+                    if (status == App.ACCESS_YES && price > 0)
                     {
                         iCntService++;
                         TextView tvService = new TextView(jo.optString("name"), App.fontDefaultNormal, bw - App.VIEW_MARGIN_LEFT);
                         tvService.setX(App.VIEW_MARGIN_LEFT);
                         vService.addSubview(tvService);
                     }
-                    else if (status == AppProtocol.STATUS_UNSUBSCRIBED && type.Equals(AppProtocol.PACKAGE_TYPE_MONTHLY))
+                    else if (status == App.ACCESS_NO && type.Equals("MONTHLY"))
                     {
                         // The header for the package block is added just once, before the first
                         // buyable package.
@@ -97,7 +97,7 @@ namespace com.lanmevel.wm.lorvirex
                         vPackage.setAutoSize(Component.VERTICAL);
                         vPackage.setMargins(6, 0, App.VIEW_MARGIN_LEFT, App.VIEW_MARGIN_RIGHT);
                         
-                        TextView tvPrice = new TextView(App.priceToString(jo.optInt(AppProtocol.ATTR_PRICE)), App.fontDefaultNormal);
+                        TextView tvPrice = new TextView(App.priceToString(jo.optInt("price")), App.fontDefaultNormal);
                         tvPrice.setFgColor(unchecked((int)0xff0888d2));
 
                         // The name gets what is left of the row after the price and a 4 pixel gap,
@@ -111,7 +111,7 @@ namespace com.lanmevel.wm.lorvirex
 
                         // The subscribe button carries the package object itself, so the action
                         // receives that package's data.
-                        ActionButton ab = new ActionButton((int)App.Action_Subscription, jo, App.getString(10));
+                        ActionButton ab = new ActionButton((int)App.ACTION_CONFIRM_SUBSCRIBE, jo, App.getString(10));
                         ab.setX(App.VIEW_MARGIN_LEFT);
                         vPackages.addSubview(ab);
                     }

@@ -129,7 +129,7 @@ namespace com.lanmevel.wm.lorvirex
                             {
                                 if (App.viewNowPlaying == vCurrent)
                                 {
-                                    App.actionHandler((int) App.Action_Off, null);
+                                    App.actionHandler((int) App.MENU_OPTION_FULL_SCREEN, null);
                                 }
                             }
                         }

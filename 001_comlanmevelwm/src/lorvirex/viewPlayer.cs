@@ -38,7 +38,7 @@ namespace com.lanmevel.wm.lorvirex
 
             this.isVideo = isVideo;
             showLoading();
-            playerState = Player.CLOSED;
+            playerState = 0;
             mediaTime = 0;
             playerStarted = false;
             // Only resets the frame counter; the actual play happens a couple of frames later in
@@ -48,10 +48,10 @@ namespace com.lanmevel.wm.lorvirex
 
         public int getSectionIndex()
         {
-            int type = contentToPlay.optInt(AppProtocol.ATTR_TYPE);
-            if (type == AppProtocol.CONTENT_TYPE_TV)
+            int type = contentToPlay.optInt("type");
+            if (type == App.CONTENT_TYPE_LIVE_VIDEO)
                 return 0;
-            else if (type == AppProtocol.CONTENT_TYPE_MOVIE)
+            else if (type == App.CONTENT_TYPE_LIVE_AUDIO)
                 return 1;
             else
                 return 2;
@@ -86,7 +86,7 @@ namespace com.lanmevel.wm.lorvirex
 
         public override int onKeyPressed(int keyCode)
         {
-            if (keyCode == KEY_SOFT_LEFT && menuBar.getSoftKeyRight() == App.Action_AddToFavorites)
+            if (keyCode == KeyConstants.VK_SOFT2 && menuBar.getSoftKeyRight() == App.BUTTON_FAVES)
             {//save as favorites
                 JSONObject jo = null;
                 if ((jo = getCurrentData()) != null)
@@ -95,7 +95,7 @@ namespace com.lanmevel.wm.lorvirex
                     {
                         // Ids that are negative or not numbers cannot be saved as favourites and
                         // fall through to action 125 with null.
-                        if (Int32.Parse(jo.optString(AppProtocol.ATTR_ID)) < 0)
+                        if (Int32.Parse(jo.optString("id")) < 0)
                             jo = null;
                     }
                     catch (Exception)
@@ -106,14 +106,14 @@ namespace com.lanmevel.wm.lorvirex
 
                 if (jo != null && !App.isFavorite(jo))
                 {
-                    String strPrompt = App.replaceString(App.getString(100), "<x>", "\n\"" + jo.optString(AppProtocol.ATTR_NAME) + "\"\n");
-                    App.showDialog(new AppDialog("", strPrompt, new ActionButton((int)App.Action_AddFavorite, jo, App.getString(0)), new ActionButton((int)App.Action_Cancel)));
+                    String strPrompt = App.replaceString(App.getString(100), "<x>", "\n\"" + jo.optString("name") + "\"\n");
+                    App.showDialog(new AppDialog("", strPrompt, new ActionButton((int)App.BUTTON_ADD_TO_FAVES, jo, App.getString(0)), new ActionButton((int)App.BUTTON_CANCEL)));
                 }
                 else
                 {
                     App.actionHandler(125, jo);
                 }
-                return KEY_HANDLED;
+                return KeyConstants.CONSUMED;
             }
             return base.onKeyPressed(keyCode);
         }
@@ -139,7 +139,7 @@ namespace com.lanmevel.wm.lorvirex
             // The listener is detached first so the stop does not send events back to this view.
             App.mediaPlayer.setListener(null);
             hideVideo();
-            if (App.mediaPlayer.getState() == Player.STARTED)
+            if (App.mediaPlayer.isPlaying())
                 App.mediaPlayer.stop();
             playerStarted = false;
         }
@@ -151,13 +151,13 @@ namespace com.lanmevel.wm.lorvirex
             {
                 try
                 {
-                    contentToPlay.put(AppProtocol.ATTR_SAVED_MEDIA_TIME, mediaTime);
+                    contentToPlay.put("savedMediaTime", mediaTime);
                 }
                 catch (JSONException) {}
             }
             
             App.mediaPlayer.setListener(null);
-            if (App.mediaPlayer.getState() == Player.STARTED)
+            if (App.mediaPlayer.isPlaying())
                 App.mediaPlayer.pause();
             playerStarted = false;
         }
@@ -192,12 +192,12 @@ namespace com.lanmevel.wm.lorvirex
                     if (App.mediaPlayer != null)
 	                    App.mediaPlayer.close();
 
-                    String url = contentToPlay.getString(AppProtocol.ATTR_URL);
+                    String url = contentToPlay.getString("url");
                     // A missing type counts as 3, which like TV is passed to play as true.
-                    int type = contentToPlay.optInt(AppProtocol.ATTR_TYPE, 3);
+                    int type = contentToPlay.optInt("type", 3);
                     App.mediaPlayer.setListener(this);
 
-	                App.mediaPlayer.play(url, type == 3 || type == AppProtocol.CONTENT_TYPE_TV);
+	                App.mediaPlayer.play(url, type == 3 || type == App.CONTENT_TYPE_LIVE_VIDEO);
                     setDirty(true);
                 }
             }
@@ -252,7 +252,7 @@ namespace com.lanmevel.wm.lorvirex
                 // stack dialogs.
                 if (vDialog == null || !vDialog.isVisible() || !(vDialog is AppDialog))
                 {
-                    App.showDialog(new AppDialog(App.getString(107), App.getString(108), new ActionButton((int)App.Action_RetryPlay, contentToPlay, App.getString(4)), new ActionButton((int)App.Action_CancelPlay, contentToPlay, App.getString(1))));
+                    App.showDialog(new AppDialog(App.getString(107), App.getString(108), new ActionButton((int)App.BUTTON_REPLAY, contentToPlay, App.getString(4)), new ActionButton((int)App.ACTION_CANCEL_PLAYER, contentToPlay, App.getString(1))));
                 }
             }
         }
@@ -270,13 +270,13 @@ namespace com.lanmevel.wm.lorvirex
         {
             isLive = true;
             // Live streams never resume from a saved spot.
-            contentToPlay.remove(AppProtocol.ATTR_SAVED_MEDIA_TIME);
+            contentToPlay.remove("savedMediaTime");
             
             App.mediaPlayer.setWidth(App.VIDEO_WIDTH);
             App.mediaPlayer.setHeight(App.VIDEO_HEIGHT);
 
             //title bar
-            titleBar = new TitleBar(contentToPlay.optString(AppProtocol.ATTR_NAME, "unknown"), width);
+            titleBar = new TitleBar(contentToPlay.optString("name", "unknown"), width);
 
             //tv list
             listHeight = App.VIEW_HEIGHT - TitleBar.HEIGHT - App.VIDEO_HEIGHT;
@@ -285,7 +285,7 @@ namespace com.lanmevel.wm.lorvirex
             ssvContents.setHeight(listHeight);
             ssvContents.setMarginBottom(MenuBar.HEIGHT);
             ssvContents.setY(height - listHeight);
-            JSONArray jsonArray = viewData.optJSONArray(AppProtocol.ATTR_CONTENTS);
+            JSONArray jsonArray = viewData.optJSONArray("contents");
 
             if (jsonArray != null)
             {
@@ -320,8 +320,8 @@ namespace com.lanmevel.wm.lorvirex
             }
 
             //menu bar
-            menuBar = new MenuBar(width, 16, App.getState() >= AppStateMachine.SUBSCRIBER ? App.Action_AddToFavorites : App.Action_Nothing);
-            menuBar.setFgColor(Component.BLACK);
+            menuBar = new MenuBar(width, 16, App.getState() >= App.STATE_LOGIN_SUCCESS ? App.BUTTON_FAVES : App.ACTION_NONE);
+            menuBar.setFgColor(App.BLACK);
 
             //add everything
             addSubview(titleBar);
@@ -337,15 +337,15 @@ namespace com.lanmevel.wm.lorvirex
             switch (key)
             {
                 // Page keys are swallowed so they do not leave the screen.
-                case KEY_PAGE_UP:
-                case KEY_PAGE_DOWN:
+                case KeyConstants.VK_PAGE_UP:
+                case KeyConstants.VK_PAGE_DOWN:
                     {
-                        keyCode = KEY_HANDLED;
+                        keyCode = KeyConstants.CONSUMED;
                         break;
                     }
-                case KEY_UP:
-                case KEY_DOWN:
-                case KEY_SELECT:
+                case KeyConstants.VK_UP:
+                case KeyConstants.VK_DOWN:
+                case KeyConstants.VK_FIRE:
                     {
                         ssvContents.onKeyPressed(keyCode);
                         ssvContents.setValid(false);
@@ -359,7 +359,7 @@ namespace com.lanmevel.wm.lorvirex
                     }
             }
             // Every key counts as handled, so none reach handlers outside this view.
-            return KEY_HANDLED;
+            return KeyConstants.CONSUMED;
         }
 
         public override void onNextFrame()
