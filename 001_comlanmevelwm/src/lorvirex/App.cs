@@ -1336,7 +1336,7 @@ namespace com.lanmevel.wm.lorvirex {
                 for (int i = 0; i < files.Length; i++)
                 {
                     string name = files[i];
-                    int sepIndex = name.LastIndexOf('\\');
+                    int sepIndex = name.LastIndexOfAny(new char[] {'\\', '/'});
                     if (sepIndex >= 0)
                     {
                         name = name.Substring(sepIndex+1);
@@ -1360,8 +1360,8 @@ namespace com.lanmevel.wm.lorvirex {
                             // different folders share an id.
                             content.put("id",   "file://" + name);
                             content.put("type", type.ToString());
-                            content.put("url",  url + "\\" + name);
-                            content.put("descr",url + "\\" + name);
+                            content.put("url",  files[i]);
+                            content.put("descr",files[i]);
                             contents.put(content);
                         }
                     }
