@@ -845,7 +845,6 @@ namespace com.lanmevel.wm.lorvirex {
                 try
                 {
                     JSONObject content = contents.getJSONObject(i);
-                    updateJSONObject(content, contentType);
                     JSONArray subPackages = content.optJSONArray("packages");
                     // A child with no packages of its own inherits its parent's packages, so
                     // access checks on leaf content see the restriction of the category above.
@@ -856,6 +855,7 @@ namespace com.lanmevel.wm.lorvirex {
                             content.put("packages", packages);
                         }
                     }
+                    updateJSONObject(content, contentType);
                 }
                 catch (JSONException e)
                 {}
@@ -1929,9 +1929,15 @@ namespace com.lanmevel.wm.lorvirex {
             view.setValid(false);
         }
 
-        public static void showLoading(Thread action)
+        /// <summary>
+        /// Returns the overlay, so that a request can be started after it is shown and set as its
+        /// action: a reply may come before an overlay shown after the request starts.
+        /// </summary>
+        public static ViewLoading showLoading(Thread action)
         {
-            showDialog(new ViewLoading(getString(SPLASH_LOADING), action));
+            ViewLoading loading = new ViewLoading(getString(SPLASH_LOADING), action);
+            showDialog(loading);
+            return loading;
         }
 
         public static void hideLoading()

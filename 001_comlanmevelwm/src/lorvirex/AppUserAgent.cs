@@ -204,7 +204,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
         String relativeUrl = getRequestString(category);
         if (relativeUrl != null)
         {
-            App.showLoading(actionRequest(this, true, ACTION_CONTENTS, relativeUrl, category, ACTION_REQUEST_TIMEOUT));
+            App.showLoading(null).setAction(actionRequest(this, false, ACTION_CONTENTS, relativeUrl, category, ACTION_REQUEST_TIMEOUT));
         }
     }
 
@@ -253,7 +253,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 		// featureCodeAccessable must not be null, because its Length is read directly. An empty
 		// string leaves out the package parameter.
 		String relativeUrl = "app?action=" + ACTION_CONTENT_URL + "&contentId=" + content.optString("id", "0") + "&categoryId=" + content.optString("parentId", "0") + "&typeId=" + content.optInt("type") + (featureCodeAccessable.Length > 0 ? ("&package=" + featureCodeAccessable) : "") + "&network=" + App.getNetwork() + staticParameters + "&subscriberId=" + subscriberId;
-        App.showLoading(actionRequest(this, false, ACTION_CONTENT_URL, relativeUrl, content, ACTION_REQUEST_TIMEOUT));
+        App.showLoading(null).setAction(actionRequest(this, false, ACTION_CONTENT_URL, relativeUrl, content, ACTION_REQUEST_TIMEOUT));
 	}
 	
 	///////////////////////////////////////////////////////////////////////////////////
@@ -350,7 +350,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 	public void  search(String keyword)
 	{
 		String relativeUrl = "app?action=" + ACTION_SEARCH + "&searchQuery=" + keyword + "&network=" + App.getNetwork() + staticParameters + "&subscriberId=" + subscriberId;
-		App.showLoading(actionRequest(this, false, ACTION_SEARCH, relativeUrl, keyword, ACTION_SEARCH_TIMEOUT));
+		App.showLoading(null).setAction(actionRequest(this, false, ACTION_SEARCH, relativeUrl, keyword, ACTION_SEARCH_TIMEOUT));
 	}
 	
     // subscriptions
@@ -365,7 +365,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
             
         String relativeUrl = "app?action=104" + "&priceCode=" + featureCode + "&network=" + App.getNetwork() + staticParameters + "&subscriberId=" + subscriberId;
         // Subscribing uses the longer search timeout of 90 seconds instead of the usual 45.
-        App.showLoading(actionRequest(this, false, ACTION_SUBSCRIBE, relativeUrl, pkg, ACTION_SEARCH_TIMEOUT));
+        App.showLoading(null).setAction(actionRequest(this, false, ACTION_SUBSCRIBE, relativeUrl, pkg, ACTION_SEARCH_TIMEOUT));
     }
 	
 	
@@ -692,9 +692,9 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
                                     // getRequestString is called again to rebuild the cache key.
                                     // It recomputes the same URL from the category "id" and
                                     // "catContext", so the key matches the one looked up before
-                                    // the request. It also reads the cache and, on a hit,
-                                    // dispatches through onActionResponse again with the
-                                    // "fromCache" marker.
+                                    // the request. The request is sent uncached, so the
+                                    // cache lookup in it finds nothing and the reply is cached
+                                    // here once, under that key.
                                     PRIVOLIXUserAgent.cacheResponse(getRequestString(category), response);
                                 }
 							}

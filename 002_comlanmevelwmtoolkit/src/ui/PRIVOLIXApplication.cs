@@ -94,6 +94,9 @@ namespace com.lanmevel.wm.toolkit.ui
                         canvas.TickHandler(null, null);
                     }
                 }
+                // Under Mono, Application.Exit from exitApp does not end Application.Run's loop
+                // (called on a request's worker thread, or after the form is gone): end the process.
+                Environment.Exit(0);
             }
             else if (state == STATE_PAUSE)
             {
