@@ -196,6 +196,12 @@ namespace com.lanmevel.wm.toolkit.ui
 				// not cause catch-up repaints.
 				nextRepaintTickCount = time + frameInterval;
 			}
+			else
+			{
+				// The coming frame marks the views valid again: what is invalid now is kept in
+				// the clip for the next repaint.
+				addClipOfLayers();
+			}
 		}
 
 		private void forceRepaint()
@@ -205,6 +211,16 @@ namespace com.lanmevel.wm.toolkit.ui
 		}
 
 		private void repaintClip()
+		{
+			addClipOfLayers();
+			// An empty clip means nothing changed, so nothing is invalidated.
+			if (clipWidth > 0 && clipHeight > 0)
+			{
+				this.Invalidate(new Rectangle(clipX, clipY, clipWidth, clipHeight));
+			}
+		}
+
+		private void addClipOfLayers()
 		{
 			// Dirty regions are collected top-down, stopping at the first opaque layer because
 			// nothing below it shows.
@@ -218,11 +234,6 @@ namespace com.lanmevel.wm.toolkit.ui
 						break;
 					}
 				}
-			}
-			// An empty clip means nothing changed, so nothing is invalidated.
-			if (clipWidth > 0 && clipHeight > 0)
-			{
-				this.Invalidate(new Rectangle(clipX, clipY, clipWidth, clipHeight));
 			}
 		}
 
@@ -421,6 +432,9 @@ namespace com.lanmevel.wm.toolkit.ui
 					break;
 			}
 			holdingKeyCode = keyCode;
+			// A key reaching the canvas means it is in front again: a paused app (a call came in)
+			// restarts as on getting the focus back, which on this host it never loses.
+			PRIVOLIXApplication.application.startApp();
 
 			// Keys are dispatched directly here, and the repaint is forced so the result shows
 			// without waiting a frame interval.
@@ -499,6 +513,12 @@ namespace com.lanmevel.wm.toolkit.ui
 
 		private void OnMouseMove(object sender, MouseEventArgs e)
 		{
+			// A stylus moves over the screen only while pressed: a mouse passing over the window
+			// with no button down (or a window going away under it) is no drag.
+			if (e.Button == MouseButtons.None)
+			{
+				return;
+			}
 			int x = e.X;
 			int y = e.Y;
 			pointerActions[1] = POINTER_DRAGGED;

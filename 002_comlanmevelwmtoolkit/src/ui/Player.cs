@@ -74,6 +74,16 @@ namespace com.lanmevel.wm.toolkit.ui {
 		}
 
 		/// <summary>
+		/// A hidden player (a dialog over it, the player left or stopped) is out of full screen.
+		/// </summary>
+		protected override void OnVisibleChanged(EventArgs e) {
+			if(!Visible) {
+				fullScreen = false;
+			}
+			base.OnVisibleChanged(e);
+		}
+
+		/// <summary>
 		/// Blocks while the media is opened; the state changes arrive before it returns.
 		/// </summary>
 		public void play() {
