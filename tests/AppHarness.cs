@@ -6,6 +6,8 @@ using System.Threading;
 using Application = System.Windows.Forms.Application;
 using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 using Keys = System.Windows.Forms.Keys;
+using MouseButtons = System.Windows.Forms.MouseButtons;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using com.lanmevel.wm.lorvirex;
 using com.lanmevel.wm.server;
 using com.lanmevel.wm.toolkit.ui;
@@ -62,6 +64,10 @@ public class AppHarness : IDisposable
         App.mugletUrl = launchArgument;
         App.viewNowPlaying = null;
         App.categoryToPlay = null;
+        // Statics that start false once per process on the device.
+        App.allowNoDataPlan = false;
+        App.appDataLoadFromFile = false;
+        typeof(App).GetField("cacheLoadSuccess", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         app = new App();
         typeof(PRIVOLIXApplication).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, 1);
         app.onStartApp();
@@ -83,6 +89,30 @@ public class AppHarness : IDisposable
     {
         call("keyDown", this, new KeyEventArgs(key));
         call("keyReleased", this, new KeyEventArgs(key));
+        frames(1);
+    }
+
+    /// <summary>
+    /// Holds a key down for the given number of frames, then releases it.
+    /// </summary>
+    public void hold(Keys key, int count)
+    {
+        call("keyDown", this, new KeyEventArgs(key));
+        frames(count);
+        call("keyReleased", this, new KeyEventArgs(key));
+        frames(1);
+    }
+
+    /// <summary>
+    /// Taps the screen at (x, y) as the canvas gets it from the pointer.
+    /// </summary>
+    public void tap(int x, int y)
+    {
+        foreach (string method in new string[] { "OnMouseDown", "OnMouseUp" })
+        {
+            typeof(PRIVOLIXCanvas).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(MouseEventArgs) }, null)
+                .Invoke(canvas, new object[] { this, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+        }
         frames(1);
     }
 

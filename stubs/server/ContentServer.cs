@@ -55,6 +55,7 @@ namespace com.lanmevel.wm.server
 		private Dictionary<string, List<string>> favourites = new Dictionary<string, List<string>>();
 		private int lastSubscriberId = 1000;
 		private int lastSessionId = 5000;
+		private List<string> requests = new List<string>();
 
 		/// <summary>
 		/// Loads the catalogue for a server on port (0 takes a free one). Options as on the command
@@ -172,6 +173,17 @@ namespace com.lanmevel.wm.server
 			Console.WriteLine("package " + featureCode + " marked paid");
 		}
 
+		/// <summary>
+		/// The path and query of every request so far, oldest first.
+		/// </summary>
+		public List<string> getRequests()
+		{
+			lock (sync)
+			{
+				return new List<string>(requests);
+			}
+		}
+
 		private static int getFreePort()
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -252,6 +264,10 @@ namespace com.lanmevel.wm.server
 		private void handle(HttpListenerContext context)
 		{
 			string rawUrl = context.Request.RawUrl;
+			lock (sync)
+			{
+				requests.Add(rawUrl);
+			}
 			int mark = rawUrl.IndexOf('?');
 			string path = mark < 0 ? rawUrl : rawUrl.Substring(0, mark);
 			if (path == "/app")
