@@ -70,6 +70,8 @@ public class AppHarness : IDisposable
         typeof(App).GetField("cacheLoadSuccess", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         app = new App();
         typeof(PRIVOLIXApplication).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, 1);
+        // Shown as Application.Run shows it: replies come on its thread, and the player shows on it.
+        canvas.Show();
         app.onStartApp();
     }
 
@@ -126,7 +128,7 @@ public class AppHarness : IDisposable
     }
 
     /// <summary>
-    /// Runs frames until the condition holds (server replies come on other threads).
+    /// Runs frames until the condition holds (server replies come as the canvas pumps its messages).
     /// </summary>
     public void waitFor(Func<bool> condition, int timeoutMs = 15000)
     {

@@ -86,7 +86,8 @@ public class ServerJobTests
 	}
 
 	/// <summary>
-	/// Waits, without frames, for exitApp to have stopped the app's frame loop.
+	/// Waits, pumping the canvas's messages (where replies come) but running no frames, for exitApp
+	/// to have stopped the app's frame loop.
 	/// </summary>
 	private static void waitExited()
 	{
@@ -95,6 +96,7 @@ public class ServerJobTests
 		while ((int)state.GetValue(PRIVOLIXApplication.application) != 3)
 		{
 			Assert.True(DateTime.Now < end, "app did not exit");
+			Application.DoEvents();
 			Thread.Sleep(20);
 		}
 	}

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using com.lanmevel.wm.server;
+using com.lanmevel.wm.toolkit.ui;
 using com.lanmevel.wm.toolkit.util;
 using Xunit;
 
@@ -10,11 +12,13 @@ public class ToolkitTests : PRIVOLIXActionListener
 {
 	private byte[] response;
 	private object failure;
+	private Thread repliedOn;
 
 	public void onActionResponse(int action, byte[] response, object paramUserDefined, object failedReason)
 	{
 		this.response = response;
 		this.failure = failedReason;
+		repliedOn = Thread.CurrentThread;
 	}
 
 	[Fact]
@@ -47,17 +51,22 @@ public class ToolkitTests : PRIVOLIXActionListener
 	}
 
 	[Fact]
-	public void RequestsRunOnAThreadAndACachedOneIsAnsweredAtOnce()
+	public void RequestsRunOnAThreadRepliesComeOnTheCanvasThreadAndACachedOneIsAnsweredAtOnce()
 	{
 		ContentServer server = new ContentServer(0, Path.Combine(AppHarness.dir, "catalogue.json"));
 		server.start();
 		try
 		{
+			PRIVOLIXApplication.canvas = new PRIVOLIXCanvas();
+			Assert.NotEqual(IntPtr.Zero, PRIVOLIXApplication.canvas.Handle);
 			PRIVOLIXUserAgent agent = new PRIVOLIXUserAgent("agent", 64 * 1024, server.getUrl(), PRIVOLIXUserAgent.GET);
 			string request = "app?action=107&subscriberId=null";
 			Thread thread = agent.actionRequest(this, true, 107, request, null, 5000);
 			Assert.NotNull(thread);
 			thread.Join();
+			Assert.Null(repliedOn);
+			Application.DoEvents();
+			Assert.Same(Thread.CurrentThread, repliedOn);
 			Assert.Null(failure);
 			Assert.Contains("helpTexts_en", Encoding.ASCII.GetString(response));
 			response = null;
@@ -65,6 +74,7 @@ public class ToolkitTests : PRIVOLIXActionListener
 			Assert.Contains("helpTexts_en", Encoding.ASCII.GetString(response));
 			server.stop();
 			agent.actionRequest(this, false, 107, request, null, 5000).Join();
+			Application.DoEvents();
 			Assert.Null(response);
 			Assert.IsAssignableFrom<Exception>(failure);
 		}

@@ -4,6 +4,7 @@ using System.Text;
 using System.IO;
 using System.Collections.Generic;
 using System.Threading;
+using com.lanmevel.wm.toolkit.ui;
 
 namespace com.lanmevel.wm.toolkit.util
 {
@@ -18,7 +19,7 @@ namespace com.lanmevel.wm.toolkit.util
 		
 		/// <summary>
 		/// This state is static, so every agent shares one cache and one thread list, and each new
-		/// agent replaces the cache. The lists are used from worker threads without any locking.
+		/// agent replaces the cache. The cache is written from worker threads without any locking.
 		/// </summary>
 		private static List<object> workingThreads = new List<object>();
 		/// <summary>
@@ -486,17 +487,26 @@ namespace com.lanmevel.wm.toolkit.util
 			}
 			finally
 			{
-				// The result is reported only if the request was not cancelled. Marking the flag
-				// here also makes a later cancel return false.
-				if (!cancelThread)
+				// The result is handed on on the canvas's thread, which runs the frame loop and
+				// paints, so no listener builds or measures views while the window paints. Once
+				// the app has exited its window is gone, and nothing is handed on.
+				if (PRIVOLIXApplication.canvas.IsHandleCreated)
 				{
-					cancelThread = true;
-					if (listener != null)
+					PRIVOLIXApplication.canvas.BeginInvoke(new ThreadStart(delegate
 					{
-						listener.onActionResponse(requestId, result, userDefined, error);
-					}
+						// The result is reported only if the request was not cancelled. Marking
+						// the flag here also makes a later cancel return false.
+						if (!cancelThread)
+						{
+							cancelThread = true;
+							if (listener != null)
+							{
+								listener.onActionResponse(requestId, result, userDefined, error);
+							}
+						}
+						PRIVOLIXUserAgent.removeWorkingThread(this);
+					}));
 				}
-				PRIVOLIXUserAgent.removeWorkingThread(this);
 			}
 		}
 	}
