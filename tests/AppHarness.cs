@@ -85,13 +85,13 @@ public class AppHarness : IDisposable
     public View dialog { get { View d = canvas.getDialog(); return d != null && d.isVisible() ? d : null; } }
 
     /// <summary>
-    /// Presses and releases a key as the canvas gets it from the keyboard.
+    /// Presses and releases a key as the canvas gets it from the keyboard, then runs frames.
     /// </summary>
-    public void key(Keys key)
+    public void key(Keys key, int frameCount = 1)
     {
         call("keyDown", this, new KeyEventArgs(key));
         call("keyReleased", this, new KeyEventArgs(key));
-        frames(1);
+        frames(frameCount);
     }
 
     /// <summary>

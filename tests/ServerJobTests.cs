@@ -174,6 +174,25 @@ public class ServerJobTests
 	}
 
 	[Fact]
+	public void BackOnTheLoadingOverlayCancelsTheCategoryRequest()
+	{
+		using (AppHarness h = signIn())
+		{
+			h.key(Keys.Down);
+			h.key(Keys.Down);
+			h.key(Keys.Return, 0);
+			Assert.IsType<ViewLoading>(h.dialog);
+			h.key(Keys.Back);
+			Assert.Null(h.dialog);
+			h.waitFor(() => sent(h, "action=4&") == 1);
+			Thread.Sleep(300);
+			h.frames(3);
+			Assert.Contains("|My videos|Sports|", shown(h));
+			Assert.DoesNotContain("Morning headlines", shown(h));
+		}
+	}
+
+	[Fact]
 	public void SearchRefusesAShortKeywordAndGroupsResultsByTypeWithMorePerGroup()
 	{
 		using (AppHarness h = signIn())
@@ -200,6 +219,23 @@ public class ServerJobTests
 			h.key(Keys.Return);
 			Assert.Contains("Broken replay|", shown(h));
 			Assert.DoesNotContain("Radio Qu\u00e9bec", shown(h));
+		}
+	}
+
+	[Fact]
+	public void BackAfterASearchFromTvReturnsToTv()
+	{
+		using (AppHarness h = signIn())
+		{
+			h.key(Keys.Right);
+			option(h, 4);
+			h.key(Keys.R);
+			h.key(Keys.E);
+			h.key(Keys.Return);
+			h.waitFor(() => h.content is ViewSearch && h.dialog == null && shown(h).Contains("results found"));
+			h.key(Keys.Back);
+			Assert.Equal(App.SECTION_TV, App.getSectionIndex());
+			Assert.Contains("News channels|", shown(h));
 		}
 	}
 

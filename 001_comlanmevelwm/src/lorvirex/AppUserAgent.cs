@@ -728,7 +728,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 							if ((prevScreen is ViewSearch))
 							{
 								// Replace current search screen with the new one.
-								orgSection = App.clearSearchHistory(App.getSectionIndex());
+								orgSection = App.clearSearchHistory(((ViewSearch)prevScreen).getSectionToReturn());
 							}
 							else
 							{

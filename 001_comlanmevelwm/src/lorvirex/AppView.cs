@@ -142,6 +142,8 @@ namespace com.lanmevel.wm.lorvirex
                         if (menuBar != null) {
                             if (menuBar.getSoftKeyRight() == App.BUTTON_OPTION) {
                                 App.showMenu();
+                            } else if (menuBar.getSoftKeyRight() == App.MENU_OPTION_ABOUT) {
+                                App.actionHandler(App.MENU_OPTION_ABOUT, null);
                             }
                             keyCode = -9999;
                         }

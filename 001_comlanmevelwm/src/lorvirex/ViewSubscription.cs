@@ -21,7 +21,7 @@ namespace com.lanmevel.wm.lorvirex
             // 160 pixel area.
             ssvContents.setScrollStepY(ssvContents.getHeight() >> 2);
 
-            menuBar = new MenuBar(width, 16, (int) App.ACTION_LOGIN);
+            menuBar = new MenuBar(width, 16, App.MENU_OPTION_HELP);
             menuBar.setFgColor(App.BLACK);
 
             addSubview(titleBar, Component.TOP);

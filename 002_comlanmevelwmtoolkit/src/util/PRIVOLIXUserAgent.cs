@@ -172,6 +172,7 @@ namespace com.lanmevel.wm.toolkit.util
 				HttpWorkingThread thread = new HttpWorkingThread(listener, cache, requestId, this.serverUrl, this.requestMethod, requestString, paramUserDefined, timeout);
 				PRIVOLIXUserAgent.addWorkingThread(thread);
 				result = new Thread(new ThreadStart(thread.doRequest));
+				thread.thread = result;
 				result.Start();
 			}
 			return result;
@@ -183,6 +184,7 @@ namespace com.lanmevel.wm.toolkit.util
 			HttpWorkingThread thread = new HttpWorkingThread(listener, false, requestId, serverUrl, requestMethod, requestString, paramUserDefined, timeout);
 			PRIVOLIXUserAgent.addWorkingThread(thread);
 			result = new Thread(new ThreadStart(thread.doRequest));
+			thread.thread = result;
 			result.Start();
 			return result;
 		}
@@ -202,12 +204,13 @@ namespace com.lanmevel.wm.toolkit.util
 		
 		public bool cancelAction(Thread action)
 		{
-			// The list holds HttpWorkingThread objects, not Thread objects.
-			if (PRIVOLIXUserAgent.workingThreads.Contains(action))
+			// The list holds HttpWorkingThread objects: the one started on this thread is cancelled.
+			foreach (HttpWorkingThread thread in PRIVOLIXUserAgent.workingThreads)
 			{
-                action.Abort();
-
-				return true;
+				if (thread.thread == action)
+				{
+					return thread.cancel(false);
+				}
 			}
             
 			return false;
@@ -343,6 +346,7 @@ namespace com.lanmevel.wm.toolkit.util
 		private int timeout;
 		
 		private bool cancelThread;
+		internal Thread thread;
 		
 		public HttpWorkingThread(PRIVOLIXActionListener listener, bool cache, int requestId,
 			String serverUrl, String requestMethod, String requestString,
