@@ -283,6 +283,13 @@ public class PlaybackTests
 				waitPlaying(h);
 				Assert.EndsWith("/beach.3gp", App.mediaPlayer.getLocator());
 				Assert.Equal(10000000L, App.mediaPlayer.getDuration());
+				Assert.True(App.mediaPlayer.getPlayer().Visible);
+				// Ends with no more-like-this screen: Back leaves no video over the list.
+				App.mediaPlayer.setMediaTime(9900000L);
+				h.waitFor(() => App.viewNowPlaying == null);
+				h.key(Keys.Back);
+				Assert.Contains("beach.3gp", AppHarness.text(h.content));
+				Assert.False(App.mediaPlayer.getPlayer().Visible);
 			}
 		}
 		finally

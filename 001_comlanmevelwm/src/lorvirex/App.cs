@@ -2615,6 +2615,7 @@ namespace com.lanmevel.wm.lorvirex {
             if (App.mediaPlayer == null)
                 break;
             App.mediaPlayer.setFullscreen(false);
+            canvas.resetClip(); // force to redraw what the full screen player covered
             break;                     
             
         case MENU_OPTION_CLIPS:

@@ -287,7 +287,7 @@ namespace com.lanmevel.wm.lorvirex
 		{
 			base.playerUpdate(player, strEvent, eventData);
 			// At the end of a clip this view stops being "now playing". It then either opens the
-			// related-clips view or is just marked clean.
+			// related-clips view or hides its video and is marked clean.
 			if(strEvent.Equals("PlayerListener.END_OF_MEDIA"))
 			{
 				App.viewNowPlaying = null;
@@ -318,6 +318,7 @@ namespace com.lanmevel.wm.lorvirex
 				}
 				else
 				{
+					hideVideo();
 					setDirty(false);
 				}
 			}

@@ -149,6 +149,8 @@ namespace com.lanmevel.wm.toolkit.ui
         public void hide()
         {
             this.setVisible(false);
+            // Nothing below marks the keypad's area invalid: the whole screen is drawn again.
+            PRIVOLIXApplication.canvas.resetClip();
         }
 
         public void confirm()
