@@ -463,6 +463,21 @@ public class ServerJobTests
 	}
 
 	[Fact]
+	public void ContinueOnAnOptionalNewVersionSignsInAndShowsTheCatalogue()
+	{
+		using (AppHarness h = new AppHarness(true, "--upgrade", "2"))
+		{
+			h.start();
+			h.waitFor(() => h.dialog is AppDialog);
+			Assert.Contains("A new version is available.", texts(h.dialog));
+			h.key(Keys.Right);
+			h.key(Keys.Return);
+			h.waitFor(() => App.getState() == App.STATE_LOAD_SUCCESS && h.content is ViewMedia && h.dialog == null);
+			Assert.Contains("|Top 10|Recommended|News|", shown(h));
+		}
+	}
+
+	[Fact]
 	public void DemoModeLoadsTheWholeCatalogueFromTheDemoUrl()
 	{
 		using (AppHarness h = new AppHarness(true))

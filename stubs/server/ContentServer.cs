@@ -378,6 +378,7 @@ namespace com.lanmevel.wm.server
 
 		/// <summary>
 		/// Action 105: subscriberId 0 (or none) gets a new lanmevelId; every sign-in a new sessionId.
+		/// An optional upgrade goes to the first sign-in only.
 		/// </summary>
 		private Dictionary<string, object> answerSignIn(Dictionary<string, string> query, out string note)
 		{
@@ -401,6 +402,11 @@ namespace com.lanmevel.wm.server
 			result["sessionId"] = sessionId;
 			note = "sign-in subscriber " + subscriberId + " session " + sessionId + ", upgradePolicy " + signIn["upgradePolicy"]
 				+ ", unlimitedBrowsingPlan " + signIn["unlimitedBrowsingPlan"];
+			// An optional new version (over 1) is told once: the next sign-in (Continue) goes on.
+			if (Convert.ToInt32(signIn["upgradePolicy"]) > 1)
+			{
+				signIn["upgradePolicy"] = -1;
+			}
 			return result;
 		}
 
