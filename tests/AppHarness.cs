@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -11,6 +12,7 @@ using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using com.lanmevel.wm.lorvirex;
 using com.lanmevel.wm.server;
 using com.lanmevel.wm.toolkit.ui;
+using com.lanmevel.wm.toolkit.util;
 using Xunit;
 
 // The app keeps its state in statics, so its tests run one at a time.
@@ -68,10 +70,11 @@ public class AppHarness : IDisposable
         App.allowNoDataPlan = false;
         App.appDataLoadFromFile = false;
         typeof(App).GetField("cacheLoadSuccess", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        handOnReplies();
         app = new App();
         typeof(PRIVOLIXApplication).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, 1);
-        // Shown as Application.Run shows it: replies come on its thread, and the player shows on it.
-        canvas.Show();
+        // Replies come on the canvas's thread, as under Application.Run: its window must exist.
+        Assert.NotEqual(IntPtr.Zero, canvas.Handle);
         app.onStartApp();
     }
 
@@ -186,12 +189,28 @@ public class AppHarness : IDisposable
         typeof(PRIVOLIXCanvas).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(canvas, new object[] { sender, e });
     }
 
+    /// <summary>
+    /// Hands on the replies still coming to the app started last, so they reach it and not the
+    /// next one.
+    /// </summary>
+    private static void handOnReplies()
+    {
+        IList working = (IList)typeof(PRIVOLIXUserAgent).GetField("workingThreads", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        DateTime end = DateTime.Now.AddSeconds(10);
+        while (working.Count > 0 && DateTime.Now < end)
+        {
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+    }
+
     public void Dispose()
     {
         if (App.viewNowPlaying != null)
         {
             App.closePlayer();
         }
+        handOnReplies();
         if (server != null)
         {
             server.stop();

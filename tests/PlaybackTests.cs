@@ -53,6 +53,15 @@ public class PlaybackTests
 		typeof(AppPlayer).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Environment.TickCount - ms);
 	}
 
+	/// <summary>
+	/// Whether the player's video control is set to show (its Visible also asks the canvas, which
+	/// the harness never shows on the screen).
+	/// </summary>
+	private static bool videoShown()
+	{
+		return (bool)typeof(System.Windows.Forms.Control).GetField("is_visible", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(App.mediaPlayer.getPlayer());
+	}
+
 	private static Component field(object o, string name)
 	{
 		return (Component)typeof(ViewPlayerClip).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
@@ -283,13 +292,13 @@ public class PlaybackTests
 				waitPlaying(h);
 				Assert.EndsWith("/beach.3gp", App.mediaPlayer.getLocator());
 				Assert.Equal(10000000L, App.mediaPlayer.getDuration());
-				Assert.True(App.mediaPlayer.getPlayer().Visible);
+				Assert.True(videoShown());
 				// Ends with no more-like-this screen: Back leaves no video over the list.
 				App.mediaPlayer.setMediaTime(9900000L);
 				h.waitFor(() => App.viewNowPlaying == null);
 				h.key(Keys.Back);
 				Assert.Contains("beach.3gp", AppHarness.text(h.content));
-				Assert.False(App.mediaPlayer.getPlayer().Visible);
+				Assert.False(videoShown());
 			}
 		}
 		finally

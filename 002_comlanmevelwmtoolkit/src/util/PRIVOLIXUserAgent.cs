@@ -511,6 +511,10 @@ namespace com.lanmevel.wm.toolkit.util
 						PRIVOLIXUserAgent.removeWorkingThread(this);
 					}));
 				}
+				else
+				{
+					PRIVOLIXUserAgent.removeWorkingThread(this);
+				}
 			}
 		}
 	}
