@@ -363,8 +363,8 @@ namespace com.lanmevel.wm.toolkit.util
 		}
 
 		/// <summary>
-		/// Cancelling only sets a flag. The finally block in doRequest then skips the callback, so
-		/// the listener hears about the request at most once.
+		/// Cancelling only sets a flag. The reply that doRequest hands on then skips the callback,
+		/// so the listener hears about the request at most once.
 		/// </summary>
 		public bool cancel(bool ingoreResult)
 		{
