@@ -287,7 +287,11 @@ public class PlaybackTests
 				h.start();
 				h.waitFor(() => h.dialog is AppDialog);
 				h.key(Keys.Return);
-				open(h, 0, "beach.3gp");
+				// The files are read on a thread of their own; the list is built on the canvas's thread.
+				h.key(Keys.Return, 0);
+				((ViewLoading)h.dialog).getAction().Join();
+				Assert.IsType<ViewLoading>(h.dialog);
+				h.waitFor(() => h.dialog == null && AppHarness.text(h.content).Contains("beach.3gp"));
 				h.key(Keys.Return);
 				waitPlaying(h);
 				Assert.EndsWith("/beach.3gp", App.mediaPlayer.getLocator());

@@ -1300,9 +1300,13 @@ namespace com.lanmevel.wm.lorvirex {
                 localContent.put("contents", loadLocalContents("file:///"));
             }
             catch (JSONException e) {}
-            saveCurrentToHistory();
-            gotoContent(localContent);
-            hideLoading();
+            // The files are read on this thread; the screen is built on the canvas's thread.
+            canvas.BeginInvoke(new ThreadStart(delegate
+            {
+                saveCurrentToHistory();
+                gotoContent(localContent);
+                hideLoading();
+            }));
         }
 
         public static JSONArray loadLocalContents(string url)
