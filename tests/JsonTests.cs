@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using org.json.me;
 using Xunit;
 
@@ -76,5 +78,23 @@ public class JsonTests
 		jo.put("url", (string)null);
 		Assert.Null(jo.opt("url"));
 		Assert.Equal("{\"savedMediaTime\":5}", jo.ToString());
+	}
+
+	[Fact]
+	public void ArrayKeepsAFractionPutAtAnIndexAndReadsDecimalsInAnyCulture()
+	{
+		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+		try
+		{
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			JSONArray ja = new JSONArray("[\"2.5\", 1]");
+			Assert.Equal(2.5, ja.getDouble(0));
+			ja.put(1, 2.5);
+			Assert.Equal(2.5, ja.getDouble(1));
+		}
+		finally
+		{
+			Thread.CurrentThread.CurrentCulture = culture;
+		}
 	}
 }

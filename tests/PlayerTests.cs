@@ -60,6 +60,21 @@ public class PlayerTests : PlayerListener, IDisposable
 		Assert.Equal(4000000L, vc.setMediaTime(4000000L));
 		Thread.Sleep(50);
 		Assert.Equal(4000000L, vc.getMediaTime());
+		// The state a network player enters while it buffers (wmppsBuffering).
+		vc.playerUpdate(vc.getPlayer(), new _WMPOCXEvents_PlayStateChangeEvent(6));
+		Assert.Equal("PlayerListener.BUFFERING_STARTED", last());
+		vc.close();
+	}
+
+	[Fact]
+	public void TheVideoFollowsItsComponentOnTheScreenInsideAContainer()
+	{
+		com.lanmevel.wm.toolkit.ui.View box = new com.lanmevel.wm.toolkit.ui.View(10, 20, 200, 200);
+		VideoComponent vc = new VideoComponent(this, 0, 0, 176, 144);
+		box.addSubview(vc);
+		vc.play(url + "clip", true);
+		vc.setLocation(5, 6);
+		Assert.Equal(new System.Drawing.Point(15, 26), vc.getPlayer().Location);
 		vc.close();
 	}
 

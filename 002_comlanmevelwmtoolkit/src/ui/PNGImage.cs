@@ -43,10 +43,11 @@ namespace com.lanmevel.wm.toolkit.ui
 
         /// <summary>
         /// The Width and Height fields are filled with the right and bottom edges (x + width, y +
-        /// height), not sizes.
+        /// height), not sizes. The source is the whole image, whatever an earlier region draw set.
         /// </summary>
         public uint Draw(IntPtr hdc, int x, int y)
         {
+            this.srcRect = new System.Drawing.Rectangle(0, 0, this.physicalWidth, this.physicalHeight);
             this.dstRect.X = x;
             this.dstRect.Y = y;
             this.dstRect.Width = x + this.pixelWidth;
@@ -183,12 +184,13 @@ namespace com.lanmevel.wm.toolkit.ui
                 j += 4;
             }
             //now write out the file
-            FileStream x = new FileStream(PRIVOLIXApplication.path + "/out.bmp", FileMode.Create);
-            // The stream is closed before the file is reopened for decoding. Each call overwrites
-            // the same out.bmp, and the returned image reads from it.
+            string file = Path.GetTempFileName();
+            FileStream x = new FileStream(file, FileMode.Create);
+            // The stream is closed before the file is reopened for decoding. Each call writes a
+            // file of its own, which the returned image reads from.
             x.Write(BMP_Header, 0, BMP_Header.Length);
             x.Close();
-            PNGImage pi = new PNGImage(PRIVOLIXApplication.path + "/out.bmp");
+            PNGImage pi = new PNGImage(file);
             return pi;
         }
     }

@@ -168,8 +168,9 @@ namespace com.lanmevel.wm.toolkit.ui
             {
                 Directory.CreateDirectory(dirs);
             } 
-            // Missing directories are created first, so the FileStream does not fail on them.
-            BinaryWriter writer = new BinaryWriter(new FileStream(PRIVOLIXApplication.path + path, FileMode.OpenOrCreate));
+            // Missing directories are created first, so the FileStream does not fail on them. A
+            // file already there is replaced whole.
+            BinaryWriter writer = new BinaryWriter(new FileStream(PRIVOLIXApplication.path + path, FileMode.Create));
             writer.Write(buffer,0, buffer.Length);
             writer.Close();
         }

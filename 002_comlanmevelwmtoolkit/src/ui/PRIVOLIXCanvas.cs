@@ -94,6 +94,7 @@ namespace com.lanmevel.wm.toolkit.ui
 			{
 				this.width = Screen.PrimaryScreen.Bounds.Size.Width;
 				this.height = Screen.PrimaryScreen.Bounds.Size.Height;
+				g.Dispose();
 				g = new PRIVOLIXGraphics(width, height);
 
 				PRIVOLIXApplication.application.onSizeChange(width, height);
@@ -189,7 +190,9 @@ namespace com.lanmevel.wm.toolkit.ui
 		private void tryRepaint()
 		{
 			long time = Environment.TickCount;
-			if (time >= nextRepaintTickCount)
+			// Compared by their difference, so the deadline is still met after the tick count
+			// wraps past int.MaxValue.
+			if ((int)(time - nextRepaintTickCount) >= 0)
 			{
 				repaintClip();
 				// The next deadline counts from now, not from the old deadline, so slow ticks do

@@ -89,6 +89,9 @@ namespace com.lanmevel.wm.toolkit.ui
         public void Dispose()
         {
             graphics.Dispose();
+            bufferImage.Dispose();
+            pen.Dispose();
+            brush.Dispose();
         }
 		#endregion
 
@@ -175,7 +178,8 @@ namespace com.lanmevel.wm.toolkit.ui
 
         public void drawArc(int x, int y, int width, int height, int startAngle, int arcAngle)
 		{
-            getGraphics().DrawEllipse(pen, x + translateX, y + translateY, width, height);
+            // Angles run counter-clockwise from three o'clock; GDI+ runs them clockwise.
+            getGraphics().DrawArc(pen, x + translateX, y + translateY, width, height, -startAngle, -arcAngle);
 		}
 
 		public void drawImage(System.Drawing.Image img, int x, int y, int anchor)
@@ -274,9 +278,8 @@ namespace com.lanmevel.wm.toolkit.ui
 
 		public int getAlpaComponent()
         {
-            // Arithmetic shift: an alpha of 0x80 or more comes out negative, so opaque black gives
-            // -1.
-            return color >> 24;
+            // The shift is done unsigned, so opaque black gives 255.
+            return (int)((uint)color >> 24);
 		}
 
 		public int getRedComponent()
@@ -320,9 +323,8 @@ namespace com.lanmevel.wm.toolkit.ui
         {
             this.color = color;
 
-            // A new brush is created for each colour change, while the existing pen is recoloured
-            // in place.
-            brush = new SolidBrush(Color.FromArgb(this.color));
+            // The existing brush and pen are recoloured in place.
+            ((SolidBrush)brush).Color = Color.FromArgb(this.color);
 
             pen.Color = Color.FromArgb(this.color);
         }
@@ -349,39 +351,52 @@ namespace com.lanmevel.wm.toolkit.ui
             // The whole buffer is locked as 32-bit ARGB, so each pixel is four bytes and a row is
             // Width * 4 bytes long.
             System.Drawing.Imaging.BitmapData data = bufferImage.LockBits(r, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
-            int size = bufferImage.Width * bufferImage.Height * 4;
-            byte[] pixels = new byte[size];
-
-            Marshal.Copy(data.Scan0, pixels, 0, size);
-            int pos = 0;
-            for (int i = y; i < y + height; i++)
+            try
             {
-                // Byte offset of pixel (x, i) in the copied buffer. For example, with a
-                // 240-pixel-wide buffer, x = 10 and i = 2 gives 2 * 240 * 4 + 10 * 4 = 1960.
-                int pixelpos = i * (bufferImage.Width) * 4 + (x * 4);
-                for (int j = x; j < x + width; j++)
+                int size = bufferImage.Width * bufferImage.Height * 4;
+                byte[] pixels = new byte[size];
+
+                Marshal.Copy(data.Scan0, pixels, 0, size);
+                // The area is translated, then cut to the clip and the buffer, as every other
+                // drawing is.
+                int left = Math.Max(x + translateX, Math.Max(clipX, 0));
+                int top = Math.Max(y + translateY, Math.Max(clipY, 0));
+                int right = Math.Min(x + translateX + width, Math.Min(clipX + clipWidth, bufferImage.Width));
+                int bottom = Math.Min(y + translateY + height, Math.Min(clipY + clipHeight, bufferImage.Height));
+                for (int i = top; i < bottom; i++)
                 {
-                    // Source pixels are read one after another starting at offset, one row of
-                    // width values after the next.
-                    Color c = System.Drawing.Color.FromArgb((int)rgbData[offset + pos]);
-                    // Format32bppArgb stores each pixel in memory as blue, green, red, alpha, so
-                    // the bytes are written in that order.
-                    pixels[pixelpos] = c.B;
-                    pixels[pixelpos + 1] = c.G;
-                    pixels[pixelpos + 2] = c.R;
-                    pixels[pixelpos + 3] = c.A;
-                    pixelpos += 4;
-                    pos++;
+                    // Byte offset of pixel (left, i) in the copied buffer. For example, with a
+                    // 240-pixel-wide buffer, left = 10 and i = 2 gives 2 * 240 * 4 + 10 * 4 = 1960.
+                    int pixelpos = i * (bufferImage.Width) * 4 + (left * 4);
+                    for (int j = left; j < right; j++)
+                    {
+                        // Each source row starts scanlength values after the one before.
+                        Color c = System.Drawing.Color.FromArgb((int)rgbData[offset + (i - y - translateY) * scanlength + (j - x - translateX)]);
+                        // Without processAlpha the pixel is opaque; with it, it is blended over what
+                        // is there. Format32bppArgb stores each pixel in memory as blue, green, red,
+                        // alpha, so the bytes are written in that order.
+                        int a = processAlpha ? c.A : 255;
+                        pixels[pixelpos] = (byte)((c.B * a + pixels[pixelpos] * (255 - a)) / 255);
+                        pixels[pixelpos + 1] = (byte)((c.G * a + pixels[pixelpos + 1] * (255 - a)) / 255);
+                        pixels[pixelpos + 2] = (byte)((c.R * a + pixels[pixelpos + 2] * (255 - a)) / 255);
+                        pixels[pixelpos + 3] = (byte)(a + pixels[pixelpos + 3] * (255 - a) / 255);
+                        pixelpos += 4;
+                    }
                 }
+                // The modified bytes must be copied back before UnlockBits, or the changes never
+                // reach the bitmap.
+                Marshal.Copy(pixels, 0, data.Scan0, size);
             }
-            // The modified bytes must be copied back before UnlockBits, or the changes never reach
-            // the bitmap.
-            Marshal.Copy(pixels, 0, data.Scan0, size);
-            bufferImage.UnlockBits(data);
+            finally
+            {
+                bufferImage.UnlockBits(data);
+            }
         }
         
         public void copyArea(int x_src, int y_src, int width, int height, int x_dest, int y_dest)
         {
+            // The device context is taken only for the call: while it is out, the Graphics can't draw.
+            hdc = graphics.GetHdc();
             try
             {
                 // The source and destination are both the off-screen buffer, and the raster
@@ -392,6 +407,7 @@ namespace com.lanmevel.wm.toolkit.ui
             {
                 Console.Out.WriteLine(e.StackTrace);
             }
+            graphics.ReleaseHdc(hdc);
 
         }
         

@@ -527,6 +527,8 @@ namespace com.lanmevel.wm.toolkit.ui
                     // Update the scroll bar positions after releasing (to clear the selection status in the slider)
                     updateScrollBarPositions();
                 }
+                // The press ends here, so a later press that a child takes starts no flick.
+                pointerPressed = false;
             }
 
             return handled;

@@ -78,11 +78,11 @@ namespace com.lanmevel.wm.toolkit.ui
             if (orientation == Component.VERTICAL)
             {
                 this.orientation = orientation;
-                // If neither alignment bit in mask 12 is set, bit 8 is applied. The horizontal
+                // If neither alignment bit in mask 12 is set, bit 8 is added. The horizontal
                 // case does the same with mask 48 and bit 32.
                 if ((this.alignment & 12) == 0)
                 {
-                    this.alignment = 8;
+                    this.alignment |= 8;
                 }
             }
             else if (orientation == Component.HORIZONTAL)
@@ -90,7 +90,7 @@ namespace com.lanmevel.wm.toolkit.ui
                 this.orientation = orientation;
                 if ((this.alignment & 48) == 0)
                 {
-                    this.alignment = 32;
+                    this.alignment |= 32;
                 }
             }
         }

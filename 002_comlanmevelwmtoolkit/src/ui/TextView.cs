@@ -395,7 +395,7 @@ namespace com.lanmevel.wm.toolkit.ui
                 int topLine = viewPortTop / lineHeight;
                 int bottomLine = viewPortBottom / lineHeight;
 
-                for (int i = 0; i < topLine; ++i)
+                for (int i = 0; i < topLine && i < subviews.Count; ++i)
                 {
                     ((Label)subviews[i]).visibleState = Component.FULLY_INVISIBLE;
 
@@ -406,7 +406,7 @@ namespace com.lanmevel.wm.toolkit.ui
                 {
                     ((Label)subviews[topLine]).updateVisibleStates(
                             viewPortLeft, viewPortTop, viewPortRight, viewPortBottom);
-                    for (int i = (topLine + 1); i < bottomLine; ++i)
+                    for (int i = (topLine + 1); i < bottomLine && i < subviews.Count; ++i)
                     {
                         ((Label)subviews[i]).visibleState = Component.FULLY_VISIBLE;
                     }

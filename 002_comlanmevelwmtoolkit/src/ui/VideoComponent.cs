@@ -55,14 +55,14 @@ namespace com.lanmevel.wm.toolkit.ui {
 		}
 		
 		public bool isClosed(){
-			// No player, or a play state that getState leaves at 0, counts as closed; most control
-			// methods do nothing in that case.
-			return player == null || getState() == 0;
+			// No player, or a player with nothing open, counts as closed; most control methods do
+			// nothing in that case.
+			return player == null || player.playState == WMPLib.WMPPlayState.wmppsUndefined;
 		}
 		
 		/// <summary>
-		/// Maps player states to numeric codes. Ready and Paused both give 300, which is the only
-		/// state play() resumes from.
+		/// Maps player states to numeric codes. Ready and Paused both give 300, which play()
+		/// resumes from; it starts again from Stopped (1000) and MediaEnded (800).
 		/// </summary>
 		public int getState() {
 			int state = 0;
@@ -101,10 +101,11 @@ namespace com.lanmevel.wm.toolkit.ui {
 		public void play(string locator, bool isVideo) {
 			this.message = "";
 			this.m_isVideo = isVideo;
-			// A new Player is made for each locator; the old one is closed first but its event
-			// handlers are not detached.
+			// A new Player is made for each locator; the old one is closed, let go of and disposed.
 			if(player != null){
 				player.close();
+				player.PlayStateChange -= new _WMPOCXEvents_PlayStateChangeEventHandler(this.playerUpdate);
+				player.Dispose();
 			}
 			player = new Player();
 			this.player.fullScreen = false;
@@ -132,7 +133,8 @@ namespace com.lanmevel.wm.toolkit.ui {
 
 		public void play() {
 			try{
-				if(this.getState() == 300) {
+				int state = this.getState();
+				if(state == 300 || state == 1000 || state == 800) {
 					this.player.play();
 				}
 			} catch(Exception e){
@@ -240,9 +242,8 @@ namespace com.lanmevel.wm.toolkit.ui {
 		private void updateVidoeControl(){
 			try {
 				if(!this.isClosed()) {
-					// Uses the parent-relative x and y, not getRelativeX/Y, unlike play() and
-					// initializeControl.
-					this.player.Location = new System.Drawing.Point(x,y);
+					// Placed on the canvas as play() and initializeControl place it.
+					this.player.Location = new System.Drawing.Point(getRelativeX(),getRelativeY());
 					player.Size = new System.Drawing.Size(width, height);
 					player.Update();
 				}
@@ -421,8 +422,8 @@ namespace com.lanmevel.wm.toolkit.ui {
 		
 		public void playerUpdate(Object sender, _WMPOCXEvents_PlayStateChangeEvent e)
 		{	
-			// Event names are passed as plain strings, not constants. Any state not listed, such
-			// as Buffering, is reported as ERROR.
+			// Event names are passed as plain strings, not constants. Any state not listed is
+			// reported as ERROR.
 			string e1 = "PlayerListener.STARTED";
 			switch (e.newState) {
 				case (int)WMPLib.WMPPlayState.wmppsPlaying :
@@ -434,6 +435,8 @@ namespace com.lanmevel.wm.toolkit.ui {
 					e1 = "PlayerListener.PREFETCHED";
 					break;												
 				case (int)WMPLib.WMPPlayState.wmppsTransitioning :									
+				case (int)WMPLib.WMPPlayState.wmppsBuffering :
+				case (int)WMPLib.WMPPlayState.wmppsWaiting :
 					e1 = "PlayerListener.BUFFERING_STARTED";
 					break;
 				case (int)WMPLib.WMPPlayState.wmppsStopped :							

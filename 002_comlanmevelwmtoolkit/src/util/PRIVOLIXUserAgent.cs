@@ -3,6 +3,7 @@ using System.Net;
 using System.Text;
 using System.IO;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using com.lanmevel.wm.toolkit.ui;
 
@@ -19,7 +20,8 @@ namespace com.lanmevel.wm.toolkit.util
 		
 		/// <summary>
 		/// This state is static, so every agent shares one cache and one thread list, and each new
-		/// agent replaces the cache. The cache is written from worker threads without any locking.
+		/// agent replaces the cache. The cache is written from worker threads, so it is read and
+		/// written under a lock.
 		/// </summary>
 		private static List<object> workingThreads = new List<object>();
 		/// <summary>
@@ -56,6 +58,7 @@ namespace com.lanmevel.wm.toolkit.util
 		/// <summary>
 		/// A null response is not cached; an empty response is cached as a zero-length record.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public static void cacheResponse(String requestString, byte[] response)
 		{
 			if (response != null)
@@ -64,6 +67,7 @@ namespace com.lanmevel.wm.toolkit.util
 			}
 		}
 		
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public static byte[] readFromCache(String requestString)
 		{
 			byte[] result = null;
@@ -151,7 +155,7 @@ namespace com.lanmevel.wm.toolkit.util
 		
 		public Thread actionRequest(PRIVOLIXActionListener listener, bool cache, int requestId, String requestString, Object paramUserDefined)
 		{
-			return this.actionRequest(listener, cache, requestId, requestString, paramUserDefined, 0);
+			return this.actionRequest(listener, cache, requestId, requestString, paramUserDefined, Timeout.Infinite);
 		}
 		
 		public Thread actionRequest(PRIVOLIXActionListener listener, bool cache, int requestId, String requestString, Object paramUserDefined, int timeout)
@@ -409,8 +413,18 @@ namespace com.lanmevel.wm.toolkit.util
                 
 				httpRequest = (HttpWebRequest) WebRequest.Create(str);
 				httpRequest.Method = requestMethod;
-				// The timeout is in milliseconds. The zero-argument overload passes 0.
+				// The timeout is in milliseconds. The five-argument overload waits without a limit.
 				httpRequest.Timeout=timeout;
+				// A POST carries the encoded parameters as its body.
+				if (this.requestMethod.Equals(PRIVOLIXUserAgent.POST))
+				{
+					byte[] body = Encoding.UTF8.GetBytes(str1);
+					httpRequest.ContentType = "application/x-www-form-urlencoded";
+					httpRequest.ContentLength = body.Length;
+					Stream output = httpRequest.GetRequestStream();
+					output.Write(body, 0, body.Length);
+					output.Close();
+				}
 
                 HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
                 HttpStatusCode status = httpResponse.StatusCode;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 
 namespace org.json.me
@@ -186,9 +187,9 @@ namespace org.json.me
          */
         public double getDouble(int index)
         {
-            // Parses the value's string form with double.Parse, which follows the current culture.
-            // Text that is not a number throws FormatException, not JSONException.
-            return double.Parse(get(index).ToString());
+            // Parses the value's string form with '.' as the decimal point, whatever the current
+            // culture. Text that is not a number throws FormatException, not JSONException.
+            return double.Parse(Convert.ToString(get(index), CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
         }
 
         /**
@@ -650,7 +651,7 @@ namespace org.json.me
          */
         public JSONArray put(int index, double value)
         {
-            put(index, (long)value);
+            put(index, (object)value);
             return this;
         }
 
