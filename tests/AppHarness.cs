@@ -58,9 +58,6 @@ public class AppHarness : IDisposable
             lines.Add(line.StartsWith("Server-Url:") ? "Server-Url: " + (server != null ? server.getUrl() : "http://127.0.0.1:9/") : line);
         }
         lines.AddRange(properties);
-        // The app leaves its properties reader open (once per process on the device): let it go.
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
         File.WriteAllLines(dir + "res/application.properties", lines);
 
         App.mugletUrl = launchArgument;

@@ -327,6 +327,18 @@ public class PlaybackTests
 		}
 	}
 
+	[Fact]
+	public void AnAudioClipPlaysInTheClipPlayer()
+	{
+		using (AppHarness h = start())
+		{
+			App.actionHandler(App.ACTION_OPEN, new JSONObject("{id: \"311\", name: \"Interview\", type: 1, url: \"" + h.server.getUrl() + "media/311\"}"));
+			h.frames(3);
+			waitPlaying(h);
+			Assert.IsType<ViewPlayerClip>(h.content);
+		}
+	}
+
 	// Rules the players rest on.
 
 	[Fact]
@@ -367,11 +379,16 @@ public class PlaybackTests
 		Assert.Equal(0L, vc.setMediaTime(-1000000L));
 		vc.stop();
 		Assert.Equal(1000, vc.getState());
+		vc.play();
+		Assert.Equal(400, vc.getState());
 		vc.close();
+		Assert.True(vc.isClosed());
 		File.Delete(file);
 		Assert.Equal(20000000L, ViewPlayerClip.calculateNewMediaTime(20000000L, 19000000L, 3, true));
 		Assert.Equal(0L, ViewPlayerClip.calculateNewMediaTime(20000000L, 1000000L, 3, false));
 		Assert.Equal(11000000L, ViewPlayerClip.calculateNewMediaTime(600000000L, 0L, 3, true));
+		// Past five frames far from both ends, each extra frame jumps one fast step.
+		Assert.Equal(195000000L, ViewPlayerClip.calculateNewMediaTime(600000000L, 0L, 8, true));
 	}
 
 	[Fact]

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using com.lanmevel.wm.component;
 using com.lanmevel.wm.lorvirex;
 using com.lanmevel.wm.toolkit.ui;
+using org.json.me;
 using Xunit;
 
 /// <summary>
@@ -134,6 +135,15 @@ public class ServerJobTests
 	{
 		using (AppHarness h = signIn())
 		{
+			// On the search bar the arrows move in the text.
+			h.key(Keys.Up);
+			h.key(Keys.N);
+			h.key(Keys.E);
+			h.key(Keys.Left);
+			h.key(Keys.W);
+			Assert.Equal(App.SECTION_CLIPS, App.getSectionIndex());
+			Assert.Contains("|NWE|", AppHarness.text(h.content));
+			h.key(Keys.Down);
 			h.key(Keys.Right);
 			Assert.Equal(App.SECTION_TV, App.getSectionIndex());
 			Assert.Contains("News channels|", shown(h));
@@ -170,6 +180,44 @@ public class ServerJobTests
 			Assert.Equal(3, sent(h, "action=4&"));
 			h.key(Keys.Back);
 			Assert.Contains("Top 10|", shown(h));
+		}
+	}
+
+	[Fact]
+	public void AClipsRootSentWithoutContentsListsTheAppsOwnEntriesAndAListBoundToNothingIsEmpty()
+	{
+		using (AppHarness h = signIn())
+		{
+			JSONObject root = new JSONObject("{name: \"ALL VIDEO CLIPS\"}");
+			ViewMedia view = new ViewMedia(root, true, true, false);
+			view.onData(root);
+			Assert.Contains("|Top 10|Recommended|My videos|", texts(view));
+			ShadowView list = new ShadowView(200);
+			list.bind(root.getJSONArray("contents"));
+			list.bind(null);
+			Assert.Empty(list.getSubviews());
+		}
+	}
+
+	[Fact]
+	public void AnIconWaitingTooLongGivesItsSlotToTheNextItemsOwnIcon()
+	{
+		using (AppHarness h = signIn())
+		{
+			FieldInfo iconField = typeof(ContentInfo).GetField("contentIcon", BindingFlags.NonPublic | BindingFlags.Instance);
+			ContentInfo first = new ContentInfo(200, new JSONObject("{id: \"50\", name: \"News channels\", type: 4}"), false);
+			ContentInfo second = new ContentInfo(200, new JSONObject("{id: \"501\", name: \"City News 24\", type: 4}"), false);
+			ContentIcon secondIcon = (ContentIcon)iconField.GetValue(second);
+			ContentInfo.contentIconDownloading = null;
+			// The first download's reply is not handed on while the frames run.
+			first.onNextFrame();
+			for (int i = 0; i <= ContentInfo.LOADING_TIME_OUT + 1; i++)
+			{
+				second.onNextFrame();
+			}
+			Assert.Same(secondIcon, iconField.GetValue(second));
+			h.waitFor(() => secondIcon.getImage() != null);
+			Assert.Null(((ContentIcon)iconField.GetValue(first)).getImage());
 		}
 	}
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using com.lanmevel.wm.lorvirex;
+using org.json.me;
 using Xunit;
 
 public class StartTests
@@ -18,6 +19,20 @@ public class StartTests
             h.key(Keys.Return);
             Assert.IsType<ViewMedia>(h.content);
             Assert.Contains("My videos", AppHarness.text(h.content));
+        }
+    }
+
+    [Fact]
+    public void OfflineAFavouriteAddedWithNoListStoredStartsTheList()
+    {
+        using (AppHarness h = new AppHarness(false))
+        {
+            h.start();
+            h.waitFor(() => h.dialog is AppDialog);
+            h.key(Keys.Return);
+            App.actionHandler(App.BUTTON_ADD_TO_FAVES, new JSONObject("{id: \"101\", name: \"Morning headlines\", type: 3}"));
+            Assert.Equal(1, App.getFavesByType(App.CONTENT_TYPE_VIDEO_CLIPS).Length);
+            Assert.Contains("Morning headlines", File.ReadAllText(AppHarness.dir + "cache/app_faves"));
         }
     }
 

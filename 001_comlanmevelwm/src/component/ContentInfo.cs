@@ -223,10 +223,8 @@ namespace com.lanmevel.wm.component
                     if (frameCounterDownload > LOADING_TIME_OUT)
                     {
                         App.userAgent.cancelAction(loadingThread);
-                        // Swap around the icons and switch to new loading
-                        ContentIcon icon = contentIconDownloading;
+                        // This item keeps its own icon and switches the loading to it
                         contentIconDownloading = contentIcon;
-                        contentIcon = icon;
                         frameCounterDownload = 0;
                         loadingThread = App.userAgent.getContentIcon(this);
                     }

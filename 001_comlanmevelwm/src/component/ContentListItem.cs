@@ -86,9 +86,8 @@ namespace com.lanmevel.wm.component
 			if(nowPlaying!=newNowPlaying || hasLock!=newHasLock){
 				nowPlaying = newNowPlaying;
 				hasLock = newHasLock;
-				// This recomputation leaves out the category icon offset that the constructor
-				// subtracts.
-				int textWidth = width-App.VIEW_MARGIN_LEFT-App.VIEW_MARGIN_RIGHT-(nowPlaying||hasLock?ContentListItem.ICON_WIDTH:0);
+				// The category icon and its gap come off as in the constructor.
+				int textWidth = width-App.VIEW_MARGIN_LEFT-App.VIEW_MARGIN_RIGHT-(nowPlaying||hasLock?ContentListItem.ICON_WIDTH:0)-(isCategory?ContentListItem.imageCategoryOn.getWidth()+2:0);
 				rlText.setMaxWidth(textWidth);
 				this.setValid(false);
 			}

@@ -29,8 +29,8 @@ namespace com.lanmevel.wm.component
 
         public void bind(JSONArray contentArray)
         {
-            // Throws if the array is null, even though the three-argument form accepts null.
-            bind(contentArray, 0, contentArray.Length);
+            // A null array clears the view, as in the three-argument form.
+            bind(contentArray, 0, contentArray == null ? 0 : contentArray.Length);
         }
 
         /// <summary>
@@ -232,10 +232,10 @@ namespace com.lanmevel.wm.component
             {
                 setWidth(Math.Min(maxWidth, textWidth));
                 int w = font.stringWidth("..");
-                // Assumes at least two characters; the cut can only happen when the text is wider
-                // than maxWidth.
-                int iLen = text.Length - 2;
-                while (font.stringWidth(text.Substring(0, iLen)) + w > width)
+                // The cut can only happen when the text is wider than maxWidth; it stops at no
+                // characters, leaving ".." alone.
+                int iLen = Math.Max(0, text.Length - 2);
+                while (iLen > 0 && font.stringWidth(text.Substring(0, iLen)) + w > width)
                     iLen--;
                 textShort = text.Substring(0, iLen) + "..";
             }

@@ -1136,9 +1136,10 @@ namespace com.lanmevel.wm.lorvirex {
             switch (type)
             {
             case CONTENT_TYPE_VIDEO_CLIPS:
+            default:
                 setSectionIndex(SECTION_CLIPS);
-                // Any type other than clip, live video or live audio leaves player null and the
-                // showContent call below fails.
+                // Every type other than live video or live audio, audio clips among them, plays
+                // as a clip.
                 player = new ViewPlayerClip(content, App.categoryToPlay);
                 break;
             case CONTENT_TYPE_LIVE_VIDEO:
@@ -1348,12 +1349,11 @@ namespace com.lanmevel.wm.lorvirex {
 
                     int index = name.LastIndexOf('.');
                     // index > 0 skips names with no extension and names starting with '.';
-                    // extensions must match the lower-case keys exactly, so "CLIP.3GP" is not
-                    // listed.
+                    // extensions match the lower-case keys in any case, so "CLIP.3GP" is listed.
                     if (index > 0)
                     {
                         int type = CONTENT_TYPE_ALL;
-                        string ext = name.Substring(index+1);
+                        string ext = name.Substring(index+1).ToLower();
                         if (supportedFileExts.ContainsKey(ext))
                         {
                             type = CONTENT_TYPE_VIDEO_CLIPS;
@@ -2208,16 +2208,18 @@ namespace com.lanmevel.wm.lorvirex {
             appProperties = new Hashtable();
             messages      = new string[MESSAGE_LENGTH];
 
-            StreamReader sr = new StreamReader(path + resName);
-            string content;
-            while ((content = sr.ReadLine()) != null)
+            using (StreamReader sr = new StreamReader(path + resName))
             {
-                int pos = content.IndexOf(':');
-                if (pos > 0)
+                string content;
+                while ((content = sr.ReadLine()) != null)
                 {
-                    // Hashtable.Add throws on a duplicate key, so a property repeated in the file
-                    // aborts start-up.
-                    appProperties.Add(content.Substring(0, pos), content.Substring(pos + 1).Trim());
+                    int pos = content.IndexOf(':');
+                    if (pos > 0)
+                    {
+                        // Hashtable.Add throws on a duplicate key, so a property repeated in the file
+                        // aborts start-up.
+                        appProperties.Add(content.Substring(0, pos), content.Substring(pos + 1).Trim());
+                    }
                 }
             }
         }
@@ -2234,16 +2236,18 @@ namespace com.lanmevel.wm.lorvirex {
             messages = new string[MESSAGE_LENGTH];
             int length = 0;
 
-            StreamReader sr = new StreamReader(path + resName);
-            string content;
-            while ((content = sr.ReadLine()) != null)
+            using (StreamReader sr = new StreamReader(path + resName))
             {
-                // Each line must hold an '=' or values[1] throws; messages are stored by line
-                // order, not by the text before '=', so line N of the resource file becomes string
-                // id N.
-                string[] values = content.Split(new char[]{'='});
-                // More than MESSAGE_LENGTH lines overflows the array and throws.
-                messages[length++] = values[1];                
+                string content;
+                while ((content = sr.ReadLine()) != null)
+                {
+                    // Each line must hold an '=' or values[1] throws; messages are stored by line
+                    // order, not by the text before '=', so line N of the resource file becomes string
+                    // id N.
+                    string[] values = content.Split(new char[]{'='});
+                    // More than MESSAGE_LENGTH lines overflows the array and throws.
+                    messages[length++] = values[1];                
+                }
             }
         }
 
@@ -2374,8 +2378,12 @@ namespace com.lanmevel.wm.lorvirex {
                     }
                     pendingFaves.put(pending);
                     appFaves.put("pendingContents", pendingFaves);
-                    // faves is null when no favourites list exists and insertAt then throws
-                    // NullReferenceException, which the JSONException catch does not take.
+                    // With no favourites list yet (offline, say), one is started.
+                    if (faves == null)
+                    {
+                        faves = new JSONArray();
+                        appFaves.put("contents", faves);
+                    }
                     faves.insertAt(0, content);
                 }
                 catch (JSONException e) {}
@@ -2759,7 +2767,7 @@ namespace com.lanmevel.wm.lorvirex {
         public void Activate()
         {
             // Keeps the backlight device "BKL1:" at full power until Release is called.
-            handle = SetPowerRequirement("BKL1:", PowerState.PwrDeviceMaximum, 1,
+            handle = SetPowerRequirement("BKL1:", PowerState.FULL, 1,
                 IntPtr.Zero, 0);
             
         }

@@ -124,7 +124,9 @@ namespace com.lanmevel.wm.lorvirex
             switch (keyCode)
             {
                 case KeyConstants.VK_LEFT:
-                    if (navigateBar != null) {
+                    // Only while the section arrows are active: not on the search bar, nor
+                    // before the catalogue is loaded.
+                    if (navigateBar != null && navigateBar.isEnabled()) {
                         // Adding 2 modulo 3 steps back one of the three sections and wraps: 0
                         // becomes 2.
                         App.setSectionIndex((App.getSectionIndex() + 2)
@@ -133,7 +135,7 @@ namespace com.lanmevel.wm.lorvirex
                     }
                     break;
                 case KeyConstants.VK_RIGHT:
-                    if (navigateBar != null) {
+                    if (navigateBar != null && navigateBar.isEnabled()) {
                         App.setSectionIndex((App.getSectionIndex() + 1)
                             % 3);
                             keyCode = -9999;

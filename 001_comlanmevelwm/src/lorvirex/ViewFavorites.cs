@@ -120,7 +120,7 @@ namespace com.lanmevel.wm.lorvirex
                     tvChangeFavorite.setLocation(iconMarginLeft, 0);
                     viewChangeFavorite.addSubview(tvChangeFavorite);
 
-                    btnAdd.setLocation(w - iconMarginRight - btnAdd.getWidth(), viewChangeFavorite.getHeight() - 2 - btnAdd.getHeight() - 2 - categoryDivider.getHeight());
+                    btnAdd.setLocation(w - iconMarginRight - btnAdd.getWidth(), viewChangeFavorite.getHeight() - btnAdd.getHeight() - 2 - categoryDivider.getHeight());
                     viewChangeFavorite.addSubview(btnAdd);
 
                     viewChangeFavorite.addSubview(categoryDivider, BOTTOM);

@@ -36,6 +36,7 @@ namespace com.lanmevel.wm.lorvirex
                         JSONArray contents = category.optJSONArray("contents");
                         if (contents == null) {
                             contents = new JSONArray();
+                            category.put("contents", contents);
                         }
                         JSONObject data1 = contents.optJSONObject(0);
                         // The synthetic entries go in only when they are missing at their usual

@@ -244,12 +244,12 @@ namespace com.lanmevel.wm.lorvirex
 				viewPanel.setValid(true);
 			}
 			ssvContents.setValid(true);
-			// Seeking is retried every frame until the player reports the exact saved time. A
-			// player that never lands on it exactly keeps retrying.
+			// Seeking is retried every frame until the player takes it; the time it lands on may
+			// lie near the saved time (a keyframe).
 			if(savedMediaTime > 0 && App.mediaPlayer.isPlaying())
 			{
 				long newTime = App.mediaPlayer.setMediaTime(savedMediaTime);
-				if(newTime == savedMediaTime)
+				if(newTime >= 0)
 				{
 					savedMediaTime = -1;
 				}
@@ -682,6 +682,7 @@ namespace com.lanmevel.wm.lorvirex
 					else
 					{
 						framesFast = frames;
+						framesSlow = 0;
 					}
 				}
 				time += framesFast * JUMP_STEP_FAST + framesSlow * JUMP_STEP_SLOW;

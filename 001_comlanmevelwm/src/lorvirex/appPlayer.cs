@@ -102,7 +102,7 @@ namespace com.lanmevel.wm.lorvirex
                         App.userAgent.getMoreLikeThis(App.viewNowPlaying.contentToPlay);
                     }
                 }
-                else if (time - playerTimer > PLAYER_TIMEOUT)
+                else if ((int)(time - playerTimer) > PLAYER_TIMEOUT)
                 {
                     playerLoading = false;
 
@@ -113,8 +113,9 @@ namespace com.lanmevel.wm.lorvirex
             if (App.viewNowPlaying != null && App.mediaPlayer.isPlaying())
             {
                 // Every 10 seconds of video the backlight is switched on again so the screen does
-                // not dim.
-                if (time - backlightTimer > BACKLIGHT_IN)
+                // not dim. Times are compared by their difference, which stays right after the
+                // tick count wraps past int.MaxValue.
+                if ((int)(time - backlightTimer) > BACKLIGHT_IN)
                 {
                     backlightTimer = time;
                     if (App.mediaPlayer.isVideo())
@@ -137,7 +138,7 @@ namespace com.lanmevel.wm.lorvirex
                 }
                 // After 90 minutes with no user reset, a resume dialog asks whether the viewer is
                 // still there.
-                if (time - streamingTimer > REMIND_IN)
+                if ((int)(time - streamingTimer) > REMIND_IN)
                 {
                     streamingTimer = time;
                     if (!App.viewNowPlaying.isLocalFile)
