@@ -100,10 +100,10 @@ namespace com.lanmevel.wm.toolkit.util
         public static void log(int level, string message, Exception throwable)
         {
                 // The level name is resolved on the first call after setDebugLevel. An unknown
-                // name leaves level 0 (OFF), and the start time is then not reset.
+                // name leaves level OFF, and the start time is then not reset.
                 if (logLevel == UNINITIALIZED)
                 {
-                    logLevel = 0;
+                    logLevel = OFF;
                     for (int ii = 0; ii < logLevelStrings.Length; ++ii)
                     {
                         if (logLevelStrings[ii].CompareTo(debugLevel) == 0)
@@ -142,7 +142,7 @@ namespace com.lanmevel.wm.toolkit.util
         /// </summary>
         public static bool debugMode()
         {
-            return (logLevel == 0) ? false : true;
+            return logLevel != OFF;
         }
 
         public static string getDebugLevel()

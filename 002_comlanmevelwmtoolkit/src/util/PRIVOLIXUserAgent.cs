@@ -23,7 +23,7 @@ namespace com.lanmevel.wm.toolkit.util
 		/// agent replaces the cache. The cache is written from worker threads, so it is read and
 		/// written under a lock.
 		/// </summary>
-		private static List<object> workingThreads = new List<object>();
+		private static List<HttpWorkingThread> workingThreads = new List<HttpWorkingThread>();
 		/// <summary>
 		/// This is a ring buffer: records are appended after the last one, wrap past the end of the
 		/// array, and the oldest are evicted first.
@@ -75,7 +75,7 @@ namespace com.lanmevel.wm.toolkit.util
 			int count = actionRecords.Count;
 			for (int i = 0; i < count; i++)
 			{
-				record = (ResponseRecord)actionRecords[i];
+				record = actionRecords[i];
 				if (record.param.Equals(requestString))
 				{
 					break;
@@ -89,10 +89,10 @@ namespace com.lanmevel.wm.toolkit.util
 				// 100, start 90 and size 20, bytes 90..99 are copied first, then 0..9.
 				int toCopySize = System.Math.Min(cache.Length - record.startIndex, record.size);
 				Array.Copy(cache, record.startIndex, result, 0, toCopySize);
-				int toCopySize1 = record.size - toCopySize;
-				if (toCopySize1 > 0)
+				int wrappedSize = record.size - toCopySize;
+				if (wrappedSize > 0)
 				{
-					Array.Copy(cache, 0, result, toCopySize, toCopySize1);
+					Array.Copy(cache, 0, result, toCopySize, wrappedSize);
 				}
 			}
 			return result;
@@ -117,17 +117,17 @@ namespace com.lanmevel.wm.toolkit.util
 			int count = actionRecords.Count;
 			if (count > 0)
 			{
-				ResponseRecord lastAR = (ResponseRecord)actionRecords[count - 1];
+				ResponseRecord lastAR = actionRecords[count - 1];
 				// The write starts right after the newest record. With one record at start 80 and
 				// size 30 in a buffer of 100, the next write starts at 10.
 				startIndex = (lastAR.startIndex + lastAR.size) % cache.Length;
 			}
 			int toCopySize = System.Math.Min(cache.Length - startIndex, response.Length);
 			Array.Copy(response, 0, cache, startIndex, toCopySize);
-			int toCopySize1 = response.Length - toCopySize;
-			if (toCopySize1 > 0)
+			int wrappedSize = response.Length - toCopySize;
+			if (wrappedSize > 0)
 			{
-				Array.Copy(response, toCopySize, cache, 0, toCopySize1);
+				Array.Copy(response, toCopySize, cache, 0, wrappedSize);
 			}
 			ar.startIndex = startIndex;
 			ar.size = response.Length;
@@ -142,7 +142,7 @@ namespace com.lanmevel.wm.toolkit.util
 			{
 				return false;
 			}
-			ResponseRecord ar = (ResponseRecord)actionRecords[0];
+			ResponseRecord ar = actionRecords[0];
 			if (ar.startIndex == -1)
 			{
 				return false;
@@ -203,7 +203,7 @@ namespace com.lanmevel.wm.toolkit.util
 			int count = workingThreads.Count;
 			// Only the most recently started request can be cancelled here. The request still
 			// runs, but its result is no longer reported to the listener.
-			return count > 0 && ((HttpWorkingThread)workingThreads[count - 1]).cancel(ingoreResult);
+			return count > 0 && workingThreads[count - 1].cancel(ingoreResult);
 		}
 		
 		public bool cancelAction(Thread action)
@@ -391,34 +391,34 @@ namespace com.lanmevel.wm.toolkit.util
 			Object error = null;
 			try
 			{
-                var str = serverUrl;
-                string str1 = requestString;
+                string url = serverUrl;
+                string query = requestString;
                 // A '?' at index 0 is not treated as a separator. In that case the whole string,
                 // '?' included, is encoded as the query.
                 int index = requestString.IndexOf('?');
                 if(index > 0)
                 {
-                    str += requestString.Substring(0, index);
-                    str1 = requestString.Substring(index+1);
+                    url += requestString.Substring(0, index);
+                    query = requestString.Substring(index+1);
                 }
 
                 // Only the query part is encoded, so '=' and '&' survive. The path before '?' is
                 // appended without encoding.
-                str1 = PRIVOLIXUserAgent.encode(str1);
+                query = PRIVOLIXUserAgent.encode(query);
 				
                 if (this.requestMethod.Equals(PRIVOLIXUserAgent.GET))
                 {
-                    str = str + "?" + str1;
+                    url = url + "?" + query;
                 }
                 
-				httpRequest = (HttpWebRequest) WebRequest.Create(str);
+				httpRequest = (HttpWebRequest) WebRequest.Create(url);
 				httpRequest.Method = requestMethod;
 				// The timeout is in milliseconds. The five-argument overload waits without a limit.
 				httpRequest.Timeout=timeout;
 				// A POST carries the encoded parameters as its body.
 				if (this.requestMethod.Equals(PRIVOLIXUserAgent.POST))
 				{
-					byte[] body = Encoding.UTF8.GetBytes(str1);
+					byte[] body = Encoding.UTF8.GetBytes(query);
 					httpRequest.ContentType = "application/x-www-form-urlencoded";
 					httpRequest.ContentLength = body.Length;
 					Stream output = httpRequest.GetRequestStream();
