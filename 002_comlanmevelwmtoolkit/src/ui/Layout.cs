@@ -81,7 +81,7 @@ namespace com.lanmevel.wm.toolkit.ui
             // Hidden and null subviews are skipped, so they neither get placed nor widen the view.
             for (int n = 0; n < subviews.Count; n++)
             {
-                Component c = (Component)subviews[n];
+                Component c = subviews[n];
                 if (c != null && c.isVisible())
                 {
                     update(view, c);
@@ -219,7 +219,7 @@ namespace com.lanmevel.wm.toolkit.ui
         /// </summary>
         /// <param name="view">The reference of the view. For the purpose of accessing the subviews of view. </param>
         /// <param name="keyCode">The key code of the key which has been pressed</param>
-        /// <returns>keyCode -9999 if focus moved, otherwise return the original keyCode</returns>
+        /// <returns>keyCode CONSUMED if focus moved, otherwise return the original keyCode</returns>
         virtual protected internal int onKeyPressed(View view, int keyCode)
         {
             int result = keyCode;

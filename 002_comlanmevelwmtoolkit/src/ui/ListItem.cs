@@ -54,9 +54,9 @@ namespace com.lanmevel.wm.toolkit.ui
             int newKeyCode = keyCode;
             switch (keyCode)
             {
-                // The select key fires onSelected once here and is replaced with -9999. This stops
+                // The select key fires onSelected once here and is replaced with CONSUMED. This stops
                 // View.onKeyPressed from firing the selection a second time.
-                case 13: this.onKeySelectPressed(); newKeyCode = -9999; break;
+                case KeyConstants.VK_FIRE: this.onKeySelectPressed(); newKeyCode = KeyConstants.CONSUMED; break;
                 default: break;
             }
             return base.onKeyPressed(newKeyCode);

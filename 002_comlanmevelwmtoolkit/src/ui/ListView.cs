@@ -34,10 +34,8 @@ namespace com.lanmevel.wm.toolkit.ui
         /// </summary>
         public int addListItem(ListItem listItem)
         {
-            int index = -1;
             base.addSubview(listItem);
-            index = getSubviews().Count - 1;
-            return index;
+            return getSubviews().Count - 1;
         }
 
         public int addListItems(ListItem[] listItems)
@@ -183,13 +181,13 @@ namespace com.lanmevel.wm.toolkit.ui
         }
 
         /// <summary>
-        /// Key code 13 on a focused item either toggles its selection (check mode) or fires the
-        /// item's select action. In the second case the code is swapped for -9999 so the base
-        /// handler does not act on 13 again. In check mode it still passes through unchanged.
+        /// VK_FIRE on a focused item either toggles its selection (check mode) or fires the
+        /// item's select action. In the second case the code is swapped for CONSUMED so the base
+        /// handler does not act on VK_FIRE again. In check mode it still passes through unchanged.
         /// </summary>
         public override int onKeyPressed(int keyCode)
         {
-            if (keyCode == 13)
+            if (keyCode == KeyConstants.VK_FIRE)
             {
                 ListItem item = (ListItem)getSubview(currentIndex);
                 if (item != null && item.isFocused())
@@ -201,7 +199,7 @@ namespace com.lanmevel.wm.toolkit.ui
                     else
                     {
                         item.onKeySelectPressed();
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                     }
                 }
             }

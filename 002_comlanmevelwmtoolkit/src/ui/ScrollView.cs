@@ -4,10 +4,6 @@ namespace com.lanmevel.wm.toolkit.ui
 {
     public class ScrollView : View
     {
-        private const int KEY_UP = -10005;
-        private const int KEY_DOWN = -10006;
-        private const int KEY_LEFT = -10007;
-        private const int KEY_RIGHT = -10008;
 
         protected List<Component> scrollBars = null;
 
@@ -78,53 +74,53 @@ namespace com.lanmevel.wm.toolkit.ui
 
         public override int onKeyPressed(int keyCode)
         {
-            int handled = base.onKeyPressed(keyCode);
+            int result = base.onKeyPressed(keyCode);
             int scroll = 0;
 
             // Scrolling happens only when the base returns the key code itself. The key is then
             // passed to the base again after the offset changed, and that second result is
             // returned.
-            switch (handled)
+            switch (result)
             {
-                case KEY_LEFT:
+                case KeyConstants.VK_LEFT:
                     // The step is capped by the distance left to that edge, and Max keeps it from
                     // going negative. For example, step 32 with offsetY 20 scrolls up by 20.
                     scroll = System.Math.Max(scroll, System.Math.Min(scrollStepX, getOffsetX()));
                     if (scroll > 0)
                     {
                         this.scroll(-scroll, 0);
-                        handled = base.onKeyPressed(keyCode);
+                        result = base.onKeyPressed(keyCode);
                     }
                     break;
-                case KEY_RIGHT:
+                case KeyConstants.VK_RIGHT:
                     scroll = System.Math.Max(scroll, System.Math.Min(scrollStepX, getActualWidth() - getOffsetX() - width));
                     if (scroll > 0)
                     {
                         this.scroll(scroll, 0);
-                        handled = base.onKeyPressed(keyCode);
+                        result = base.onKeyPressed(keyCode);
                     }
                     break;
-                case KEY_UP:
+                case KeyConstants.VK_UP:
                     scroll = System.Math.Max(scroll, System.Math.Min(scrollStepY, getOffsetY()));
                     if (scroll > 0)
                     {
                         this.scroll(0, -scroll);
-                        handled = base.onKeyPressed(keyCode);
+                        result = base.onKeyPressed(keyCode);
                     }
                     break;
-                case KEY_DOWN:
+                case KeyConstants.VK_DOWN:
                     scroll = System.Math.Max(scroll, System.Math.Min(scrollStepY, getActualHeight() - getOffsetY() - height));
                     if (scroll > 0)
                     {
                         this.scroll(0, scroll);
-                        handled = base.onKeyPressed(keyCode);
+                        result = base.onKeyPressed(keyCode);
                     }
                     break;
 			}
 
             updateScrollBarPositions();
 
-            return handled;
+            return result;
         }
 
         public override void onPaint(PRIVOLIXGraphics g)
@@ -511,13 +507,13 @@ namespace com.lanmevel.wm.toolkit.ui
                     // A flick is the whole distance since the press, and it must exceed
                     // scrollStepY. The target is stored in offsetToScroll, which onNextFrame
                     // consumes.
-                    int switchScrollStep = py - pointerPressedY;
+                    int dragDistance = py - pointerPressedY;
 
-                    if (System.Math.Abs(switchScrollStep) > scrollStepY)
+                    if (System.Math.Abs(dragDistance) > scrollStepY)
                     {
-                        if (switchScrollStep > 0)
+                        if (dragDistance > 0)
                             offsetToScroll = System.Math.Max(-offsetY, py - height); // Go to the top
-                        else if (switchScrollStep < 0)
+                        else if (dragDistance < 0)
                             offsetToScroll = System.Math.Min(py, getActualHeight() - getContentY() - height - offsetY); // Go to the bottom
                         // Resume scrolling process using the onNextFrame()
                     }

@@ -57,7 +57,7 @@ namespace com.lanmevel.wm.toolkit.ui
             int n = 0;
             for (n = 0; n < subviews.Count; n++)
             {
-                Component c = (Component)subviews[n];
+                Component c = subviews[n];
                 // A component that is not yet in the list leaves needSpacing true after the loop
                 // and is placed at 0.
                 if (c.isVisible() && component != c)

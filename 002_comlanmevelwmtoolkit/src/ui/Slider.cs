@@ -78,19 +78,19 @@ namespace com.lanmevel.wm.toolkit.ui
             if (orientation == Component.VERTICAL)
             {
                 this.orientation = orientation;
-                // If neither alignment bit in mask 12 is set, bit 8 is added. The horizontal
-                // case does the same with mask 48 and bit 32.
-                if ((this.alignment & 12) == 0)
+                // If neither LEFT nor RIGHT is set, RIGHT is added. The horizontal
+                // case does the same with TOP/BOTTOM, adding BOTTOM.
+                if ((this.alignment & (Component.LEFT | Component.RIGHT)) == 0)
                 {
-                    this.alignment |= 8;
+                    this.alignment |= Component.RIGHT;
                 }
             }
             else if (orientation == Component.HORIZONTAL)
             {
                 this.orientation = orientation;
-                if ((this.alignment & 48) == 0)
+                if ((this.alignment & (Component.TOP | Component.BOTTOM)) == 0)
                 {
-                    this.alignment |= 32;
+                    this.alignment |= Component.BOTTOM;
                 }
             }
         }

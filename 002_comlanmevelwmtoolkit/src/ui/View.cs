@@ -188,7 +188,7 @@ namespace com.lanmevel.wm.toolkit.ui
         {
             if (i >= 0 && i < subviews.Count)
             {
-                Component c = (Component)subviews[i];
+                Component c = subviews[i];
                 this.removeSubview(c);
             }
         }
@@ -297,8 +297,8 @@ namespace com.lanmevel.wm.toolkit.ui
 		            }
 
 		            // Translate the g to Component Coordinates System [Don't set it to (0,0), so that the Coordinates System is recursively Relative]
-		            int offsetX = subView.x; int offsetY = subView.y;
-		            g.translate(offsetX, offsetY);
+		            int subX = subView.x; int subY = subView.y;
+		            g.translate(subX, subY);
 		            // An exception thrown while painting one subview is swallowed, so the other
 		            // subviews still paint and the translate below is still undone.
 		            try
@@ -308,7 +308,7 @@ namespace com.lanmevel.wm.toolkit.ui
 		            catch (Exception)
 		            {
 		            }
-		            g.translate(-offsetX, -offsetY); // Set it Back
+		            g.translate(-subX, -subY); // Set it Back
 				}
 	            
 		            // Set Clip back to Parent
@@ -326,13 +326,13 @@ namespace com.lanmevel.wm.toolkit.ui
         {
             if (subviews.Count > 0)
             {
-                Component c = (Component)this.getSubview(currentIndex);
+                Component c = this.getSubview(currentIndex);
                 keyCode = c.onKeyPressed(keyCode);
-                // Key code 13 also triggers selection on a Focusable subview. ListItem replaces 13
-                // with -9999 before returning, so in that case this branch does not fire.
-                if (keyCode == 13 && c is Focusable)
+                // VK_FIRE also triggers selection on a Focusable subview. ListItem replaces VK_FIRE
+                // with CONSUMED before returning, so in that case this branch does not fire.
+                if (keyCode == KeyConstants.VK_FIRE && c is Focusable)
                 {
-                    (((Focusable)c)).onKeySelectPressed();
+                    ((Focusable)c).onKeySelectPressed();
                 }
                 keyCode = layout.onKeyPressed(this, keyCode);
             }
@@ -344,7 +344,7 @@ namespace com.lanmevel.wm.toolkit.ui
             int count = subviews.Count;
             for (int i = 0; i < count; i++)
             {
-                Component subview = (Component)this.getSubview(i);
+                Component subview = this.getSubview(i);
                 subview.onNextFrame();
             }
         }
@@ -441,7 +441,7 @@ namespace com.lanmevel.wm.toolkit.ui
             int count = subviews.Count;
             for (int i = 0; i < count; i++)
             {
-                Component subview = (Component)this.getSubview(i);
+                Component subview = this.getSubview(i);
                 subview.update();
             }
             this.layout.update(this);
@@ -465,7 +465,7 @@ namespace com.lanmevel.wm.toolkit.ui
             int count = subviews.Count;
             for (int i = 0; i < count; i++)
             {
-                Component subview = (Component)this.getSubview(i);
+                Component subview = this.getSubview(i);
                 subview.updateVisibleStates(this.viewPortLeft, this.viewPortTop, this.viewPortRight, this.viewPortBottom);
             }
         }
@@ -523,7 +523,7 @@ namespace com.lanmevel.wm.toolkit.ui
                 int count = subviews.Count;
                 for (int i = 0; i < count; i++)
                 {
-                    Component subview = (Component)this.getSubview(i);
+                    Component subview = this.getSubview(i);
                     focusable = subview.isFocusable();
                     if (focusable)
                     {
@@ -549,7 +549,7 @@ namespace com.lanmevel.wm.toolkit.ui
             int count = subviews.Count;
             for (int i = 0; i < count; i++)
             {
-                Component subview = (Component)this.getSubview(i);
+                Component subview = this.getSubview(i);
                 focusable = subview.canBeFocused();
                 if (focusable)
                 {
@@ -566,7 +566,7 @@ namespace com.lanmevel.wm.toolkit.ui
             int count = subviews.Count;
             for (int i = 0; i < count; i++)
             {
-                Component subview = (Component)subviews[i];
+                Component subview = subviews[i];
                 subview.resetFocus();
             }
         }
@@ -611,14 +611,14 @@ namespace com.lanmevel.wm.toolkit.ui
 
             if (index >= 0 && index < subviews.Count)
             {
-                Component subview = (Component)getSubview(index);
+                Component subview = getSubview(index);
                 if (subview.canBeFocused())
                 {
                     // The old subview loses focus before the index moves, so at most one subview
                     // is marked focused.
                     if (index != this.currentIndex)
                     {
-                        ((Component)getSubview(currentIndex)).setFocused(false);
+                        getSubview(currentIndex).setFocused(false);
                         currentIndex = index;
                     }
                     // The subview takes this view's own focus state; while the view is unfocused,
@@ -638,14 +638,14 @@ namespace com.lanmevel.wm.toolkit.ui
         {
             bool found = false;
 
-            Component tmpC1 = c;
-            View parent = tmpC1.parent;
+            Component child = c;
+            View parent = child.parent;
 
             while (parent != null)
             {
                 if (parent == this)
                 {
-                    int index = subviews.IndexOf(tmpC1);
+                    int index = subviews.IndexOf(child);
                     
                     if (index != parent.currentIndex)
                     {
@@ -654,19 +654,19 @@ namespace com.lanmevel.wm.toolkit.ui
                     }
                     parent.getSubview(parent.currentIndex).setFocused(parent.focused);
                     
-					if (tmpC1 == c)
+					if (child == c)
 					{
                         found = true;						
 						break;
 					}
 					
-                    // In this branch, tmpC1 is an ancestor of c, which means it has children and
+                    // In this branch, child is an ancestor of c, which means it has children and
                     // is a View.
-                    found = (( View ) tmpC1).setFocusTo(c);
+                    found = (( View ) child).setFocusTo(c);
                     break;
                 }
-                tmpC1 = parent;
-                parent = tmpC1.parent;
+                child = parent;
+                parent = child.parent;
             }
 
             return found;
@@ -692,7 +692,7 @@ namespace com.lanmevel.wm.toolkit.ui
             Component c = null;
             if (index >= 0 && index < subviews.Count)
             {
-                c = (Component)subviews[index];
+                c = subviews[index];
             }
             return c;
         }
@@ -702,7 +702,7 @@ namespace com.lanmevel.wm.toolkit.ui
             Component c = null;
             if (index >= 0 && index < subviews.Count)
             {
-                c = (Component)subviews[index];
+                c = subviews[index];
                 c.parent = null;
                 subviews[index] = newComponent;
                 newComponent.parent = this;
@@ -721,7 +721,7 @@ namespace com.lanmevel.wm.toolkit.ui
 
             if (subviews.Count > 0)
             {
-                comp = (Component)subviews[currentIndex];
+                comp = subviews[currentIndex];
                 if (comp is View)
                 {
                     c = ((View)comp).getActiveLeafComponent();
@@ -751,7 +751,7 @@ namespace com.lanmevel.wm.toolkit.ui
             int count = subviews.Count;
             for (int i = 0; i < count; i++)
             {
-                component = (Component)(subviews[i]);
+                component = subviews[i];
                 if (component.isFocusable())
                 {
                     if (component is View)
@@ -766,7 +766,7 @@ namespace com.lanmevel.wm.toolkit.ui
                     }
                     else
                     {
-                        c = (Component)component;
+                        c = component;
                         break;
                     }
                 }
@@ -780,7 +780,7 @@ namespace com.lanmevel.wm.toolkit.ui
             Component component = this;
             for (int i = subviews.Count - 1; i >= 0; i--)
             {
-                component = (Component)(subviews[i]);
+                component = subviews[i];
                 if (component.isFocusable())
                 {
                     if (component is View)
@@ -795,7 +795,7 @@ namespace com.lanmevel.wm.toolkit.ui
                     }
                     else
                     {
-                        c = (Component)component;
+                        c = component;
                         break;
                     }
                 }
@@ -814,7 +814,7 @@ namespace com.lanmevel.wm.toolkit.ui
             py -= this.marginTop - this.offsetY;
             for (int i = subviews.Count - 1; i >= 0; i--)
             {
-                Component subview = (Component)subviews[i];
+                Component subview = subviews[i];
                 if (subview.isVisible() && px >= subview.x && px < subview.x + subview.width && py >= subview.y && py < subview.y + subview.height)
                 {
                     c = subview;

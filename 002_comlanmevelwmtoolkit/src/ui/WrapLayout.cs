@@ -33,10 +33,10 @@ namespace com.lanmevel.wm.toolkit.ui
             int maxY = y;
             int x = 0;
             int maxX = x;
-            int marker = index;
+            int lineStart = index;
             // Scans the visible items before the component to find the current line. An item at
             // the main-axis origin (x == 0 for rows, y == 0 for columns) starts a new line and
-            // resets marker. maxX/maxY end as the far edge of the last item along the axis and the
+            // resets lineStart. maxX/maxY end as the far edge of the last item along the axis and the
             // furthest cross-axis edge seen.
             for (int i = 0; i < index; i++)
             {
@@ -48,7 +48,7 @@ namespace com.lanmevel.wm.toolkit.ui
                         if (c.x == 0)
                         {
                             y = c.y;
-                            marker = i;
+                            lineStart = i;
                         }
                         y = Math.Min(y, c.y);
                         maxY = Math.Max(maxY, c.y + c.height);
@@ -59,7 +59,7 @@ namespace com.lanmevel.wm.toolkit.ui
                         if (c.y == 0)
                         {
                             x = c.x;
-                            marker = i;
+                            lineStart = i;
                         }
                         x = Math.Min(x, c.x);
                         maxX = Math.Max(maxX, c.x + c.width);
@@ -75,17 +75,17 @@ namespace com.lanmevel.wm.toolkit.ui
                 // 40, so it stays on this row.
                 if (delta >= component.getWidth() + spacingX)
                 {
-                    // No spacing before the first item of a line. marker only equals index when no
+                    // No spacing before the first item of a line. lineStart only equals index when no
                     // earlier visible item started a line, so on an empty view the component goes
                     // to (0, 0).
-                    component.setLocation(maxX + (marker == index?0:spacingX), y);
+                    component.setLocation(maxX + (lineStart == index?0:spacingX), y);
                     if (maxY < component.y + component.height)
                     {
                         maxY = component.y + component.height;
                         // Growing the line's height re-fits every visible item from the line's
-                        // first item (marker) up to this one, so all items on the line share the
+                        // first item (lineStart) up to this one, so all items on the line share the
                         // new top y and height.
-                        for (int i = marker; i <= index; i++)
+                        for (int i = lineStart; i <= index; i++)
                         {
                             Component c = components[i];
                             if (c.isVisible())
@@ -113,11 +113,11 @@ namespace com.lanmevel.wm.toolkit.ui
                 int delta = view.getContentHeight() - maxY;
                 if (delta >= component.getHeight() + spacingY)
                 {
-                    component.setLocation(x, maxY + (marker == index ? 0 : spacingY));
+                    component.setLocation(x, maxY + (lineStart == index ? 0 : spacingY));
                     if (maxX < component.x + component.width)
                     {
                         maxX = component.x + component.width;
-                        for (int i = marker; i <= index; i++)
+                        for (int i = lineStart; i <= index; i++)
                         {
                             Component c = components[i];
                             if (c.isVisible())
@@ -142,7 +142,7 @@ namespace com.lanmevel.wm.toolkit.ui
             }
         }
         /// <summary>
-        /// Moves focus between wrapped lines. Returns -9999 when focus moved; otherwise it returns
+        /// Moves focus between wrapped lines. Returns CONSUMED when focus moved; otherwise it returns
         /// keyCode unchanged so the caller can handle the key. Keys along the layout axis just step
         /// to the previous or next item.
         /// </summary>
@@ -157,12 +157,12 @@ namespace com.lanmevel.wm.toolkit.ui
             {
                 // Hidden items count toward neither pos nor line starts, but the target index i +
                 // pos counts every subview, so hidden items in the target line can shift it.
-                case -10007:
+                case KeyConstants.VK_LEFT:
                     if (axis == Component.HORIZONTAL)
                     {
                         if (Layout.moveFocusToPrev(view))
                         {
-                            retval = -9999;
+                            retval = KeyConstants.CONSUMED;
                         }
                     }
                     else
@@ -194,16 +194,16 @@ namespace com.lanmevel.wm.toolkit.ui
                         }
                         if (index != -1 && view.setFocusTo(index))
                         {
-                            retval = -9999;
+                            retval = KeyConstants.CONSUMED;
                         }
                     }
                     break;
-                case -10008:
+                case KeyConstants.VK_RIGHT:
                     if (axis == Component.HORIZONTAL)
                     {
                         if (Layout.moveFocusToNext(view))
                         {
-                            retval = -9999;
+                            retval = KeyConstants.CONSUMED;
                         }
                     }
                     else
@@ -238,16 +238,16 @@ namespace com.lanmevel.wm.toolkit.ui
                         }
                         if (index != -1 && view.setFocusTo(index))
                         {
-                            retval = -9999;
+                            retval = KeyConstants.CONSUMED;
                         }
                     }
                     break;
-                case -10005:
+                case KeyConstants.VK_UP:
                     if (axis == Component.VERTICAL)
                     {
                         if (Layout.moveFocusToPrev(view))
                         {
-                            retval = -9999;
+                            retval = KeyConstants.CONSUMED;
                         }
                     }
                     else
@@ -274,16 +274,16 @@ namespace com.lanmevel.wm.toolkit.ui
                         }
                         if (index != -1 && view.setFocusTo(index))
                         {
-                            retval = -9999;
+                            retval = KeyConstants.CONSUMED;
                         }
                     }
                     break;
-                case -10006:
+                case KeyConstants.VK_DOWN:
                     if (axis == Component.VERTICAL)
                     {
                         if (Layout.moveFocusToNext(view))
                         {
-                            retval = -9999;
+                            retval = KeyConstants.CONSUMED;
                         }
                     }
                     else
@@ -314,7 +314,7 @@ namespace com.lanmevel.wm.toolkit.ui
                         }
                         if (index != -1 && view.setFocusTo(index))
                         {
-                            retval = -9999;
+                            retval = KeyConstants.CONSUMED;
                         }
                     }
                     break;
