@@ -5,8 +5,8 @@ namespace com.lanmevel.wm.toolkit.ui {
 	public class AnimatedImage : Component
 	{
 	    private PNGImage image;
-	    private int column;
-	    private int row;
+	    private int rows;
+	    private int columns;
 	    private int frameIndex;
 	    private int[] frameSequence;
 	    private bool animating;
@@ -82,11 +82,11 @@ namespace com.lanmevel.wm.toolkit.ui {
 	        this.width = frameWidth;
 	        this.height = frameHeight;
 
-	        // row holds the frame count across and column the count down, each at least 1. A 96x64
+	        // columns holds the frame count across and rows the count down, each at least 1. A 96x64
 	        // image in 32x32 frames gives 3 and 2, so 6 frames.
-	        this.row = Math.Max(1, image.getWidth() / frameWidth);
-	        this.column = Math.Max(1, image.getHeight() / frameHeight);
-	        int k = row * column;
+	        this.columns = Math.Max(1, image.getWidth() / frameWidth);
+	        this.rows = Math.Max(1, image.getHeight() / frameHeight);
+	        int k = columns * rows;
 	        frameSequence = new int[k];
 	        for (int i = 0; i < k; i++)
 	        {
@@ -112,14 +112,14 @@ namespace com.lanmevel.wm.toolkit.ui {
 	        /* clip animation area */
 	        g.clipRect(0, 0, width, height);
 
-	        int frameIndex = frameSequence[this.frameIndex];
+	        int frame = frameSequence[this.frameIndex];
 	        // Frame 4 with 3 frames across and 32x32 frames maps to cell (1,1). The image is drawn
 	        // at (-32,-32) so that cell falls under the clip at the origin.
-	        int row = frameIndex % this.row;
-	        int column = frameIndex / this.row;
-	        int imageX = row * width;
-	        int imageY = column * height;
-	        g.drawImage(image, -imageX, -imageY, 20);
+	        int cellX = frame % this.columns;
+	        int cellY = frame / this.columns;
+	        int imageX = cellX * width;
+	        int imageY = cellY * height;
+	        g.drawImage(image, -imageX, -imageY, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
 
 	        /* restore graphics clip area */
 	        g.setClip(clipX, clipY, clipWidth, clipHeight);

@@ -53,10 +53,9 @@ namespace com.lanmevel.wm.toolkit.ui {
 					g.setFont(newFont);
 				}
 				g.setColor(getFgColor());
-				// The anchor 33 is passed through without knowing its meaning; the y of (height +
-				// fontHeight) / 2 puts the text's vertical middle near the centre, e.g. height 40,
-				// font 12 gives 26.
-				g.drawString(noImageMssage, width >> 1, (height + fontHeight) >> 1, 33);
+				// Anchored HCENTER|BOTTOM, the y of (height + fontHeight) / 2 puts the text's vertical
+				// middle near the centre, e.g. height 40, font 12 gives 26.
+				g.drawString(noImageMssage, width >> 1, (height + fontHeight) >> 1, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.BOTTOM);
 				g.drawRect(2, 2, width - 4, height - 4);
 			} else {
 				int imgX = (width - image.getWidth()) >> 1;
@@ -74,7 +73,7 @@ namespace com.lanmevel.wm.toolkit.ui {
 
 				g.clipRect(0, 0, width, height);
 				try {
-					g.drawImage(image, imgX, imgY, 20);
+					g.drawImage(image, imgX, imgY, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
 				} catch(Exception) { }
 				// This restore follows the try block, so it still runs when drawImage throws.
 				g.setClip(clipX, clipY, clipW, clipH);

@@ -70,7 +70,7 @@ namespace com.lanmevel.wm.toolkit.ui
                     // colour of 0 draws no fill.
                     if (this.imageFocused != null)
                     {
-                        g.drawImage(this.imageFocused, this.width >> 1, this.height >> 1, 3);
+                        g.drawImage(this.imageFocused, this.width >> 1, this.height >> 1, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
                     }
                     else if (this.bgColorFocused != 0)
                     {
@@ -83,7 +83,7 @@ namespace com.lanmevel.wm.toolkit.ui
                 {
                     if (this.imageNormal != null)
                     {
-                        g.drawImage(this.imageNormal, this.width >> 1, this.height >> 1, 3);
+                        g.drawImage(this.imageNormal, this.width >> 1, this.height >> 1, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
                     }
                     else if (this.bgColorNormal != 0)
                     {
@@ -99,11 +99,11 @@ namespace com.lanmevel.wm.toolkit.ui
                 // disabled colour.
                 if (this.imageDisabled != null)
                 {
-                    g.drawImage(this.imageDisabled, this.width >> 1, this.height >> 1, 3);
+                    g.drawImage(this.imageDisabled, this.width >> 1, this.height >> 1, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
                 }
                 else if (this.imageNormal != null)
                 {
-                    g.drawImage(this.imageNormal, this.width >> 1, this.height >> 1, 3);
+                    g.drawImage(this.imageNormal, this.width >> 1, this.height >> 1, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
                 }
                 else if (this.bgColorDisabled != 0)
                 {
@@ -118,16 +118,16 @@ namespace com.lanmevel.wm.toolkit.ui
             {
                 // Line height comes from the button's font when it has one, otherwise from the
                 // font already on the graphics.
-                int height = g.getFont().getHeight();
+                int fontHeight = g.getFont().getHeight();
                 PRIVOLIXFont font = this.getFont();
                 if (font != null)
                 {
                     g.setFont(font);
-                    height = font.getHeight();
+                    fontHeight = font.getHeight();
                 }
                 // A 16-pixel button with a 10-pixel font gives y = (16 + 10) >> 1 = 13, and x is
                 // half the width.
-                g.drawString(this.text, this.width >> 1, (this.height + height) >> 1, 33);
+                g.drawString(this.text, this.width >> 1, (this.height + fontHeight) >> 1, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.BOTTOM);
             }
         }
 

@@ -41,7 +41,7 @@ namespace com.lanmevel.wm.toolkit.ui
             {
                 g.setFont(this.getFont());
                 g.setColor(this.getFgColor());
-                g.drawString(this.text, 0, 0, 20);
+                g.drawString(this.text, 0, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
             }
         }
 
