@@ -135,43 +135,43 @@ namespace com.lanmevel.wm.toolkit.ui
             const int FILE_HEADER_SIZE = 14;
             const int INFO_HEADER_SIZE = 40;
 
-            byte[] BMP_Header = new byte[(((rgbData.Length)) << 2) + FILE_HEADER_SIZE + INFO_HEADER_SIZE];
+            byte[] bmp = new byte[(((rgbData.Length)) << 2) + FILE_HEADER_SIZE + INFO_HEADER_SIZE];
 
             //Write the bmp header
 
             //signature
-            BMP_Header[0] = (byte)(66);
-            BMP_Header[1] = (byte)('M');
+            bmp[0] = (byte)(66);
+            bmp[1] = (byte)('M');
             //size on file
-            writeInt(BMP_Header, 2, 0);
+            writeInt(bmp, 2, 0);
             //reserved -- MUST be zero
-            writeInt(BMP_Header, 6, 0);
+            writeInt(bmp, 6, 0);
             //offset
-            writeInt(BMP_Header, 10, FILE_HEADER_SIZE + INFO_HEADER_SIZE);
+            writeInt(bmp, 10, FILE_HEADER_SIZE + INFO_HEADER_SIZE);
 
             //Write the Bitmap information
             //information header size
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 0, INFO_HEADER_SIZE);
+            writeInt(bmp, FILE_HEADER_SIZE + 0, INFO_HEADER_SIZE);
             //width
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 4, w);
+            writeInt(bmp, FILE_HEADER_SIZE + 4, w);
             //height
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 8, h);
+            writeInt(bmp, FILE_HEADER_SIZE + 8, h);
             //planes -- must be 1
-            writeShort(BMP_Header, FILE_HEADER_SIZE + 12, 1);
+            writeShort(bmp, FILE_HEADER_SIZE + 12, 1);
             //BPP -- we use 32bit always
-            writeShort(BMP_Header, FILE_HEADER_SIZE + 14, 32);
+            writeShort(bmp, FILE_HEADER_SIZE + 14, 32);
             //Compression - we use none
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 16, 0);
+            writeInt(bmp, FILE_HEADER_SIZE + 16, 0);
             //Bitmap data size -- may be 0 for BI_RGB bitmaps
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 20, 0);
+            writeInt(bmp, FILE_HEADER_SIZE + 20, 0);
             //H-Res -- we don't care 
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 24, 0);
+            writeInt(bmp, FILE_HEADER_SIZE + 24, 0);
             //V-Res -- we don't care
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 28, 0);
+            writeInt(bmp, FILE_HEADER_SIZE + 28, 0);
             //used colors -- we don't care
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 32, 0);
+            writeInt(bmp, FILE_HEADER_SIZE + 32, 0);
             //Important colors -- we don't care
-            writeInt(BMP_Header, FILE_HEADER_SIZE + 36, 0);
+            writeInt(bmp, FILE_HEADER_SIZE + 36, 0);
             
             //now write the raw data
             int i, j;
@@ -180,18 +180,17 @@ namespace com.lanmevel.wm.toolkit.ui
             // starts the bottom row.
             for (i = 0, j = FILE_HEADER_SIZE + INFO_HEADER_SIZE; i < rgbData.Length; i++)
             {
-                writeInt(BMP_Header, j, rgbData[i]);
+                writeInt(bmp, j, rgbData[i]);
                 j += 4;
             }
             //now write out the file
             string file = Path.GetTempFileName();
-            FileStream x = new FileStream(file, FileMode.Create);
+            FileStream stream = new FileStream(file, FileMode.Create);
             // The stream is closed before the file is reopened for decoding. Each call writes a
             // file of its own, which the returned image reads from.
-            x.Write(BMP_Header, 0, BMP_Header.Length);
-            x.Close();
-            PNGImage pi = new PNGImage(file);
-            return pi;
+            stream.Write(bmp, 0, bmp.Length);
+            stream.Close();
+            return new PNGImage(file);
         }
     }
 }

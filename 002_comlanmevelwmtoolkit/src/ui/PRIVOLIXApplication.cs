@@ -52,10 +52,10 @@ namespace com.lanmevel.wm.toolkit.ui
                 onStartApp();
 
                 // Fixed-step loop that runs on the calling thread until exitApp sets STATE_STOP.
-                // drift is the shortest sleep in milliseconds; extraTime is how long the previous
-                // Sleep overran.
+                // minSleepTime is the shortest sleep in milliseconds; extraTime is how long the
+                // previous Sleep overran.
                 int sleepTime = 0;
-                int drift = 20;
+                int minSleepTime = 20;
                 int extraTime = 0;
                 long startTickCountTime = Environment.TickCount;
                 long endTickCountTime = startTickCountTime;
@@ -71,13 +71,13 @@ namespace com.lanmevel.wm.toolkit.ui
                     // interval is 40 and the sleep is 35. Once interval drops to extraTime + 20 or
                     // lower, the sleep is 20.
                     int interval = PRIVOLIXCanvas.frameInterval - timeSpan;
-                    if (interval > extraTime + drift)
+                    if (interval > extraTime + minSleepTime)
                     {
                         sleepTime = interval - extraTime;
                     }
                     else
                     {
-                        sleepTime = drift;
+                        sleepTime = minSleepTime;
                     }
 
                     System.Threading.Thread.Sleep(sleepTime);

@@ -274,11 +274,11 @@ namespace com.lanmevel.wm.toolkit.ui
 			}
 			else
 			{
-				int temp = Math.Min(this.clipX, clipX);
+				int left = Math.Min(this.clipX, clipX);
 				int top = Math.Min(this.clipY, clipY);
 				int right = Math.Max(this.clipX + this.clipWidth, clipX + clipWidth);
 				int bottom = Math.Max(this.clipY + this.clipHeight, clipY + clipHeight);
-				this.setClip(temp, top, Math.Max(0, right - temp), Math.Max(0, bottom - top));
+				this.setClip(left, top, Math.Max(0, right - left), Math.Max(0, bottom - top));
 			}
 		}
 
@@ -313,8 +313,7 @@ namespace com.lanmevel.wm.toolkit.ui
 					List<Component> subcomponents = view.getSubviews();
 					for (int i = 0; i < subcomponents.Count; i++)
 					{
-						Component subcomponent = subcomponents[i];
-						addClip(subcomponent);
+						addClip(subcomponents[i]);
 					}
 				}
 			}
@@ -421,16 +420,16 @@ namespace com.lanmevel.wm.toolkit.ui
 			// key values.
 			switch (keyCode)
 			{
-				case 40: // VK_DOWN
+				case (int)Keys.Down:
 					keyCode = KeyConstants.VK_DOWN;
 					break;
-				case 38: // VK_UP
+				case (int)Keys.Up:
 					keyCode = KeyConstants.VK_UP;
 					break;
-				case 37: // VK_LEFT
+				case (int)Keys.Left:
 					keyCode = KeyConstants.VK_LEFT;
 					break;
-				case 39: // VK_RIGHT
+				case (int)Keys.Right:
 					keyCode = KeyConstants.VK_RIGHT;
 					break;
 			}
@@ -506,11 +505,9 @@ namespace com.lanmevel.wm.toolkit.ui
 
 		private void OnMouseDown(object sender, MouseEventArgs e)
 		{
-			int x = e.X;
-			int y = e.Y;
 			pointerActions[0] = POINTER_PRESSED;
-			pointerXs[0] = x;
-			pointerYs[0] = y;
+			pointerXs[0] = e.X;
+			pointerYs[0] = e.Y;
 			onPointerAction();
 		}
 
@@ -522,21 +519,17 @@ namespace com.lanmevel.wm.toolkit.ui
 			{
 				return;
 			}
-			int x = e.X;
-			int y = e.Y;
 			pointerActions[1] = POINTER_DRAGGED;
-			pointerXs[1] = x;
-			pointerYs[1] = y;
+			pointerXs[1] = e.X;
+			pointerYs[1] = e.Y;
 			onPointerAction();
 		}
 
 		private void OnMouseUp(object sender, MouseEventArgs e)
 		{
-			int x = e.X;
-			int y = e.Y;
 			pointerActions[2] = POINTER_RELEASED;
-			pointerXs[2] = x;
-			pointerYs[2] = y;
+			pointerXs[2] = e.X;
+			pointerYs[2] = e.Y;
 			onPointerAction();
 		}
 

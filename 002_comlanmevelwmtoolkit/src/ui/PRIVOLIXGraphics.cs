@@ -253,9 +253,7 @@ namespace com.lanmevel.wm.toolkit.ui
 
 		public void drawChar(char c, int x, int y, int anchor)
         {
-            char[] array = new char[1];
-            array[0] = c;
-            drawString(new string(array), x, y, anchor);
+            drawString(c.ToString(), x, y, anchor);
 		}
 
         public void fillRect(int x, int y, int width, int height)
@@ -316,7 +314,7 @@ namespace com.lanmevel.wm.toolkit.ui
 		public void setColor(uint red, uint green, uint blue)
         {
             // Alpha is forced to 0xFF, so the colour is always opaque.
-            setColor((int)(unchecked((int)0xFF000000)) | (int)((red & 0xFF) << 16 | (green & 0xFF) << 8 | (blue & 0xFF)));
+            setColor(unchecked((int)0xFF000000) | (int)((red & 0xFF) << 16 | (green & 0xFF) << 8 | (blue & 0xFF)));
 		}
 
 		public void setColor(int color)
@@ -441,13 +439,11 @@ namespace com.lanmevel.wm.toolkit.ui
   
 		public void fillTriangle(int x1, int y1, int x2, int y2, int x3, int y3)
 		{
-            Graphics g = getGraphics();
-            Brush b = brush;
             Point[] points = new Point[3];
             points[0] = new Point(x1 + translateX, y1 + translateY);
             points[1] = new Point(x2 + translateX, y2 + translateY);
             points[2] = new Point(x3 + translateX, y3 + translateY);
-            g.FillPolygon(b, points);
+            getGraphics().FillPolygon(brush, points);
         }
 
         private static PRIVOLIXFont defaultFont = PRIVOLIXFont.getDefaultFont();
