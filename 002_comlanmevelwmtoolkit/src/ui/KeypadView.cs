@@ -48,30 +48,30 @@ namespace com.lanmevel.wm.toolkit.ui
 				      new int[][]{
 				      new int[]{ KeyConstants.SWITCH_NUM,49,50,51,52,53,54,55,56,57,48,45,61, KeyConstants.VK_CLEAR },
 				      new int[]{ KeyConstants.VK_TAB,113,119,101,114,116,121,117,105,111,112,91,93 },
-				      new int[]{ KeyConstants.SWITCH_CAP,97,115,100,102,103,104,106,107,108,59,39,13 },
-				      new int[]{ KeyConstants.SWITCH_SHIFT,122,120,99,118,98,110,109,44,46,47,13 },
-				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,96,92,32,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
+				      new int[]{ KeyConstants.SWITCH_CAP,97,115,100,102,103,104,106,107,108,59,39,KeyConstants.VK_FIRE },
+				      new int[]{ KeyConstants.SWITCH_SHIFT,122,120,99,118,98,110,109,44,46,47,KeyConstants.VK_FIRE },
+				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,96,92,KeyConstants.VK_SPACE,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
 				      },
 				      new int[][]{
-				      new int[]{ KeyConstants.SWITCH_NUM,33,64,35,36,37,94,38,42,40,41,95,43,255 },
+				      new int[]{ KeyConstants.SWITCH_NUM,33,64,35,36,37,94,38,42,40,41,95,43,KeyConstants.VK_DEL },
 				      new int[]{ KeyConstants.VK_TAB,81,87,69,82,84,89,85,73,79,80,123,125 },
-				      new int[]{ KeyConstants.SWITCH_CAP,65,83,68,70,71,72,74,75,76,58,34,13 },
-				      new int[]{ KeyConstants.SWITCH_SHIFT,90,88,67,86,66,78,77,60,62,63,13 },
-				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,126,124,32,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
+				      new int[]{ KeyConstants.SWITCH_CAP,65,83,68,70,71,72,74,75,76,58,34,KeyConstants.VK_FIRE },
+				      new int[]{ KeyConstants.SWITCH_SHIFT,90,88,67,86,66,78,77,60,62,63,KeyConstants.VK_FIRE },
+				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,126,124,KeyConstants.VK_SPACE,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
 				      },
 				      new int[][]{
-				      new int[]{ KeyConstants.SWITCH_NUM,191,161,162,8364,163,165,167,182,177,176,171,187,8 },
+				      new int[]{ KeyConstants.SWITCH_NUM,191,161,162,8364,163,165,167,182,177,176,171,187,KeyConstants.VK_CLEAR },
 				      new int[]{ KeyConstants.VK_TAB,224,225,226,227,228,229,230,231,240,232,233,234 },
-				      new int[]{ KeyConstants.SWITCH_CAP,235,236,237,238,239,241,248,339,242,243,244,13 },
-				      new int[]{ KeyConstants.SWITCH_SHIFT,245,246,223,254,249,250,251,252,253,181,13 },
-				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,174,169,32,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
+				      new int[]{ KeyConstants.SWITCH_CAP,235,236,237,238,239,241,248,339,242,243,244,KeyConstants.VK_FIRE },
+				      new int[]{ KeyConstants.SWITCH_SHIFT,245,246,223,254,249,250,251,252,253,181,KeyConstants.VK_FIRE },
+				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,174,169,KeyConstants.VK_SPACE,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
 				      },
 				      new int[][]{
-				      new int[]{ KeyConstants.SWITCH_NUM,191,161,162,8364,163,165,167,182,177,176,171,187,255 },
+				      new int[]{ KeyConstants.SWITCH_NUM,191,161,162,8364,163,165,167,182,177,176,171,187,KeyConstants.VK_DEL },
 				      new int[]{ KeyConstants.VK_TAB,192,193,194,195,196,197,198,199,208,200,201,202 },
-				      new int[]{ KeyConstants.SWITCH_CAP,203,204,205,206,207,209,216,338,210,211,212,13 },
-				      new int[]{ KeyConstants.SWITCH_SHIFT,213,214,223,222,217,218,219,220,221,181,13 },
-				      new int[]{ KeyConstants.SWITCH_CTRL,-10004,174,169,32,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
+				      new int[]{ KeyConstants.SWITCH_CAP,203,204,205,206,207,209,216,338,210,211,212,KeyConstants.VK_FIRE },
+				      new int[]{ KeyConstants.SWITCH_SHIFT,213,214,223,222,217,218,219,220,221,181,KeyConstants.VK_FIRE },
+				      new int[]{ KeyConstants.SWITCH_CTRL,KeyConstants.SWITCH_FRENCH,174,169,KeyConstants.VK_SPACE,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
 				      }
 				      };
         /// <summary>
@@ -94,8 +94,8 @@ namespace com.lanmevel.wm.toolkit.ui
         public static readonly int[][] valNum = new int[][]{
 				      new int[]{ KeyConstants.SWITCH_NUM,91,93,123,125,0,55,56,57,0,35,37,61, KeyConstants.VK_CLEAR },
 				      new int[]{ 94,44,46,60,62,0,52,53,54,0,43,45,42,47 },
-				      new int[]{ 171,187,58,92,124,0,49,50,51,0,-10006,-10005,-10007,-10008 },
-				      new int[]{ 36,162,8364,163,165,0,40,48,41,0,KeyConstants.VK_TAB,KeyConstants.VK_SPACE,13 }
+				      new int[]{ 171,187,58,92,124,0,49,50,51,0,KeyConstants.VK_DOWN,KeyConstants.VK_UP,KeyConstants.VK_LEFT,KeyConstants.VK_RIGHT },
+				      new int[]{ 36,162,8364,163,165,0,40,48,41,0,KeyConstants.VK_TAB,KeyConstants.VK_SPACE,KeyConstants.VK_FIRE }
 				      };
         private static KeypadView theKeypadView;
 
@@ -108,7 +108,7 @@ namespace com.lanmevel.wm.toolkit.ui
             // The most recently built keypad is stored in a static field.
             theKeypadView = this;
             this.attachedInput = attachedInput;
-            this.inputMode = 1; // Default to lower-case letters
+            this.inputMode = TextInput.MODE_TEXT; // Default to lower-case letters
             if (this.attachedInput != null)
             {
                 if (this.attachedInput is TextInput)
@@ -172,7 +172,7 @@ namespace com.lanmevel.wm.toolkit.ui
                 case KeyConstants.VK_FIRE:
                     confirm();
                     break;
-                case 112:
+                case KeyConstants.VK_SOFT1:
                     hide();
                     break;
             }
@@ -241,13 +241,13 @@ namespace com.lanmevel.wm.toolkit.ui
                     int ty = prevY + ((curY - prevY) >> 1) + 2;
                     switch (val)
                     {
-                        case 255:
+                        case KeyConstants.VK_DEL:
                             g.setFont(new PRIVOLIXFont("Tahoma", 7, FontStyle.Regular));
                             g.drawString("Del", prevX + 3, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             g.setFont(getFont());
                             break;
-                        case 13:
-                            // The enter key has a 13 on two rows; its arrow is drawn once, on the
+                        case KeyConstants.VK_FIRE:
+                            // The enter key has a VK_FIRE on two rows; its arrow is drawn once, on the
                             // row-4 half, at fixed pixel positions.
                             if (n == 4)
                             {
@@ -385,7 +385,7 @@ namespace com.lanmevel.wm.toolkit.ui
                             g.drawString("3", 12, ty, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
                             g.setFont(getFont());
                             break;
-                        case 13:
+                        case KeyConstants.VK_FIRE:
                             g.fillTriangle(224, 71, 227, 68, 227, 74);
                             g.drawLine(227, 71, 236, 71);
                             g.drawLine(236, 71, 236, 66);
@@ -573,7 +573,7 @@ namespace com.lanmevel.wm.toolkit.ui
                 // Del first moves the cursor one place right and then sends a backspace, so it
                 // deletes the character after the cursor. If the cursor cannot move, at the end of
                 // the text, nothing is sent.
-                case 255:
+                case KeyConstants.VK_DEL:
                     int prevCursorIndex = 0;
                     int newCursorIndex = 0;
                     if (attachedInput != null)

@@ -331,17 +331,17 @@ namespace com.lanmevel.wm.toolkit.ui
 					currentLineIndex=i;
 					int lineHeight=textView.getLineHeight();
 					textInput.setWidth(getContentWidth());
-					int offsetY=currentLineIndex*lineHeight;
-					textInput.setY(offsetY);
+					int lineTopY=currentLineIndex*lineHeight;
+					textInput.setY(lineTopY);
 					// Scroll only as far as needed to show the whole line: up if its top is above
 					// the view, down if its bottom is below it.
-					if(this.offsetY>offsetY)
+					if(this.offsetY>lineTopY)
 					{
-						setOffsetY(offsetY);
+						setOffsetY(lineTopY);
 					}
-					else if(this.offsetY+getContentHeight()<offsetY+lineHeight)
+					else if(this.offsetY+getContentHeight()<lineTopY+lineHeight)
 					{
-						setOffsetY(offsetY + lineHeight - getContentHeight());
+						setOffsetY(lineTopY + lineHeight - getContentHeight());
 					}
 					else if(getContentHeight()>=textView.height)
 					{
