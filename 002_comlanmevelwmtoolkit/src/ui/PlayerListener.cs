@@ -7,7 +7,7 @@ namespace com.lanmevel.wm.toolkit.ui
 	/// </summary>
 	public interface PlayerListener
 	{
-		// playerUpdate(Player player, String s, Object obj)
-		void playerUpdate(Player player, string s, object obj);
+		// playerUpdate(Player player, String strEvent, Object eventData)
+		void playerUpdate(Player player, string strEvent, object eventData);
 	}
 }

@@ -424,40 +424,40 @@ namespace com.lanmevel.wm.toolkit.ui {
 		{	
 			// Event names are passed as plain strings, not constants. Any state not listed is
 			// reported as ERROR.
-			string e1 = "PlayerListener.STARTED";
+			string strEvent = "PlayerListener.STARTED";
 			switch (e.newState) {
 				case (int)WMPLib.WMPPlayState.wmppsPlaying :
-					e1 = "PlayerListener.STARTED";
+					strEvent = "PlayerListener.STARTED";
 					// The control is re-laid out each time playback starts, following displayMode.
 					this.initializeControl();
 					break;
 				case (int)WMPLib.WMPPlayState.wmppsReady :
-					e1 = "PlayerListener.PREFETCHED";
+					strEvent = "PlayerListener.PREFETCHED";
 					break;												
 				case (int)WMPLib.WMPPlayState.wmppsTransitioning :									
 				case (int)WMPLib.WMPPlayState.wmppsBuffering :
 				case (int)WMPLib.WMPPlayState.wmppsWaiting :
-					e1 = "PlayerListener.BUFFERING_STARTED";
+					strEvent = "PlayerListener.BUFFERING_STARTED";
 					break;
 				case (int)WMPLib.WMPPlayState.wmppsStopped :							
-					e1 = "PlayerListener.STOPPED";
+					strEvent = "PlayerListener.STOPPED";
 					break;
 				case (int)WMPLib.WMPPlayState.wmppsPaused:
-					e1 = "PlayerListener.PAUSED";
+					strEvent = "PlayerListener.PAUSED";
 					break;
 				case (int)WMPLib.WMPPlayState.wmppsMediaEnded :
-					e1 = "PlayerListener.END_OF_MEDIA";
+					strEvent = "PlayerListener.END_OF_MEDIA";
 					break;
 				case (int)WMPLib.WMPPlayState.wmppsUndefined:
-					e1 = "PlayerListener.UNREALIZED";
+					strEvent = "PlayerListener.UNREALIZED";
 					break;
 				default:
-					e1 = "PlayerListener.ERROR";
+					strEvent = "PlayerListener.ERROR";
 					break;	
 			}
 			if(this.listener != null) {
 				// Passes the Player as the source with an empty data string.
-				this.listener.playerUpdate(player,e1,"");
+				this.listener.playerUpdate(player,strEvent,"");
 			}
 		}
 		

@@ -8,11 +8,11 @@ namespace com.lanmevel.wm.toolkit.ui
 	/// </summary>
 	public interface VideoControl : Control
 	{
-		// initDisplayMode(int i, Object obj)
-		Object initDisplayMode(int i, Object obj);
+		// initDisplayMode(int mode, Object arg)
+		Object initDisplayMode(int mode, Object arg);
 
-		// setDisplayLocation(int i, int j)
-		void setDisplayLocation(int i, int j);
+		// setDisplayLocation(int x, int y)
+		void setDisplayLocation(int x, int y);
 
 		// getDisplayX()
 		int getDisplayX();
@@ -20,14 +20,14 @@ namespace com.lanmevel.wm.toolkit.ui
 		// getDisplayY()
 		int getDisplayY();
 
-		// setVisible(boolean flag)
-		void setVisible(bool flag);
+		// setVisible(boolean visible)
+		void setVisible(bool visible);
 
-		// setDisplaySize(int i, int j)
-		void setDisplaySize(int i, int j);
+		// setDisplaySize(int width, int height)
+		void setDisplaySize(int width, int height);
 
-		// setDisplayFullScreen(boolean flag)
-		void setDisplayFullScreen(bool flag);
+		// setDisplayFullScreen(boolean fullScreen)
+		void setDisplayFullScreen(bool fullScreen);
 
 		// getSourceWidth()
 		int getSourceWidth();
@@ -41,7 +41,7 @@ namespace com.lanmevel.wm.toolkit.ui
 		// getDisplayHeight()
 		int getDisplayHeight();
 
-		// getSnapshot(String s)
-		byte[] getSnapshot(String s);
+		// getSnapshot(String imageType)
+		byte[] getSnapshot(String imageType);
 	}
 }

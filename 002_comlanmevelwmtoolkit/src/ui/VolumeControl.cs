@@ -5,14 +5,14 @@ namespace com.lanmevel.wm.toolkit.ui
 	/// </summary>
 	public interface VolumeControl : Control
 	{
-		// setMute(boolean flag)
-		void setMute(bool flag);
+		// setMute(boolean mute)
+		void setMute(bool mute);
 
 		// isMuted()
 		bool isMuted();
 
-		// setLevel(int i)
-		int setLevel(int i);
+		// setLevel(int level)
+		int setLevel(int level);
 
 		// getLevel()
 		int getLevel();
