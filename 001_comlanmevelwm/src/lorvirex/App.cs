@@ -462,9 +462,9 @@ namespace com.lanmevel.wm.lorvirex {
 
             // setup histories
             histories = new List<AppDataView>[3];
-            histories[0] = new List<AppDataView>();
-            histories[1] = new List<AppDataView>();
-            histories[2] = new List<AppDataView>();  
+            histories[SECTION_TV] = new List<AppDataView>();
+            histories[SECTION_RADIO] = new List<AppDataView>();
+            histories[SECTION_CLIPS] = new List<AppDataView>();  
         
             // load font
             PRIVOLIXFont.AddFontResource(path + "/fonts/AM263___.TTF");
@@ -1955,24 +1955,24 @@ namespace com.lanmevel.wm.lorvirex {
 
         public static void showMenu()
         {
-            int disableOption = -1;
-            int focusOptin    = -1;
+            int nowPlayingOption = -1;
+            int fullScreenOption = -1;
             if (viewNowPlaying != null)
             {
                 if (canvas.getContent() == viewNowPlaying)
                 {
                     if (viewNowPlaying.isVideo && mediaPlayer.isPlaying())
                     {
-                        focusOptin = MENU_OPTION_FULL_SCREEN;
+                        fullScreenOption = MENU_OPTION_FULL_SCREEN;
                     }
                 }
                 else
                 {
-                    disableOption = MENU_OPTION_NOW_PLAYING;
+                    nowPlayingOption = MENU_OPTION_NOW_PLAYING;
                 }
             }
 
-            showDialog(new AppMenu(disableOption, focusOptin));
+            showDialog(new AppMenu(nowPlayingOption, fullScreenOption));
         }
 
         public static void hideMenu()
@@ -1988,7 +1988,6 @@ namespace com.lanmevel.wm.lorvirex {
         {
             string timeString;
             DateTime calendar = DateTime.Now;
-            int hour12;
             int hour = calendar.Hour;
             int min  = DateTime.Now.Minute;
             // Pads single-digit minutes, so 9:05 shows "05" rather than "5".
@@ -2701,7 +2700,7 @@ namespace com.lanmevel.wm.lorvirex {
             // The resume file is cleared before opening so the same item is not offered again next
             // start.
             saveJSONObject(new JSONObject(), RS_RESUME_PLAY);
-            actionHandler(ACTION_OPEN, (JSONObject)actionData);
+            actionHandler(ACTION_OPEN, actionData);
             break;
 
         case ACTION_CANCEL_PLAYER:
@@ -2730,30 +2729,30 @@ namespace com.lanmevel.wm.lorvirex {
 
         public static bool finishPendingFaves()
         {
-            JSONArray faves = appFaves.optJSONArray("pendingContents");
-            if (faves != null)
+            JSONArray pendingFaves = appFaves.optJSONArray("pendingContents");
+            if (pendingFaves != null)
             {
-                int pendingSize = faves.Length;
+                int pendingSize = pendingFaves.Length;
                 for (int i = 0; i < pendingSize; i++)
                 {
                     try
                     {
-                        JSONObject ja = faves.getJSONObject(i);
-                        if (ja == null)
+                        JSONObject pending = pendingFaves.getJSONObject(i);
+                        if (pending == null)
                         {
                             continue;
                         }
-                        string status = ja.optString("status");
+                        string status = pending.optString("status");
                         if (status.Equals("removing"))
                         {
-                            userAgent.favesRemove(ja);
+                            userAgent.favesRemove(pending);
                             // Only one pending change is sent per call; the caller is expected to
                             // call again when the server answers.
                             return true;
                         }
                         if (status.Equals("adding"))
                         {
-                            userAgent.favesAdd(ja);
+                            userAgent.favesAdd(pending);
                             return true;
                         }
                     }

@@ -100,7 +100,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 		int i = url.IndexOf('?');
 		if (i > 0)
 		{
-			newUrl = url.Substring(0, (i) - (0));
+			newUrl = url.Substring(0, i);
 			parameters = url.Substring(i + 1);
 		}
 		actionExternalRequest(this, ACTION_REDIRECT, newUrl, "GET", parameters, null, ACTION_REDIRECT_TIMEOUT);
@@ -210,21 +210,21 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 
     /// <summary>
     /// Returns the gateway URL for a category, or null when a cached response has already been
-    /// delivered. Id "-1" maps to the consume action and "-3" to action 9. Any other id is a normal
-    /// category lookup, with catContext defaulting to "1".
+    /// delivered. CAT_POPULAR_ID maps to the consume action and CAT_RECOMMENDED_ID to action 9.
+    /// Any other id is a normal category lookup, with catContext defaulting to "1".
     /// </summary>
     private String getRequestString(JSONObject category)
     {
         String relativeUrl = null;
         String contentId = category.optString("id");
-        if (contentId.Equals("-1"))
+        if (contentId.Equals(App.CAT_POPULAR_ID))
         {
-            // "My favorites"
+            // top-ten list
             relativeUrl = "app?action=" + ACTION_CONSUME + "&network=" + App.getNetwork() + staticParameters + "&subscriberId=" + subscriberId;
         }
-        else if (contentId.Equals("-3"))
+        else if (contentId.Equals(App.CAT_RECOMMENDED_ID))
         {
-            // "My search"
+            // "Recommended"
             relativeUrl = "app?action=9" + "&network=" + App.getNetwork() + staticParameters + "&subscriberId=" + subscriberId;
         }
         else
@@ -359,7 +359,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
         String featureCode = pkg.optString("featureCode");
         if (featureCode == null)
         {
-            App.showInfoMessage(App.getString(32), "featureCode is empty.");
+            App.showInfoMessage(App.getString(App.DIALOG_ERROR_TITLE), "featureCode is empty.");
             return;
         }
             
@@ -418,7 +418,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 				{
 					App.showLoginFailedDialog();
 				}
-				else if (App.getState() == 1 && action == ACTION_FAVORITES)
+				else if (App.getState() == App.STATE_LOGIN_SUCCESS && action == ACTION_FAVORITES)
 				{
 					App.showLoginFailedDialog();
 				}
@@ -484,7 +484,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 				
 				case ACTION_LOAD_FROM_FILE:
 					App.appDataLoadFromFile = true;
-					App.setState(1);
+					App.setState(App.STATE_LOGIN_SUCCESS);
 					App.appData = jsonResponse;
                     // Demo data may have no id or session, so fixed fallbacks are used. This keeps
                     // later requests from sending a null subscriberId.
@@ -508,7 +508,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 					}
 					else if (upgradePolicy == 0)
 					{
-						App.showDialog(new AppDialog("Contoso Media Player", "Coming soon...", new ActionButton(113, null, App.getString(8))));
+						App.showDialog(new AppDialog("Contoso Media Player", "Coming soon...", new ActionButton(App.ACTION_LOGOFF, null, App.getString(App.BUTTON_EXIT))));
 					}
 					else
 					{
@@ -522,11 +522,11 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 							String url = App.appData.optString("browsingPlanURL", "http://profiler2.carrier.example");
 
 							// Define available buttons
-							ActionButton buttonForward = new ActionButton(115, url, App.getString(2));
-							ActionButton buttonBack = new ActionButton(126, null, App.getString(3));
+							ActionButton buttonForward = new ActionButton(App.ACTION_PLATFORM_REQUEST_AND_EXIT, url, App.getString(App.BUTTON_YES));
+							ActionButton buttonBack = new ActionButton(App.ACTION_CONTINUE_LOGIN, null, App.getString(App.BUTTON_NO));
 
 							// Show custom menu with configured buttons
-							App.showMenu(new AppDialog(App.getString(38), App.getString(39), buttonForward, buttonBack));
+							App.showMenu(new AppDialog(App.getString(App.DIALOG_NO_DATA_PLAN_TITLE), App.getString(App.DIALOG_NO_DATA_PLAN_TEXT), buttonForward, buttonBack));
 						}
 						else
 						{
@@ -540,7 +540,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 								break;
 							}
 
-							App.setState(1);
+							App.setState(App.STATE_LOGIN_SUCCESS);
 							try
 							{
 								// When the subscriber changes, or there was none before, the whole
@@ -551,9 +551,9 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 								{
 									subscriberId = newSubscriberId;
 									App.appData = jsonResponse;
-									App.appData.put("dataVersion", "1.1");
+									App.appData.put("dataVersion", App.RS_DATA_VERION);
 									App.updatePackages();
-									App.saveJSONObject(App.appData, "/cache/app_data");
+									App.saveJSONObject(App.appData, App.RS_DATA);
 								}
 								else
 								{
@@ -588,22 +588,22 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 									App.appData.put("browsingPlanURL", jsonResponse.optString("browsingPlanURL", null));
 
 									// Categories loaded by buttons and are currently not stored in app_data cache.
-									JSONObject allVideoClips = null;
-									if ((allVideoClips = jsonResponse.optJSONObject("ALL VIDEO CLIPS")) != null)
+									JSONObject rootCategory = null;
+									if ((rootCategory = jsonResponse.optJSONObject("ALL VIDEO CLIPS")) != null)
 									{
-										App.appData.put("ALL VIDEO CLIPS", allVideoClips);
+										App.appData.put("ALL VIDEO CLIPS", rootCategory);
 									}
-									if ((allVideoClips = jsonResponse.optJSONObject("ALL LIVE VIDEO")) != null)
+									if ((rootCategory = jsonResponse.optJSONObject("ALL LIVE VIDEO")) != null)
 									{
-										App.appData.put("ALL LIVE VIDEO", allVideoClips);
+										App.appData.put("ALL LIVE VIDEO", rootCategory);
 									}
-									if ((allVideoClips = jsonResponse.optJSONObject("ALL LIVE AUDIO")) != null)
+									if ((rootCategory = jsonResponse.optJSONObject("ALL LIVE AUDIO")) != null)
 									{
-										App.appData.put("ALL LIVE AUDIO", allVideoClips);
+										App.appData.put("ALL LIVE AUDIO", rootCategory);
 									}
 								} 
 								
-								App.appData.put("dataVersion", "1.1");
+								App.appData.put("dataVersion", App.RS_DATA_VERION);
 								App.appData.put("categoriesLocale", App.LOCALE);
                                 sessionId = jsonResponse.optString("sessionId", sessionId);
 								status = STATUS_SUCCESS;
@@ -636,7 +636,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 						try
 						{
 							JSONArray contents = jsonResponse.optJSONArray("contents");
-							if (paramUserDefined != null && ((System.Object) (System.Object) paramUserDefined is JSONObject))
+							if (paramUserDefined != null && (paramUserDefined is JSONObject))
 							{
 								JSONObject category = (JSONObject) paramUserDefined;
 								String name = jsonResponse.optString("name", null);
@@ -656,8 +656,8 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 					}
 					if (status != STATUS_SUCCESS)
 					{
-						App.gotoSectionRoot(2);
-						App.showInfoMessage(App.getString(32), jsonResponse.optString("message", App.getString(88)));
+						App.gotoSectionRoot(App.SECTION_CLIPS);
+						App.showInfoMessage(App.getString(App.DIALOG_ERROR_TITLE), jsonResponse.optString("message", App.getString(App.DIALOG_NO_CATEGORY_LIST)));
 					}
 					break;
 				
@@ -666,7 +666,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 					{
 						try
 						{
-							if (paramUserDefined != null && ((System.Object) (System.Object) paramUserDefined is JSONObject))
+							if (paramUserDefined != null && (paramUserDefined is JSONObject))
 							{
 								JSONObject category = (JSONObject) paramUserDefined;
 								String id = category.optString("id");
@@ -710,7 +710,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 					}
 					else
 					{
-						App.showInfoMessage(status == STATUS_NO_DATA ? App.getString(31) : App.getString(32), jsonResponse.optString("message", App.getString(88)));
+						App.showInfoMessage(status == STATUS_NO_DATA ? App.getString(App.DIALOG_INFO_TITLE) : App.getString(App.DIALOG_ERROR_TITLE), jsonResponse.optString("message", App.getString(App.DIALOG_NO_CATEGORY_LIST)));
 					}
 					break;
 				
@@ -741,10 +741,10 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
                         {
                             for (int i = 0; i < contents.Length; i++)
                             {
-                                // Search results are tagged with parentId "-2", and more-like-this
-                                // results with "-4", so they can be told apart from items in real
+                                // Search results get parentId CAT_SEARCH_ID, and more-like-this results
+                                // CAT_MORE_LIKE_THIS_ID, so they can be told apart from items in real
                                 // categories.
-                                contents.getJSONObject(i).put("parentId", "-2");
+                                contents.getJSONObject(i).put("parentId", App.CAT_SEARCH_ID);
                             }
                         }
 
@@ -753,14 +753,14 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 					}
 					else
 					{
-						App.showInfoMessage(status == STATUS_NO_DATA ? App.getString(31) : App.getString(32), jsonResponse.optString("message", "Failed to get search result."));
+						App.showInfoMessage(status == STATUS_NO_DATA ? App.getString(App.DIALOG_INFO_TITLE) : App.getString(App.DIALOG_ERROR_TITLE), jsonResponse.optString("message", "Failed to get search result."));
 					}
 					break;
 
 				case ACTION_CONTENT_URL:
 					if (status == STATUS_SUCCESS)
 					{
-						if (paramUserDefined != null && ((System.Object) (System.Object) paramUserDefined is JSONObject))
+						if (paramUserDefined != null && (paramUserDefined is JSONObject))
 						{
 							JSONObject content = (JSONObject) paramUserDefined;
 							try
@@ -780,19 +780,19 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 							catch (JSONException)
 							{
 							}
-							App.actionHandler(120, content);
+							App.actionHandler(App.ACTION_OPEN, content);
 						}
 					}
 					else
 					{
-						App.showInfoMessage(App.getString(32), jsonResponse.optString("message", "Failed to get content url."));
+						App.showInfoMessage(App.getString(App.DIALOG_ERROR_TITLE), jsonResponse.optString("message", "Failed to get content url."));
 					}
 					break;
 				
 				case ACTION_MORE_LIKE_THIS:
 					if (status == STATUS_SUCCESS || status == STATUS_NO_DATA)
 					{
-						if (paramUserDefined != null && ((System.Object) (System.Object) paramUserDefined is JSONObject))
+						if (paramUserDefined != null && (paramUserDefined is JSONObject))
 						{
 							JSONObject content = (JSONObject) paramUserDefined;
 							try
@@ -806,7 +806,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
                                 {
                                     for (int i = 0; i < moreLikeThis.Length; i++)
                                     {
-                                        moreLikeThis.getJSONObject(i).put("parentId", "-4");
+                                        moreLikeThis.getJSONObject(i).put("parentId", App.CAT_MORE_LIKE_THIS_ID);
                                     }
                                 }
                                 content.put("moreLikeThis", moreLikeThis);
@@ -821,7 +821,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 				case ACTION_RATE:
 					if (status != STATUS_FAILED)
 					{
-						if (paramUserDefined != null && ((System.Object) (System.Object) paramUserDefined is JSONObject))
+						if (paramUserDefined != null && (paramUserDefined is JSONObject))
 						{
 							JSONObject content = (JSONObject) paramUserDefined;
 							try
@@ -863,7 +863,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 							// Clear faves if found any (unauthorized subscriber statues toward the favorites)
 							App.appFaves.put("contents", new JSONArray());
 						}
-						else if (App.getState() == 1)
+						else if (App.getState() == App.STATE_LOGIN_SUCCESS)
 						{
 							// Clear faves if this request is from sign-in process
 							App.appFaves.put("contents", new JSONArray());
@@ -874,10 +874,10 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 					}
 					// Favourites are written to disk even when the request failed. In that case
 					// the sign-in branches may have just emptied the list.
-					App.saveJSONObject(App.appFaves, "/cache/app_faves");
+					App.saveJSONObject(App.appFaves, App.RS_FAVES);
 					// During sign-in, a favourites response moves loading on to preload. Outside
 					// sign-in it only marks the data as needing a redraw.
-					if (App.getState() == 1)
+					if (App.getState() == App.STATE_LOGIN_SUCCESS)
 					{
 						// This is part of sign-in process, then let's go.
 						if (App.preload())
@@ -893,7 +893,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 						
 				case ACTION_FAVES_ADD:
 				case ACTION_FAVES_REMOVE:
-					if (paramUserDefined != null && ((System.Object) (System.Object) paramUserDefined is JSONObject))
+					if (paramUserDefined != null && (paramUserDefined is JSONObject))
 					{
 						JSONObject content = (JSONObject) paramUserDefined;						
 						JSONArray pendingContents = App.appFaves.optJSONArray("pendingContents");
@@ -925,7 +925,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 							}
 						}
 						App.appFaves.put("pendingContents", newPendingContents);
-						App.saveJSONObject(App.appFaves, "/cache/app_faves");
+						App.saveJSONObject(App.appFaves, App.RS_FAVES);
 					}
 					break;
 					
@@ -964,7 +964,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 					}
 					else
 					{
-						App.showInfoMessage(App.getString(32), jsonResponse.optString("message", App.getString(90)));
+						App.showInfoMessage(App.getString(App.DIALOG_ERROR_TITLE), jsonResponse.optString("message", App.getString(App.DIALOG_ERROR_SUBSCRIBE)));
 					}
 					break;
 					
@@ -972,7 +972,7 @@ public class AppUserAgent:PRIVOLIXUserAgent, PRIVOLIXActionListener
 					if (status == STATUS_SUCCESS)
 					{
 						App.appText = jsonResponse;
-						App.saveJSONObject(App.appText, "/cache/app_text");
+						App.saveJSONObject(App.appText, App.RS_TEXT);
 						App.updateMessages();
 					}
 					break;
