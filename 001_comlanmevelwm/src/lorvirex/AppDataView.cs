@@ -131,14 +131,14 @@ namespace com.lanmevel.wm.lorvirex
                         // becomes 2.
                         App.setSectionIndex((App.getSectionIndex() + 2)
                             % 3);
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                     }
                     break;
                 case KeyConstants.VK_RIGHT:
                     if (navigateBar != null && navigateBar.isEnabled()) {
                         App.setSectionIndex((App.getSectionIndex() + 1)
                             % 3);
-                            keyCode = -9999;
+                            keyCode = KeyConstants.CONSUMED;
                     }
                     break;
 
@@ -164,7 +164,7 @@ namespace com.lanmevel.wm.lorvirex
                     // Only non-root views go back on CANCEL; on a root view CANCEL is passed on.
                     if (!isRoot) {
                         App.goBack();
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                     }
                     break;
             }

@@ -48,11 +48,10 @@ namespace com.lanmevel.wm.lorvirex
 		{
 		}
 
-		public AppDialog(string title, View viewContent, FocusableComponent btnLeft, FocusableComponent btnRight) : base(1)
+		public AppDialog(string title, View viewContent, FocusableComponent btnLeft, FocusableComponent btnRight) : base(TYPE_DIALOG)
 		{
-			PRIVOLIXFont font = App.fontDefaultNormal;
-			setFont(font);
-			setFgColor(unchecked((int) 0xFFFFFFFF));
+			setFont(App.fontDefaultNormal);
+			setFgColor(App.WHITE);
 
 			//create one view containing all content
 			viewDialog = new View(0, 0, App.VIEW_WIDTH, 0);
@@ -103,8 +102,8 @@ namespace com.lanmevel.wm.lorvirex
 				case KeyConstants.VK_LEFT:
 				// Like left and right, these keys move between buttons; when a button has focus,
 				// the auto-confirm countdown is cancelled.
-				case -10006:
-				case -10005:
+				case KeyConstants.VK_DOWN:
+				case KeyConstants.VK_UP:
 					viewDialog.setValid(false);
 					if (getActiveLeafComponent() != null)
 					{
@@ -116,19 +115,19 @@ namespace com.lanmevel.wm.lorvirex
 					break;
 				// Back, digit and these other keys are consumed so they cannot reach views under
 				// the dialog; they also cancel the countdown.
-				case 8:
-				case 48:
-				case 49:
-				case 50:
-				case 51:
-				case 52:
-				case 53:
-				case 54:
-				case 55:
-				case 56:
-				case 57:
-				case 112:
-				case 113:
+				case KeyConstants.VK_CLEAR:
+				case KeyConstants.VK_NUM0:
+				case KeyConstants.VK_NUM1:
+				case KeyConstants.VK_NUM2:
+				case KeyConstants.VK_NUM3:
+				case KeyConstants.VK_NUM4:
+				case KeyConstants.VK_NUM5:
+				case KeyConstants.VK_NUM6:
+				case KeyConstants.VK_NUM7:
+				case KeyConstants.VK_NUM8:
+				case KeyConstants.VK_NUM9:
+				case KeyConstants.VK_SOFT1:
+				case KeyConstants.VK_SOFT2:
 					keyCode = KeyConstants.CONSUMED;
 					viewDialog.setValid(false);
 					if (getActiveLeafComponent() != null)

@@ -14,29 +14,29 @@ namespace com.lanmevel.wm.lorvirex
         {
         }
 
-        public AppMenu(int nowPlaying, int fullScreen) : base(1)
+        public AppMenu(int nowPlaying, int fullScreen) : base(TYPE_DIALOG)
         {
-            titleBar = new TitleBar(App.getString(15), width);
+            titleBar = new TitleBar(App.getString(App.BUTTON_OPTION), width);
 
             View viewMenu = new View(0, TitleBar.HEIGHT + 1, width, height - TitleBar.HEIGHT - MenuBar.HEIGHT - 1);
             viewMenu.setLayout(new SimpleLayout());
 
             if (nowPlaying != -1) {
-                viewMenu.addSubview(new MenuItem(width, 53));
+                viewMenu.addSubview(new MenuItem(width, App.MENU_OPTION_NOW_PLAYING));
             }
             if (fullScreen != -1) {
-                viewMenu.addSubview(new MenuItem(width, 54));
+                viewMenu.addSubview(new MenuItem(width, App.MENU_OPTION_FULL_SCREEN));
             }
-            if (App.getState() > 0) {
-                viewMenu.addSubview(new MenuItem(width, 125, App.getString(12)));
+            if (App.getState() > App.STATE_OFFLINE) {
+                viewMenu.addSubview(new MenuItem(width, App.ACTION_OPEN_FAVES, App.getString(App.BUTTON_FAVES)));
             }
-            // With state 0 the list starts at entry 60 rather than 55, so entries 55 to 59 appear
-            // only when the state is above zero.
-            for (int i = App.getState() == 0 ? 60 : 55; i <= 62; i++) {
+            // Offline, the list starts at MENU_OPTION_HELP rather than MENU_OPTION_CLIPS, so the
+            // entries before help appear only when the app is not offline.
+            for (int i = App.getState() == App.STATE_OFFLINE ? App.MENU_OPTION_HELP : App.MENU_OPTION_CLIPS; i <= App.MENU_OPTION_EXIT; i++) {
                 viewMenu.addSubview(new MenuItem(width, i));
             }
 
-            menuBar = new MenuBar(width, 16, -1);
+            menuBar = new MenuBar(width, App.BUTTON_BACK, App.ACTION_NONE);
 
             addSubview(titleBar, Component.TOP);
             addSubview(viewMenu);
@@ -46,34 +46,34 @@ namespace com.lanmevel.wm.lorvirex
         public override int onKeyPressed(int keyCode)
         {
             switch (keyCode) {
-            case -10006:
-            case -10005:
+            case KeyConstants.VK_DOWN:
+            case KeyConstants.VK_UP:
                 setValid(false);
                 Component comp       = getActiveLeafComponent();
                 Component firstFocus = getFirstFocusableLeaf();
                 Component lastFocus  = getLastFocusableLeaf();
                 // Moving up from the first entry or down from the last wraps to the other end;
                 // every other move goes to the base view.
-                if (keyCode == -10005 && comp == firstFocus) {
+                if (keyCode == KeyConstants.VK_UP && comp == firstFocus) {
                     setFocusTo(lastFocus);
-                } else if (keyCode == -10006 && comp == lastFocus) {
+                } else if (keyCode == KeyConstants.VK_DOWN && comp == lastFocus) {
                     setFocusTo(firstFocus);
                 } else {
                     base.onKeyPressed(keyCode);
                 }
                 break;
-            case 8:
-            case 112:
+            case KeyConstants.VK_CLEAR:
+            case KeyConstants.VK_SOFT1:
                 App.hideMenu();
                 break;
-            case 13:
+            case KeyConstants.VK_FIRE:
                 // Enter is first passed to the focused entry so it can act, and only then is the
                 // menu closed.
                 base.onKeyPressed(keyCode);
                 App.hideMenu();
                 break;
             }
-            return -9999;
+            return KeyConstants.CONSUMED;
         }
 
         public override void onNextFrame()
@@ -81,12 +81,12 @@ namespace com.lanmevel.wm.lorvirex
             base.onNextFrame();
 
             int keyCode = PRIVOLIXApplication.canvas.getHoldingKeyCode();
-            if (keyCode == -10005 || keyCode == -10006) {
+            if (keyCode == KeyConstants.VK_UP || keyCode == KeyConstants.VK_DOWN) {
                 keyRepeatCounter++;
-                // The first repeat fires on the sixth held frame and then on every second frame,
-                // so 6, 8, 10 and so on.
-                if ((keyRepeatCounter > 6 &&  (keyRepeatCounter - 6) % 2 == 0) ||
-                    (keyRepeatCounter == 6)) {
+                // The first repeat fires on held frame keyRepeatInitail and then every
+                // keyRepeatInterval frames, so 6, 8, 10 and so on.
+                if ((keyRepeatCounter > keyRepeatInitail &&  (keyRepeatCounter - keyRepeatInitail) % keyRepeatInterval == 0) ||
+                    (keyRepeatCounter == keyRepeatInitail)) {
                     onKeyPressed(keyCode);
                 }
                 setValid(false);

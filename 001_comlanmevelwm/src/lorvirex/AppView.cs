@@ -82,9 +82,9 @@ namespace com.lanmevel.wm.lorvirex
             this.viewType = viewType;
 
             if (this.viewType == TYPE_NORMAL) {
-                setBgColor(unchecked((int)0xFFFFFFFF));
+                setBgColor(App.WHITE);
             } else if (this.viewType == TYPE_DIALOG) {
-                setBgColor(unchecked((int)0xFF000000));
+                setBgColor(App.BLACK);
             }
 
             // starting without drawing
@@ -101,7 +101,7 @@ namespace com.lanmevel.wm.lorvirex
         }
 
         /// <summary>
-        /// Returns -9999 once a key has been consumed; any other value is passed on to the caller
+        /// Returns CONSUMED once a key has been consumed; any other value is passed on to the caller
         /// as unhandled. Exceptions are swallowed and the key code reached so far is returned.
         /// </summary>
         public override int onKeyPressed(int keyCode){
@@ -115,7 +115,7 @@ namespace com.lanmevel.wm.lorvirex
                     App.actionHandler(App.ACTION_NORMAL_SCREEN, null);
                     // While the player is fullscreen, every key goes to the player and the view
                     // ignores it.
-                    return -9999;
+                    return KeyConstants.CONSUMED;
                 }
 
                 switch (keyCode) {
@@ -136,7 +136,7 @@ namespace com.lanmevel.wm.lorvirex
                         }
                         // The left soft key is always consumed, even when there is no menu bar or
                         // it has no action.
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                         break;
                     case KeyConstants.VK_SOFT2:
                         if (menuBar != null) {
@@ -145,14 +145,14 @@ namespace com.lanmevel.wm.lorvirex
                             } else if (menuBar.getSoftKeyRight() == App.MENU_OPTION_ABOUT) {
                                 App.actionHandler(App.MENU_OPTION_ABOUT, null);
                             }
-                            keyCode = -9999;
+                            keyCode = KeyConstants.CONSUMED;
                         }
                         break;
                 } 
 
                 // already handled
-                if (keyCode == -9999) {
-                    return -9999;
+                if (keyCode == KeyConstants.CONSUMED) {
+                    return KeyConstants.CONSUMED;
                 }
 
                 // The base view may turn a key into CANCEL or leave it unhandled; only a CANCEL
@@ -169,7 +169,7 @@ namespace com.lanmevel.wm.lorvirex
                                 App.dismissDialog();
                             }
 
-                            keyCode = -9999;
+                            keyCode = KeyConstants.CONSUMED;
                         }
                         break;
                 }
@@ -201,7 +201,7 @@ namespace com.lanmevel.wm.lorvirex
                         VOLUME_X, VOLUME_Y,
                         PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
 
-                    g.setColor(unchecked((int)0xFFFFFFFF));
+                    g.setColor(App.WHITE);
                     if (App.IS_BIG_SCREEN) {
                         // Bars stack upward from the bottom of the image: 3 pixels apart and 2
                         // pixels thick on big screens, 2 apart and 1 thick otherwise.
@@ -230,9 +230,9 @@ namespace com.lanmevel.wm.lorvirex
 
                 // video fps
                 if (this == App.viewNowPlaying && App.viewNowPlaying.isVideo) {
-                    PRIVOLIXCanvas.setFramePerSecond(8);
+                    PRIVOLIXCanvas.setFramePerSecond(App.FRAME_PER_SECOND_PLAYER);
                 }else {
-                    PRIVOLIXCanvas.setFramePerSecond(8);
+                    PRIVOLIXCanvas.setFramePerSecond(App.FRAME_PER_SECOND_NORMAL);
                 }
                 base.onNextFrame();
 
@@ -242,7 +242,8 @@ namespace com.lanmevel.wm.lorvirex
                     if (finishPendingCounter % FINISH_PENDING_INTERVAL == 0) {
                         // The counter goes back to 0 whatever the call returns, so the next call
                         // comes 80 frames later.
-                        finishPendingCounter = App.finishPendingFaves() ? 0 : 0;
+                        App.finishPendingFaves();
+                        finishPendingCounter = 0;
                     }
                 }
 

@@ -17,12 +17,12 @@ namespace com.lanmevel.wm.lorvirex
 		/// <summary>
 		/// One shared button instance is reused by every countdown dialog.
 		/// </summary>
-		public static readonly ActionButton btnResume = new ActionButton(124, null, App.getString(0));
+		public static readonly ActionButton btnResume = new ActionButton(App.ACTION_RESET_STREAMING_TIMEOUT, null, App.getString(App.BUTTON_OK));
 
 		private int delay;
 		private int frameCounter;
 
-		public DialogResume(int delay) : base("", App.replaceString(App.getString(73), "<x>", Convert.ToString(delay)), btnResume)
+		public DialogResume(int delay) : base("", App.replaceString(App.getString(App.DIALOG_REMIND_TEXT), "<x>", Convert.ToString(delay)), btnResume)
 		{
 			this.delay = delay;
 		}
@@ -55,7 +55,7 @@ namespace com.lanmevel.wm.lorvirex
 						{
 							App.goBack();
 						}
-						App.showDialog(new AppDialog("", App.getString(74), new ActionButton(120, content, App.getString(21)), new ActionButton(1)));
+						App.showDialog(new AppDialog("", App.getString(App.DIALOG_RESUME_FROM_TIMEOUT), new ActionButton(App.ACTION_OPEN, content, App.getString(App.BUTTON_RESUME)), new ActionButton(App.BUTTON_CANCEL)));
 					}
 				}
 			}

@@ -130,7 +130,7 @@ namespace com.lanmevel.wm.lorvirex
                             {
                                 if (App.viewNowPlaying == vCurrent)
                                 {
-                                    App.actionHandler((int) App.MENU_OPTION_FULL_SCREEN, null);
+                                    App.actionHandler(App.MENU_OPTION_FULL_SCREEN, null);
                                 }
                             }
                         }
