@@ -11,13 +11,13 @@ namespace com.lanmevel.wm.lorvirex
 		/// <summary>
 		/// About screen showing text strings, the version and build, then a logo.
 		/// </summary>
-		public ViewAbout() : base(1)
+		public ViewAbout() : base(TYPE_DIALOG)
 		{
-			titleBar = new TitleBar(App.getString(61), width);
+			titleBar = new TitleBar(App.getString(App.MENU_OPTION_ABOUT), width);
 			
-			String aboutText = App.getString(95) + 
-				"\n\n" + App.getString(96) + 
-				"\n" + App.getString(97)	+ " " + App.APPLICATION_VERSION + "." + App.APPLICATION_BUILD + "\n\n";
+			String aboutText = App.getString(App.MESSAGE_ABOUT) + 
+				"\n\n" + App.getString(App.MESSAGE_POWERED_BY) + 
+				"\n" + App.getString(App.MESSAGE_APP_VERSION)	+ " " + App.APPLICATION_VERSION + "." + App.APPLICATION_BUILD + "\n\n";
 			TextView tvAbout = new TextView(aboutText, App.fontDefaultNormal, getContentWidth());
 			tvAbout.setFgColor(-1);
 			tvAbout.setMargins(App.VIEW_MARGIN_TOP, App.VIEW_MARGIN_BOTTOM, App.TITLE_MARGIN_LEFT, App.TITLE_MARGIN_LEFT);
@@ -28,7 +28,7 @@ namespace com.lanmevel.wm.lorvirex
 			// layout.
 			pctLanmeVel.setY(TitleBar.HEIGHT + tvAbout.getHeight());
 			
-			menuBar = new MenuBar(width, 16, -1);
+			menuBar = new MenuBar(width, App.BUTTON_BACK, App.ACTION_NONE);
 			
 			addSubview(titleBar, Component.TOP);
 			addSubview(tvAbout);

@@ -16,7 +16,7 @@ namespace com.lanmevel.wm.lorvirex
 
         private JSONObject contentToAdd;
 
-        public ViewFavorites(JSONObject contentToAdd) : base(contentToAdd, 1) 
+        public ViewFavorites(JSONObject contentToAdd) : base(contentToAdd, TYPE_DIALOG) 
         {
             this.contentToAdd = contentToAdd;
 
@@ -40,7 +40,7 @@ namespace com.lanmevel.wm.lorvirex
 
             navigateBar = new NavigateBar(width, initailSectionIndex);
 
-            menuBar = new MenuBar(width, -1, 13);
+            menuBar = new MenuBar(width, App.ACTION_NONE, App.BUTTON_CLOSE_FAVES);
             ssvContents = new ShadowScrollView(width, 0, NONE);
 
             setLayout(new SimpleLayout());
@@ -138,7 +138,7 @@ namespace com.lanmevel.wm.lorvirex
 
             if (numResults > 0)
             {
-                totalPage = numResults / 1000 + ((numResults % 1000 == 0) ? 0 : 1);
+                totalPage = numResults / App.NUMBER_PER_PAGE + ((numResults % App.NUMBER_PER_PAGE == 0) ? 0 : 1);
 
                 // After removals the page count can shrink, so the current page is pulled back to
                 // the last page that still exists.
@@ -148,7 +148,7 @@ namespace com.lanmevel.wm.lorvirex
                 }
                 ShadowView viewContainer = new ShadowView(w);
 
-                viewContainer.bind(contentArray, (currentPage - 1) * 1000, 1000);
+                viewContainer.bind(contentArray, (currentPage - 1) * App.NUMBER_PER_PAGE, App.NUMBER_PER_PAGE);
 
                 ssvContents.addSubview(viewContainer);
 
@@ -159,7 +159,7 @@ namespace com.lanmevel.wm.lorvirex
             } 
             else
             {
-                menuBar.setSoftKeyLeft(-1);
+                menuBar.setSoftKeyLeft(App.ACTION_NONE);
             }
             
             // The view is updated before searching for the first focusable item, so that the
@@ -187,21 +187,21 @@ namespace com.lanmevel.wm.lorvirex
                     // Adding 2 modulo the tab count steps back one tab with wraparound, assuming
                     // there are three tabs.
                     setSectionIndex((currentSectionIndex + 2) % types.Length);
-                    keyCode = -9999;
+                    keyCode = KeyConstants.CONSUMED;
                     break;
 
                 case KeyConstants.VK_RIGHT:
                     setSectionIndex((currentSectionIndex + 1) % types.Length);
-                    keyCode = -9999;
+                    keyCode = KeyConstants.CONSUMED;
                     break;
 
-                case 8:
-                case 113:
+                case KeyConstants.VK_CLEAR:
+                case KeyConstants.VK_SOFT2:
                     App.dismissDialog();
-                    keyCode = -9999;
+                    keyCode = KeyConstants.CONSUMED;
                     break;
 
-                case 112:
+                case KeyConstants.VK_SOFT1:
                     // Removal acts only while the list has focus, and only on a content list item.
                     // The key is consumed whenever the list is focused.
                     if (ssvContents.isFocused())
@@ -213,27 +213,27 @@ namespace com.lanmevel.wm.lorvirex
                             JSONObject selectedContent = ((ContentListItem)selectedComponent).getActionData();
                             App.actionHandler(App.BUTTON_DELETE, selectedContent);
                         }
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                     }
                     break;
 
-                case 42:
+                case KeyConstants.VK_STAR:
                     if (currentPage > 1)
                     {
                         currentPage--;
                         // Setting the same section again rebuilds the list for the new page.
                         setSectionIndex(currentSectionIndex);
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                     }
                     break;
 
 
-                case 35:
+                case KeyConstants.VK_POUND:
                     if (currentPage < totalPage)
                     {
                         currentPage++;
                         setSectionIndex(currentSectionIndex);
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                     }
                     break;
 

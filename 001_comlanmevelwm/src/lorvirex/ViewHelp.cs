@@ -20,9 +20,9 @@ namespace com.lanmevel.wm.lorvirex
 	public class ViewHelp : AppView
 	{
 
-		public ViewHelp() : base(1)
+		public ViewHelp() : base(TYPE_DIALOG)
 		{
-			titleBar = new TitleBar(App.getString(60), width);
+			titleBar = new TitleBar(App.getString(App.MENU_OPTION_HELP), width);
 
 			ShadowScrollView svMain = new ShadowScrollView(width, height - TitleBar.HEIGHT - MenuBar.HEIGHT, NONE);
 			svMain.setY(TitleBar.HEIGHT);
@@ -42,10 +42,10 @@ namespace com.lanmevel.wm.lorvirex
 					{
 						switch (App.getSectionIndex())
 						{
-							case 2:
+							case App.SECTION_CLIPS:
 								// French titles put a dash between the section name and "Help";
 								// other locales use a single space.
-								titleBar.setText(App.getString(44) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(60));
+								titleBar.setText(App.getString(App.MENU_MAIN_CLIPS) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(App.MENU_OPTION_HELP));
 								if (viewContent is ViewPlayer) //currently showing the foreground Player, so it is a clip
 								{
 									text = json.getString("playerClip");
@@ -59,24 +59,24 @@ namespace com.lanmevel.wm.lorvirex
 									text = json.getString("clips");
 								}
 								break;
-							case 0:
-								titleBar.setText(App.getString(42) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(60));
+							case App.SECTION_TV:
+								titleBar.setText(App.getString(App.MENU_MAIN_TV) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(App.MENU_OPTION_HELP));
 								text = json.getString("tv");
 								break;
-							case 1:
-								titleBar.setText(App.getString(43) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(60));
+							case App.SECTION_RADIO:
+								titleBar.setText(App.getString(App.MENU_MAIN_RADIO) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(App.MENU_OPTION_HELP));
 								text = json.getString("radio");
 								break;
 						}
 					}
 					else if (viewContent is ViewSubscription || viewContent is ViewPurchase)
 					{
-						titleBar.setText(App.getString(59) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(60));
+						titleBar.setText(App.getString(App.MENU_OPTION_SUBSCRIPTIONS) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(App.MENU_OPTION_HELP));
 						text = json.getString("subscriptions");
 					}
 					else if (viewContent is ViewSearch)
 					{
-						titleBar.setText(App.getString(58) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(60));
+						titleBar.setText(App.getString(App.MENU_OPTION_SEARCH) + (App.LOCALE.StartsWith("fr") ? " - " : " ") + App.getString(App.MENU_OPTION_HELP));
 						text = json.getString("search");
 					}
 				}
@@ -86,7 +86,7 @@ namespace com.lanmevel.wm.lorvirex
 			}
 			if (text == null)
 			{
-				text = App.getString(84);
+				text = App.getString(App.DIALOG_NO_INFO);
 			}
 
 			TextView tvHelp = new TextView(text, App.fontDefaultNormal, svMain.getContentWidth());
@@ -94,7 +94,7 @@ namespace com.lanmevel.wm.lorvirex
 			tvHelp.setMargins(App.VIEW_MARGIN_TOP, App.VIEW_MARGIN_BOTTOM, App.TITLE_MARGIN_LEFT, 0);
 			svMain.addSubview(tvHelp);
 
-			menuBar = new MenuBar(width, 16, unchecked((int) 0xFFFFFFFF));
+			menuBar = new MenuBar(width, App.BUTTON_BACK, App.ACTION_NONE);
 
 			addSubview(titleBar, TOP);
 			addSubview(svMain);

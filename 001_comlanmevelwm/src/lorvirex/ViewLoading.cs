@@ -17,7 +17,7 @@ namespace com.lanmevel.wm.lorvirex
         private String message;
         private Thread action;
 
-        public ViewLoading(bool isVideo) : base(4)
+        public ViewLoading(bool isVideo) : base(TYPE_BUFFERING)
         {
             ContentIcon icon = new ContentIcon(true);
             if (isVideo) {
@@ -28,7 +28,7 @@ namespace com.lanmevel.wm.lorvirex
             addSubview(icon, Component.HCENTER);
         }
 
-        public ViewLoading(String message, Thread action) : base(3)
+        public ViewLoading(String message, Thread action) : base(TYPE_LOADING)
         {
             this.action = action;
             this.message = message;
@@ -39,13 +39,13 @@ namespace com.lanmevel.wm.lorvirex
 
         public override int onKeyPressed(int keyCode)
         {
-            // Key 8 cancels the pending action, if one was given, before the overlay is hidden.
-            if (keyCode == 8) {
+            // VK_CLEAR cancels the pending action, if one was given, before the overlay is hidden.
+            if (keyCode == KeyConstants.VK_CLEAR) {
                 if (action != null) App.userAgent.cancelAction(action);
                 App.hideLoading();
             }
             // Every key is reported with the same result, so nothing reaches the view underneath.
-            return -9999;
+            return KeyConstants.CONSUMED;
         }
 
         public override void onPaint(PRIVOLIXGraphics g)
@@ -54,7 +54,7 @@ namespace com.lanmevel.wm.lorvirex
             if (message != null) {
                 g.setColor(-1);
                 g.setFont(App.fontDefaultBig);
-                g.drawString(message, width >> 1, TEXT_VCENTER, 3);
+                g.drawString(message, width >> 1, TEXT_VCENTER, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
             }
         }
 
@@ -84,7 +84,7 @@ namespace com.lanmevel.wm.lorvirex
             if (d < 10 * 10) {
                 // Tapping the icon behaves exactly like the back key, so both paths share one
                 // cancel routine.
-                onKeyPressed(8);
+                onKeyPressed(KeyConstants.VK_CLEAR);
                 return true;
             }
             return base.onPointerReleased(px, py);

@@ -8,7 +8,7 @@ namespace com.lanmevel.wm.lorvirex
 {
     /// <summary>
     /// Category screen: an optional search bar and info panel, a featured strip and a paged grid
-    /// with 1000 items per page.
+    /// with NUMBER_PER_PAGE items per page.
     /// </summary>
     public class ViewMedia : AppDataView
     {
@@ -41,21 +41,21 @@ namespace com.lanmevel.wm.lorvirex
                         JSONObject data1 = contents.optJSONObject(0);
                         // The synthetic entries go in only when they are missing at their usual
                         // places, so building the view again does not add them twice.
-                        if (data1 == null || !data1.optString("id").Equals("-1")) {
+                        if (data1 == null || !data1.optString("id").Equals(App.CAT_POPULAR_ID)) {
                             data1 = new JSONObject("{id: \"-1\","
                                 + "name: \"" + App.getString(App.MENU_OPTION_TOP_TEN) + "\","
-                                + "type: " + 3 + ","
+                                + "type: " + App.CONTENT_TYPE_VIDEO_CLIPS + ","
                                 + "descr: \"" + App.getString(App.DESC_TOP_TEN) + "\","
                                 + "isCategory: true}");
                             contents.insertAt(0, data1);
                         }
 
                         JSONObject data2 = contents.optJSONObject(1);
-                        if (data2 == null || !data2.optString("id").Equals("-3")) {
+                        if (data2 == null || !data2.optString("id").Equals(App.CAT_RECOMMENDED_ID)) {
                             // Resume play
                             data2 = new JSONObject("{id: \"-3\","
                                 + "name: \"" + App.getString(App.MENU_OPTION_RECOMMENDED) + "\","
-                                + "type: " + 3 + ","
+                                + "type: " + App.CONTENT_TYPE_VIDEO_CLIPS + ","
                                 + "descr: \"" + App.getString(App.DESC_RECOMMENDED) + "\","
                                 + "isCategory: true}");
                             contents.insertAt(1, data2);
@@ -114,8 +114,8 @@ namespace com.lanmevel.wm.lorvirex
             // counting pages
             int count = category.optInt("immediateContentsCount", 0);
             // Ceiling division: 2500 items give 2 + 1 = 3 pages, and 0 items give 0 pages.
-            totalPage = (count / 1000)
-                + ((count % 1000) == 0 ? 0 : 1);
+            totalPage = (count / App.NUMBER_PER_PAGE)
+                + ((count % App.NUMBER_PER_PAGE) == 0 ? 0 : 1);
             currentPage = 1;    // starting from page 1
 
             onData(category);
@@ -156,7 +156,7 @@ namespace com.lanmevel.wm.lorvirex
                         onData(viewData);
                         updateFocus();  // set to master scrollable
                     }
-                    keyCode = -9999;
+                    keyCode = KeyConstants.CONSUMED;
                     break;
 
                 case KeyConstants.VK_STAR:
@@ -165,7 +165,7 @@ namespace com.lanmevel.wm.lorvirex
                         onData(viewData);
                         updateFocus();  // set to master scrollable
                     }
-                    keyCode = -9999;
+                    keyCode = KeyConstants.CONSUMED;
                     break;
             }
 
@@ -177,7 +177,7 @@ namespace com.lanmevel.wm.lorvirex
             }
 
             // Every key is reported as handled, so nothing goes on to the parent view.
-            return -9999;   // no more to circle up to child view
+            return KeyConstants.CONSUMED;   // no more to circle up to child view
         }
 
         public override void onData(JSONObject jo)
@@ -188,7 +188,7 @@ namespace com.lanmevel.wm.lorvirex
             ssvContents.clearContent();
 
             // calculate content width
-            int width = ssvContents.getContentWidth();
+            int contentWidth = ssvContents.getContentWidth();
 
             JSONArray contents;
             ShadowView featured;
@@ -197,7 +197,7 @@ namespace com.lanmevel.wm.lorvirex
             // FEATURED if valid
             contents = jo.optJSONArray("featured");
             if (contents != null) {
-                featured = new ShadowView(width);
+                featured = new ShadowView(contentWidth);
                 featured.setBgColor(COLOR_FEATURE_BG);
                 featured.bind(contents);
                 if (def == null) { def = featured.getFirstFocusableLeaf(); }
@@ -211,18 +211,18 @@ namespace com.lanmevel.wm.lorvirex
 
                 // The page count is worked out again from the actual array length, which replaces
                 // the value from immediateContentsCount.
-                totalPage = (items.Length / 1000)
-                    + ((items.Length % 1000) == 0 ? 0 : 1);
+                totalPage = (items.Length / App.NUMBER_PER_PAGE)
+                    + ((items.Length % App.NUMBER_PER_PAGE) == 0 ? 0 : 1);
 
-                svGrid = new ShadowView(width, true);
-                // Binds only the current page: page 2 starts at item 1000 and holds up to 1000
-                // items.
-                svGrid.bind(items, (currentPage - 1) * 1000, 1000);
+                svGrid = new ShadowView(contentWidth, true);
+                // Binds only the current page: page 2 starts at item NUMBER_PER_PAGE and holds up to
+                // NUMBER_PER_PAGE items.
+                svGrid.bind(items, (currentPage - 1) * App.NUMBER_PER_PAGE, App.NUMBER_PER_PAGE);
                 if (def == null) { def = svGrid.getFirstFocusableLeaf(); }
                 ssvContents.addSubview(svGrid);
 
                 if (totalPage > 1) {
-                    ssvContents.addSubview(new PageBar(width, currentPage, totalPage, unchecked((int)0xFF000000)));
+                    ssvContents.addSubview(new PageBar(contentWidth, currentPage, totalPage, App.BLACK));
                 }
             }
 

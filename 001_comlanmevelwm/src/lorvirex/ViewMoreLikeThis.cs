@@ -7,26 +7,26 @@ using org.json.me;
 namespace com.lanmevel.wm.lorvirex
 {
     /// <summary>
-    /// Related-content view: action items, then the related items of type 3, then a button shown
+    /// Related-content view: action items, then the related video clips, then a button shown
     /// when some items were left out.
     /// </summary>
     public class ViewMoreLikeThis : AppDataView
     {
-        private View bv;
+        private View actionsView;
         private MoreLikeThisItem rate;
         private TextView textMoreLikeThis;
 
-        public ViewMoreLikeThis(JSONObject jo): base(jo, 1)
+        public ViewMoreLikeThis(JSONObject jo): base(jo, TYPE_DIALOG)
         {
             titleBar = new TitleBar(jo.optString("name", ""), width);
-            bv = new View(width, 0);
+            actionsView = new View(width, 0);
             ssvContents = new ShadowScrollView(width, 0, NONE);
-            menuBar = new MenuBar(width, 16, -1);
+            menuBar = new MenuBar(width, App.BUTTON_BACK, App.ACTION_NONE);
             setLayout(new SimpleLayout());
             addSubview(titleBar);
-            addSubview(bv);
+            addSubview(actionsView);
             textMoreLikeThis = new TextView(App.getString(
-                30), App.fontDefaultBig);
+                App.DIALOG_MORE_LIKE_THIS), App.fontDefaultBig);
             textMoreLikeThis.setMarginTop(10);
             textMoreLikeThis.setX(App.VIEW_MARGIN_LEFT);
             textMoreLikeThis.setFgColor(-1);
@@ -38,23 +38,23 @@ namespace com.lanmevel.wm.lorvirex
 
         override public void onData(JSONObject jo)
         {
-            bv.removeAllSubviews();
-            bv.setHeight(0);
-            bv.setAutoSize(VERTICAL);
-            bv.setBgColor(unchecked((int)0xff424242));
-            bv.setLayout(new SimpleLayout());
-            bv.addSubview(new MoreLikeThisItem(width, 20,
+            actionsView.removeAllSubviews();
+            actionsView.setHeight(0);
+            actionsView.setAutoSize(VERTICAL);
+            actionsView.setBgColor(App.DARK_GRAY);
+            actionsView.setLayout(new SimpleLayout());
+            actionsView.addSubview(new MoreLikeThisItem(width, App.BUTTON_REPLAY,
                 viewData));
-            rate = new MoreLikeThisItem(width, 22,
+            rate = new MoreLikeThisItem(width, App.BUTTON_RATE,
                 viewData);
-            bv.addSubview(rate);
+            actionsView.addSubview(rate);
             // The favourite action is offered only when the item is not already a favourite.
             if(!App.isFavorite(jo))
             {
-                bv.addSubview(new MoreLikeThisItem(width,
-                    14, viewData));
+                actionsView.addSubview(new MoreLikeThisItem(width,
+                    App.BUTTON_ADD_TO_FAVES, viewData));
             }
-            bv.update();
+            actionsView.update();
             JSONArray ja = new JSONArray();
             JSONArray moreLikeThis = viewData.optJSONArray("moreLikeThis");
             int count = 0;
@@ -69,14 +69,14 @@ namespace com.lanmevel.wm.lorvirex
                 textHeight = textMoreLikeThis.getHeight();
             }
             // The list takes whatever height the title, actions, heading and soft-key bar leave.
-            ssvContents.setHeight(height - TitleBar.HEIGHT - bv.getHeight() -
+            ssvContents.setHeight(height - TitleBar.HEIGHT - actionsView.getHeight() -
                 textHeight - MenuBar.HEIGHT);
             ssvContents.clearContent();
             ssvContents.setMarginLeft(4);
             if(count > 0)
             {
                 int contentWidth = ssvContents.getContentWidth();
-                int count2 = 0;
+                int clipCount = 0;
                 for(int i = 0; i < count ; i++)
                 {
                     // An entry that cannot be read as an object is skipped and leaves the others
@@ -85,29 +85,29 @@ namespace com.lanmevel.wm.lorvirex
                     {
                         JSONObject item = moreLikeThis.getJSONObject(i);
                         int type = item.optInt("type");
-                        if (type == 3)
+                        if (type == App.CONTENT_TYPE_VIDEO_CLIPS)
                         {
                             ja.put(item);
-                            count2++;
+                            clipCount++;
                         }
                     }
                     catch (JSONException)
                     {
                     }
                 }
-                if (count2 > 0)
+                if (clipCount > 0)
                 {
                     ShadowView sv = new ShadowView(contentWidth);
-                    sv.bind(ja, 0, 1000);
+                    sv.bind(ja, 0, App.NUMBER_PER_PAGE);
                     ssvContents.addSubview(sv);
 
                     // The button appears only when some entries were filtered out, and only if at
-                    // least one type 3 item was shown.
-                    if (count2 < moreLikeThis.Length)
+                    // least one video clip was shown.
+                    if (clipCount < moreLikeThis.Length)
                     {
                         ssvContents.addSubview(new View(0, 10));
                         ActionButton ab = new ActionButton(
-                            26,
+                            App.BUTTON_OTHER,
                             viewData);
                         ab.setX(App.VIEW_MARGIN_LEFT);
                         ssvContents.addSubview(ab);

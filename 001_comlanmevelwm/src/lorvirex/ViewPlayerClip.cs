@@ -117,7 +117,7 @@ namespace com.lanmevel.wm.lorvirex
 				ssvContents.setFocusTo(svContents.getSubview(selectedIndex));
 			}
 			
-			menuBar = viewData == null? new MenuBar(width, 8, 61) : new MenuBar(width, 16, App.getState() >= 1 ? 12 : -1);
+			menuBar = viewData == null? new MenuBar(width, App.BUTTON_EXIT, App.MENU_OPTION_ABOUT) : new MenuBar(width, App.BUTTON_BACK, App.getState() >= App.STATE_LOGIN_SUCCESS ? App.BUTTON_FAVES : App.ACTION_NONE);
 			
 			addSubview(titleBar);
 			App.mediaPlayer.setVisible(true);
@@ -140,7 +140,7 @@ namespace com.lanmevel.wm.lorvirex
 			{
 				viewPanel.setVisible(!visible);
 				ssvContents.setVisible(visible);
-				menuBar.setFgColor(visible ? -16777216 : -1);
+				menuBar.setFgColor(visible ? App.BLACK : App.WHITE);
 			}
 		}
 		
@@ -163,15 +163,15 @@ namespace com.lanmevel.wm.lorvirex
 			{
 				// These seek keys go only to the panel and only while it is visible. They are
 				// always consumed so the base class never sees them.
-				case -10008:
-				case -10007:
+				case KeyConstants.VK_RIGHT:
+				case KeyConstants.VK_LEFT:
 					if(viewPanel != null && viewPanel.isVisible())
 					{
 						viewPanel.onKeyPressed(keyCode);
 					}
-					return -9999;
-				case -10006:
-				case -10005:
+					return KeyConstants.CONSUMED;
+				case KeyConstants.VK_DOWN:
+				case KeyConstants.VK_UP:
 					if(ssvContents.isVisible())
 					{
 						ssvContents.onKeyPressed(keyCode);
@@ -189,9 +189,9 @@ namespace com.lanmevel.wm.lorvirex
 					}
 					// Resets the auto-hide countdown on every list interaction.
 					delayHideList = 0;
-					keyCode = -9999;
+					keyCode = KeyConstants.CONSUMED;
 					break;
-				case 13:
+				case KeyConstants.VK_FIRE:
 					if(viewPanel != null && viewPanel.isVisible())
 					{
 						int state = App.mediaPlayer.getState();
@@ -231,7 +231,7 @@ namespace com.lanmevel.wm.lorvirex
 						delayHideList = 0;
 					}
 					// The centre key is always consumed here, whichever branch ran.
-					keyCode = -9999;
+					keyCode = KeyConstants.CONSUMED;
 					break;
 			}
 			return base.onKeyPressed(keyCode);
@@ -297,10 +297,10 @@ namespace com.lanmevel.wm.lorvirex
 					stopPlayer();
 					AppPlayer.resetStreamingTimeout();
 					ViewMoreLikeThis more = new ViewMoreLikeThis(contentToPlay);
-					// In section 2 the related view replaces this one: shown if this is on screen,
-					// otherwise swapped in the history. Elsewhere it is saved to section 2's
+					// In SECTION_CLIPS the related view replaces this one: shown if this is on screen,
+					// otherwise swapped in the history. Elsewhere it is saved to SECTION_CLIPS's
 					// history.
-					if(App.getSectionIndex() == 2)
+					if(App.getSectionIndex() == App.SECTION_CLIPS)
 					{
 						if(this == PRIVOLIXApplication.canvas.getContent())
 						{
@@ -313,7 +313,7 @@ namespace com.lanmevel.wm.lorvirex
 					}
 					else
 					{
-						App.saveToHistory((AppDataView)more, 2);
+						App.saveToHistory(more, App.SECTION_CLIPS);
 					}
 				}
 				else
@@ -332,7 +332,7 @@ namespace com.lanmevel.wm.lorvirex
 			{
 				// The panel is marked as pointed only when the press lands on it. Its pointer
 				// handlers rely on this flag.
-				viewPanel.setPointed((object)viewPanel == (object)pointedComponent);
+				viewPanel.setPointed(viewPanel == pointedComponent);
 			}
 			return base.onPointerPressed(px, py);
 		}
@@ -342,7 +342,7 @@ namespace com.lanmevel.wm.lorvirex
 			delayHideList = 0;
 			Component pointedComponent = getPointedComponent(px, py);
 			// Dragging off the panel cancels the pointed state, so the release triggers no action.
-			if(viewPanel != null && viewPanel.isPointed() && (object)viewPanel != (object)pointedComponent)
+			if(viewPanel != null && viewPanel.isPointed() && viewPanel != pointedComponent)
 			{
 				viewPanel.setPointed(false);
 			}
@@ -370,15 +370,15 @@ namespace com.lanmevel.wm.lorvirex
 				// While a seek target is pending, every key is swallowed.
 				if(mediaTimeToGo >= 0)
 				{
-					return -9999;
+					return KeyConstants.CONSUMED;
 				}
 				switch(keyCode)
 				{
-					case -10007:
+					case KeyConstants.VK_LEFT:
 						holdingKeyCode = keyCode;
 						setValid(false);
 						break;
-					case -10008:
+					case KeyConstants.VK_RIGHT:
 						holdingKeyCode = keyCode;
 						setValid(false);
 						break;
@@ -398,22 +398,22 @@ namespace com.lanmevel.wm.lorvirex
 					PNGImage btnPlay = view.playerState == 400 ? btnPauseOn : btnPlayOn;
 					// Holding a seek key or pointer dims the centre button and lights the matching
 					// arrow. The list arrows light only for pointer input.
-					if(holdingKeyCode == -10007 || (isPointed() && pointerKeyCode == -10007))
+					if(holdingKeyCode == KeyConstants.VK_LEFT || (isPointed() && pointerKeyCode == KeyConstants.VK_LEFT))
 					{
 						btnPlay = btnPlay == btnPauseOn ? btnPauseOff : btnPlayOff;
 						g.drawImage(btnRewindOn, ARROW_LEFT_LEFT, ARROW_LEFT_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 					}
-					else if(holdingKeyCode == -10008 || (isPointed() && pointerKeyCode == -10008))
+					else if(holdingKeyCode == KeyConstants.VK_RIGHT || (isPointed() && pointerKeyCode == KeyConstants.VK_RIGHT))
 					{
 						btnPlay = btnPlay == btnPauseOn ? btnPauseOff : btnPlayOff;
 						g.drawImage(btnFastForwardOn, ARROW_RIGHT_LEFT, ARROW_RIGHT_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 					}
-					else if(isPointed() && pointerKeyCode == -10005)
+					else if(isPointed() && pointerKeyCode == KeyConstants.VK_UP)
 					{
 						btnPlay = btnPlay == btnPauseOn ? btnPauseOff : btnPlayOff;
 						g.drawImage(btnListUpOn, ARROW_UP_LEFT, ARROW_UP_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 					}
-					else if(isPointed() && pointerKeyCode == -10006)
+					else if(isPointed() && pointerKeyCode == KeyConstants.VK_DOWN)
 					{
 						btnPlay = btnPlay == btnPauseOn ? btnPauseOff : btnPlayOff;
 						g.drawImage(btnListDownOn, ARROW_DOWN_LEFT, ARROW_DOWN_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
@@ -447,7 +447,7 @@ namespace com.lanmevel.wm.lorvirex
 						}
 						if(sliderWidth > 0)
 						{
-							g.drawRegion(progressFill, 0, 0, sliderWidth, PROGRESS_FILL_HEIGHT, 0,
+							g.drawRegion(progressFill, 0, 0, sliderWidth, PROGRESS_FILL_HEIGHT, PRIVOLIXGraphics.TRANS_NONE,
 									SLIDER_START + 1, PROGRESS_FILL_TOP, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
 						}
 					}
@@ -466,14 +466,14 @@ namespace com.lanmevel.wm.lorvirex
 				{
 					setValid(false);
 				}
-				if(holdingKeyCode == -10007 || pointerKeyCode == -10007)
+				if(holdingKeyCode == KeyConstants.VK_LEFT || pointerKeyCode == KeyConstants.VK_LEFT)
 				{
 					// The seek continues while the key is held or the panel is still pointed. Each
-					// held frame speeds up the jump, and the frame rate is set to 8.
-					if(com.lanmevel.wm.toolkit.ui.PRIVOLIXApplication.canvas.getHoldingKeyCode() == -10007 || isPointed())
+					// held frame speeds up the jump, at the player's frame rate.
+					if(PRIVOLIXApplication.canvas.getHoldingKeyCode() == KeyConstants.VK_LEFT || isPointed())
 					{
 						holdingFrames ++;
-						PRIVOLIXCanvas.setFramePerSecond(8);
+						PRIVOLIXCanvas.setFramePerSecond(App.FRAME_PER_SECOND_PLAYER);
 					}
 					else
 					{
@@ -490,12 +490,12 @@ namespace com.lanmevel.wm.lorvirex
 					setValid(false);
 					AppPlayer.resetStreamingTimeout();
 				}
-				else if(holdingKeyCode == -10008 || pointerKeyCode == -10008)
+				else if(holdingKeyCode == KeyConstants.VK_RIGHT || pointerKeyCode == KeyConstants.VK_RIGHT)
 				{
-					if(com.lanmevel.wm.toolkit.ui.PRIVOLIXApplication.canvas.getHoldingKeyCode() == -10008 || isPointed())
+					if(PRIVOLIXApplication.canvas.getHoldingKeyCode() == KeyConstants.VK_RIGHT || isPointed())
 					{
 						holdingFrames ++;
-						PRIVOLIXCanvas.setFramePerSecond(8);
+						PRIVOLIXCanvas.setFramePerSecond(App.FRAME_PER_SECOND_PLAYER);
 					}
 					else
 					{
@@ -527,11 +527,11 @@ namespace com.lanmevel.wm.lorvirex
 							{
 								mediaTimeToGo = -1;
 							}
-							if(holdingKeyCode == -10007 || (isPointed() && pointerKeyCode == -10007))
+							if(holdingKeyCode == KeyConstants.VK_LEFT || (isPointed() && pointerKeyCode == KeyConstants.VK_LEFT))
 							{
 								mediaTimeToGo = ViewPlayerClip.calculateNewMediaTime(mediaDuration, mediaTime, holdingFrames, false);
 							}
-							else if(holdingKeyCode == -10008 || (isPointed() && pointerKeyCode == -10008))
+							else if(holdingKeyCode == KeyConstants.VK_RIGHT || (isPointed() && pointerKeyCode == KeyConstants.VK_RIGHT))
 							{
 								mediaTimeToGo = ViewPlayerClip.calculateNewMediaTime(mediaDuration, mediaTime, holdingFrames, true);
 							}
@@ -562,11 +562,11 @@ namespace com.lanmevel.wm.lorvirex
 					// 76..105, middle 105..134, right 134..164.
 					if(px > width - ViewPlayerClip.CENTER_FRAME_WIDTH >> 1 && px < width - ViewPlayerClip.CENTER_FRAME_WIDTH / 3 >> 1)
 					{
-						keyCode = -10007;
+						keyCode = KeyConstants.VK_LEFT;
 					}
 					else if(px < width + ViewPlayerClip.CENTER_FRAME_WIDTH >> 1 && px > width + ViewPlayerClip.CENTER_FRAME_WIDTH / 3 >> 1)
 					{
-						keyCode = -10008;
+						keyCode = KeyConstants.VK_RIGHT;
 					}
 					else if(px > width - ViewPlayerClip.CENTER_FRAME_WIDTH / 3 >> 1 && px < width + ViewPlayerClip.CENTER_FRAME_WIDTH / 3 >> 1)
 					{
@@ -575,15 +575,15 @@ namespace com.lanmevel.wm.lorvirex
 						py -= ViewPlayerClip.PROGRESS_BAR_HEIGHT;
 						if(py < ViewPlayerClip.CONTROL_HEIGHT / 3)
 						{
-							keyCode = -10005;
+							keyCode = KeyConstants.VK_UP;
 						}
 						else if(py > ViewPlayerClip.CONTROL_HEIGHT * 2 / 3)
 						{
-							keyCode = -10006;
+							keyCode = KeyConstants.VK_DOWN;
 						}
 						else
 						{
-							keyCode = 13;
+							keyCode = KeyConstants.VK_FIRE;
 						}
 					}
 				}

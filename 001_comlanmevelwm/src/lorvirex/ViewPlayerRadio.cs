@@ -57,10 +57,9 @@ namespace com.lanmevel.wm.lorvirex
 				ssvContents.setFocusTo(container.getSubview(selectedIndex));
 			}
 			
-			navigateBar = new NavigateBar(width, 1);
-			// The radio menu is shown only once the app state has reached launched.
-			int menuHeight = App.getState()>=App.STATE_LOGIN_SUCCESS?App.BUTTON_FAVES:-1;
-			menuBar = new MenuBar(width, 16, menuHeight);
+			navigateBar = new NavigateBar(width, App.SECTION_RADIO);
+			// The Faves soft key appears once signed in.
+			menuBar = new MenuBar(width, App.BUTTON_BACK, App.getState() >= App.STATE_LOGIN_SUCCESS ? App.BUTTON_FAVES : App.ACTION_NONE);
 
 			setLayout(new SimpleLayout());
 			addSubview(titleBar);

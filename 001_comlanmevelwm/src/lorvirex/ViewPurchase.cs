@@ -12,7 +12,7 @@ namespace com.lanmevel.wm.lorvirex
 	{
 		private JSONObject contentToPurchase;
 
-		public ViewPurchase(JSONObject contentToPurchase) : base(contentToPurchase, 0) {
+		public ViewPurchase(JSONObject contentToPurchase) : base(contentToPurchase, TYPE_NORMAL) {
 			this.contentToPurchase = contentToPurchase;
 			this.titleBar = new TitleBar(App.getString(App.MENU_OPTION_SUBSCRIPTIONS), width);
 			// The scroll area fills the space between the title bar and the menu bar; one scroll
@@ -20,8 +20,8 @@ namespace com.lanmevel.wm.lorvirex
 			ssvContents = new ShadowScrollView(width, this.height-TitleBar.HEIGHT-MenuBar.HEIGHT, Component.BOTTOM);
 			ssvContents.setY(TitleBar.HEIGHT);
 			ssvContents.setScrollStepY(ssvContents.getHeight()>>2);
-			menuBar = new MenuBar(width, 16, 60);
-			menuBar.setFgColor(unchecked((int)0xFF000000));
+			menuBar = new MenuBar(width, App.BUTTON_BACK, App.MENU_OPTION_HELP);
+			menuBar.setFgColor(App.BLACK);
 			
 			addSubview(titleBar, Component.TOP);
 			addSubview(ssvContents);
@@ -39,7 +39,7 @@ namespace com.lanmevel.wm.lorvirex
 			// Clears old content first so calling onData again replaces the list instead of adding
 			// to it.
 			ssvContents.clearContent();
-			ssvContents.setFgColor(unchecked((int)0xFF000000));
+			ssvContents.setFgColor(App.BLACK);
 			try {
 				JSONArray packages = jo.getJSONArray("packages");
 				int itemWidth = ssvContents.getContentWidth();
@@ -61,13 +61,13 @@ namespace com.lanmevel.wm.lorvirex
 					if(packageJo!=null){
 						String name = packageJo.getString("name");
 						TextView title = new TextView(name, App.fontDefaultBig, itemWidth - App.TITLE_MARGIN_LEFT);
-						title.setFgColor(unchecked((int)0xFF0888D2));
+						title.setFgColor(App.LIGHT_BLUE);
 						title.setX(App.TITLE_MARGIN_LEFT);
 						View subContainer = new View(itemWidth, 0);
 						subContainer.setAutoSize(Component.VERTICAL);
 						subContainer.setMargins(2, 0, App.VIEW_MARGIN_LEFT, App.VIEW_MARGIN_RIGHT);
 						TextView priceTextView = new TextView(App.priceToString(packageJo.optInt("price")), App.fontDefaultNormal);
-						priceTextView.setFgColor(unchecked((int)0xFF0888D2));
+						priceTextView.setFgColor(App.LIGHT_BLUE);
 						// The description gets whatever width is left after the price and a
 						// 4-pixel gap.
 						int descWidth = subContainer.getContentWidth()-4-priceTextView.getWidth();

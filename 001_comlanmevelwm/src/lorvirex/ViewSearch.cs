@@ -8,7 +8,10 @@ namespace com.lanmevel.wm.lorvirex
     public class ViewSearch : AppDataView
     {
         #region CONSTANTS
-        public static readonly int[] supportedTypes = { 1, 2, 3, 4, 1000, 1001, 1002, 1003, 1004, 1005, 1006, 1007 };
+        public static readonly int[] supportedTypes = {
+            App.CONTENT_TYPE_AUDIO_CLIPS, App.CONTENT_TYPE_LIVE_AUDIO, App.CONTENT_TYPE_VIDEO_CLIPS, App.CONTENT_TYPE_LIVE_VIDEO,
+            App.EXTERNAL_CONTENT_TYPE_RINGTONE, App.EXTERNAL_CONTENT_TYPE_IMAGE, App.EXTERNAL_CONTENT_TYPE_GAME, App.EXTERNAL_CONTENT_TYPE_LINK,
+            App.EXTERNAL_CONTENT_TYPE_SONG, App.EXTERNAL_CONTENT_TYPE_REALTONE, App.EXTERNAL_CONTENT_TYPE_NEWS, App.EXTERNAL_CONTENT_TYPE_TRACK };
         #endregion
 
         private class MoreButton : ActionButton
@@ -28,8 +31,8 @@ namespace com.lanmevel.wm.lorvirex
             {
                 App.saveCurrentToHistory();
                 // This opens a single-type search with the current keyword and the already loaded
-                // data, so nothing is fetched again. The section to return to is fixed at 2.
-                App.showContent(new ViewSearch(view.searchBar.getText(), view.viewData, type, 2));
+                // data, so nothing is fetched again. The section to return to is always Clips.
+                App.showContent(new ViewSearch(view.searchBar.getText(), view.viewData, type, App.SECTION_CLIPS));
             }
         }
 
@@ -47,7 +50,7 @@ namespace com.lanmevel.wm.lorvirex
         }
 
         public ViewSearch(String keyword, JSONObject jo)
-            : this(keyword, jo, App.CONTENT_TYPE_ALL, 2)
+            : this(keyword, jo, App.CONTENT_TYPE_ALL, App.SECTION_CLIPS)
         {
         }
 
@@ -63,9 +66,9 @@ namespace com.lanmevel.wm.lorvirex
 
             setSectionToReturn(sectionToReturn);
 
-            titleBar = new TitleBar(App.getString(58), width);
-            menuBar = new MenuBar(width, 16, 60);
-            menuBar.setFgColor(-16777216);
+            titleBar = new TitleBar(App.getString(App.MENU_OPTION_SEARCH), width);
+            menuBar = new MenuBar(width, App.BUTTON_BACK, App.MENU_OPTION_HELP);
+            menuBar.setFgColor(App.BLACK);
             ssvContents = new ShadowScrollView(width, height - titleBar.getHeight() - MenuBar.HEIGHT);
 
             searchBar = new SearchBar(ssvContents.getContentWidth());
@@ -92,11 +95,11 @@ namespace com.lanmevel.wm.lorvirex
             ShadowView shadow = new ShadowView(contentWidth);
 
             // In the all-types view every group starts at its first item. In a single-type view
-            // the start is offset by whole pages of 1000 items, so page 2 begins at index 1000.
-            int index = (type == App.CONTENT_TYPE_ALL) ? 0 : ((currentPage - 1) * 1000);
+            // the start is offset by whole pages, so page 2 begins at index NUMBER_PER_PAGE.
+            int index = (type == App.CONTENT_TYPE_ALL) ? 0 : ((currentPage - 1) * App.NUMBER_PER_PAGE);
             // When the whole result set has more than 15 items, each group in the all-types view
             // shows only 3 items. A "more" button below the group then opens that type on its own.
-            int num = (type == App.CONTENT_TYPE_ALL) ? ((contentSize > 15) ? 3 : 1000) : 1000;
+            int num = (type == App.CONTENT_TYPE_ALL) ? ((contentSize > 15) ? 3 : App.NUMBER_PER_PAGE) : App.NUMBER_PER_PAGE;
             shadow.bind(contentArray, index, num);
 
             viewSearchResults.addSubview(iconLabel);
@@ -105,7 +108,7 @@ namespace com.lanmevel.wm.lorvirex
             // appears when items are really hidden.
             if (type == App.CONTENT_TYPE_ALL && numResult > 3 && contentSize > 15)
             {
-                viewSearchResults.addSubview(new MoreButton(this, App.getString(19), currentType));
+                viewSearchResults.addSubview(new MoreButton(this, App.getString(App.BUTTON_MORE), currentType));
             }
         }
 
@@ -142,17 +145,17 @@ namespace com.lanmevel.wm.lorvirex
                         // types from App.EXTERNAL_CONTENT_TYPE_RINGTONE upward are shifted to start at slot 4,
                         // matching the order of supportedTypes. For example, TV_EPISODE + 2 goes
                         // to slot 6. Anything that lands outside the array is dropped.
-                        int trueType = (content_type >= App.EXTERNAL_CONTENT_TYPE_RINGTONE) ? (content_type - App.EXTERNAL_CONTENT_TYPE_RINGTONE + 4) : (content_type - 1);
+                        int slot = (content_type >= App.EXTERNAL_CONTENT_TYPE_RINGTONE) ? (content_type - App.EXTERNAL_CONTENT_TYPE_RINGTONE + 4) : (content_type - 1);
 
                         // An unknown or missing type (optInt falls back to 0) gives slot -1, and
                         // this check skips it.
-                        if (trueType >= 0 && trueType < supportedTypes.Length)
+                        if (slot >= 0 && slot < supportedTypes.Length)
                         {
-                            if (results[trueType] == null)
+                            if (results[slot] == null)
                             {
-                                results[trueType] = new JSONArray();
+                                results[slot] = new JSONArray();
                             }
-                            results[trueType].put(jo);
+                            results[slot].put(jo);
                         }
                     }
                     else if (content_type == type)
@@ -186,7 +189,7 @@ namespace com.lanmevel.wm.lorvirex
             {
                 contentSize = jaContent.Length;
 
-                TextView tv = new TextView(App.getString(29), App.fontDefaultNormal);
+                TextView tv = new TextView(App.getString(App.BUTTON_YOU_MAY_LIKE), App.fontDefaultNormal);
                 tv.setX(App.VIEW_MARGIN_LEFT);
                 ssvContents.addSubview(tv);
             }
@@ -194,7 +197,7 @@ namespace com.lanmevel.wm.lorvirex
             {
                 contentSize = jaContent.Length;
 
-                string number = contentSize + " " + ((contentSize == 1) ? App.getString(27) : App.getString(28));
+                string number = contentSize + " " + ((contentSize == 1) ? App.getString(App.BUTTON_RESULT_FOUND) : App.getString(App.BUTTON_RESULTS_FOUND));
                 TextView tv = new TextView(number, App.fontDefaultNormal);
                 tv.setX(App.VIEW_MARGIN_LEFT);
                 ssvContents.addSubview(tv);
@@ -240,11 +243,11 @@ namespace com.lanmevel.wm.lorvirex
                 {
                     // Page count rounds up: 2500 items give 2 + 1 = 3 pages. Zero matches give 0
                     // pages, so no page bar is shown.
-                    totalPage = numResultsToDistinct / 1000 + ((numResultsToDistinct % 1000 == 0) ? 0 : 1);
+                    totalPage = numResultsToDistinct / App.NUMBER_PER_PAGE + ((numResultsToDistinct % App.NUMBER_PER_PAGE == 0) ? 0 : 1);
 
                     if (totalPage > 1)
                     {
-                        viewSearchResults.addSubview(new PageBar(viewSearchResults.getContentWidth(), currentPage, totalPage, -16777216));
+                        viewSearchResults.addSubview(new PageBar(viewSearchResults.getContentWidth(), currentPage, totalPage, App.BLACK));
                     }
                 }
 
@@ -263,27 +266,27 @@ namespace com.lanmevel.wm.lorvirex
         {
             switch (keyCode)
             {
-                // Key 35 moves to the next page and key 42 to the previous one. Both do nothing at
+                // VK_POUND moves to the next page and VK_STAR to the previous one. Both do nothing at
                 // the last or first page, and the key then passes through.
-                case 35:
+                case KeyConstants.VK_POUND:
                     if (currentPage < totalPage)
                     {
                         currentPage++;
                         onData(viewData);
                         updateFocus();
-                        // Once a page change has been handled, the key code is replaced by -9999
+                        // Once a page change has been handled, the key code is replaced by CONSUMED
                         // so the base view does not act on the key as well.
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                     }
                     break;
 
-                case 42:
+                case KeyConstants.VK_STAR:
                     if (currentPage > 1)
                     {
                         currentPage--;
                         onData(viewData);
                         updateFocus();
-                        keyCode = -9999;
+                        keyCode = KeyConstants.CONSUMED;
                     }
                     break;
             }

@@ -20,7 +20,7 @@ namespace com.lanmevel.wm.lorvirex
         {
         }
 
-        public ViewSplash(string message) : base(2)
+        public ViewSplash(string message) : base(TYPE_SPLASH)
         {
             if (message != null)
             {

@@ -11,9 +11,9 @@ namespace com.lanmevel.wm.lorvirex
     /// </summary>
     public class ViewSubscription : AppDataView
     {
-	    public ViewSubscription() : base(App.appData, 0)
+	    public ViewSubscription() : base(App.appData, TYPE_NORMAL)
 	    {
-            titleBar = new TitleBar(App.getString(59), width);
+            titleBar = new TitleBar(App.getString(App.MENU_OPTION_SUBSCRIPTIONS), width);
 
             ssvContents = new ShadowScrollView(width, height - TitleBar.HEIGHT - MenuBar.HEIGHT, Component.BOTTOM);
             ssvContents.setY(TitleBar.HEIGHT);
@@ -21,7 +21,7 @@ namespace com.lanmevel.wm.lorvirex
             // 160 pixel area.
             ssvContents.setScrollStepY(ssvContents.getHeight() >> 2);
 
-            menuBar = new MenuBar(width, 16, App.MENU_OPTION_HELP);
+            menuBar = new MenuBar(width, App.BUTTON_BACK, App.MENU_OPTION_HELP);
             menuBar.setFgColor(App.BLACK);
 
             addSubview(titleBar, Component.TOP);
@@ -50,8 +50,8 @@ namespace com.lanmevel.wm.lorvirex
                 vService.setLayout(new SimpleLayout(Component.VERTICAL, 2));
                 vService.setAutoSize(Component.VERTICAL);
 
-                TextView tvTitle = new TextView(App.getString(67), App.fontDefaultBig, bw - App.TITLE_MARGIN_LEFT);
-                tvTitle.setFgColor(unchecked((int)0xff0888d2));
+                TextView tvTitle = new TextView(App.getString(App.SUBSCRIPTIONS_CURRENT), App.fontDefaultBig, bw - App.TITLE_MARGIN_LEFT);
+                tvTitle.setFgColor(App.LIGHT_BLUE);
                 tvTitle.setX(App.TITLE_MARGIN_LEFT);
                 vService.addSubview(tvTitle);
 
@@ -86,8 +86,8 @@ namespace com.lanmevel.wm.lorvirex
                         // buyable package.
                         if (iCntPackage == 0)
                         {
-                            tvTitle = new TextView(App.getString(69), App.fontDefaultBig, bw - App.TITLE_MARGIN_LEFT);
-                            tvTitle.setFgColor(unchecked((int)0xff0888d2));
+                            tvTitle = new TextView(App.getString(App.SUBSCRIPTIONS_MONTHLY), App.fontDefaultBig, bw - App.TITLE_MARGIN_LEFT);
+                            tvTitle.setFgColor(App.LIGHT_BLUE);
                             tvTitle.setX(App.TITLE_MARGIN_LEFT);
                             vPackages.addSubview(tvTitle);
                         }
@@ -98,7 +98,7 @@ namespace com.lanmevel.wm.lorvirex
                         vPackage.setMargins(6, 0, App.VIEW_MARGIN_LEFT, App.VIEW_MARGIN_RIGHT);
                         
                         TextView tvPrice = new TextView(App.priceToString(jo.optInt("price")), App.fontDefaultNormal);
-                        tvPrice.setFgColor(unchecked((int)0xff0888d2));
+                        tvPrice.setFgColor(App.LIGHT_BLUE);
 
                         // The name gets what is left of the row after the price and a 4 pixel gap,
                         // e.g. 200 - 4 - 50 = 146 pixels, so the two never overlap.
@@ -111,7 +111,7 @@ namespace com.lanmevel.wm.lorvirex
 
                         // The subscribe button carries the package object itself, so the action
                         // receives that package's data.
-                        ActionButton ab = new ActionButton((int)App.ACTION_CONFIRM_SUBSCRIBE, jo, App.getString(10));
+                        ActionButton ab = new ActionButton(App.ACTION_CONFIRM_SUBSCRIBE, jo, App.getString(App.BUTTON_SUBSCRIBE));
                         ab.setX(App.VIEW_MARGIN_LEFT);
                         vPackages.addSubview(ab);
                     }
@@ -120,7 +120,7 @@ namespace com.lanmevel.wm.lorvirex
                 // With no priced service, a message takes the place of the empty service list.
                 if (iCntService == 0)
                 {
-                    TextView tvMessage = new TextView(App.getString(68), App.fontDefaultNormal, bw - App.VIEW_MARGIN_LEFT);
+                    TextView tvMessage = new TextView(App.getString(App.SUBSCRIPTIONS_NO_CURRENT), App.fontDefaultNormal, bw - App.VIEW_MARGIN_LEFT);
                     tvMessage.setX(App.VIEW_MARGIN_LEFT);
                     vService.addSubview(tvMessage);
                 }

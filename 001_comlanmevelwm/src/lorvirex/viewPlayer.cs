@@ -50,11 +50,11 @@ namespace com.lanmevel.wm.lorvirex
         {
             int type = contentToPlay.optInt("type");
             if (type == App.CONTENT_TYPE_LIVE_VIDEO)
-                return 0;
+                return App.SECTION_TV;
             else if (type == App.CONTENT_TYPE_LIVE_AUDIO)
-                return 1;
+                return App.SECTION_RADIO;
             else
-                return 2;
+                return App.SECTION_CLIPS;
         }
 
         public void showLoading()
@@ -94,7 +94,7 @@ namespace com.lanmevel.wm.lorvirex
                     try
                     {
                         // Ids that are negative or not numbers cannot be saved as favourites and
-                        // fall through to action 125 with null.
+                        // fall through to ACTION_OPEN_FAVES with null.
                         if (Int32.Parse(jo.optString("id")) < 0)
                             jo = null;
                     }
@@ -106,12 +106,12 @@ namespace com.lanmevel.wm.lorvirex
 
                 if (jo != null && !App.isFavorite(jo))
                 {
-                    String strPrompt = App.replaceString(App.getString(100), "<x>", "\n\"" + jo.optString("name") + "\"\n");
-                    App.showDialog(new AppDialog("", strPrompt, new ActionButton((int)App.BUTTON_ADD_TO_FAVES, jo, App.getString(0)), new ActionButton((int)App.BUTTON_CANCEL)));
+                    String strPrompt = App.replaceString(App.getString(App.DIALOG_ADD_TO_FAVES_TEXT), "<x>", "\n\"" + jo.optString("name") + "\"\n");
+                    App.showDialog(new AppDialog("", strPrompt, new ActionButton(App.BUTTON_ADD_TO_FAVES, jo, App.getString(App.BUTTON_OK)), new ActionButton(App.BUTTON_CANCEL)));
                 }
                 else
                 {
-                    App.actionHandler(125, jo);
+                    App.actionHandler(App.ACTION_OPEN_FAVES, jo);
                 }
                 return KeyConstants.CONSUMED;
             }
@@ -193,11 +193,11 @@ namespace com.lanmevel.wm.lorvirex
 	                    App.mediaPlayer.close();
 
                     String url = contentToPlay.getString("url");
-                    // A missing type counts as 3, which like TV is passed to play as true.
-                    int type = contentToPlay.optInt("type", 3);
+                    // A missing type counts as a video clip, which like TV is passed to play as true.
+                    int type = contentToPlay.optInt("type", App.CONTENT_TYPE_VIDEO_CLIPS);
                     App.mediaPlayer.setListener(this);
 
-	                App.mediaPlayer.play(url, type == 3 || type == App.CONTENT_TYPE_LIVE_VIDEO);
+	                App.mediaPlayer.play(url, type == App.CONTENT_TYPE_VIDEO_CLIPS || type == App.CONTENT_TYPE_LIVE_VIDEO);
                     setDirty(true);
                 }
             }
@@ -240,7 +240,7 @@ namespace com.lanmevel.wm.lorvirex
             }
             else if (strEvent.Equals("PlayerListener.VOLUME_CHANGED"))
             {
-                savedVolume = (int) ((VolumeControl) eventData).getLevel();
+                savedVolume = ((VolumeControl) eventData).getLevel();
             }
             else if (strEvent.Equals("PlayerListener.ERROR"))
             {
@@ -252,7 +252,7 @@ namespace com.lanmevel.wm.lorvirex
                 // stack dialogs.
                 if (vDialog == null || !vDialog.isVisible() || !(vDialog is AppDialog))
                 {
-                    App.showDialog(new AppDialog(App.getString(107), App.getString(108), new ActionButton((int)App.BUTTON_REPLAY, contentToPlay, App.getString(4)), new ActionButton((int)App.ACTION_CANCEL_PLAYER, contentToPlay, App.getString(1))));
+                    App.showDialog(new AppDialog(App.getString(App.DIALOG_MEDIA_FAILED_TITLE), App.getString(App.DIALOG_MEDIA_FAILED_TEXT), new ActionButton(App.BUTTON_REPLAY, contentToPlay, App.getString(App.BUTTON_RETRY)), new ActionButton(App.ACTION_CANCEL_PLAYER, contentToPlay, App.getString(App.BUTTON_CANCEL))));
                 }
             }
         }
@@ -320,7 +320,7 @@ namespace com.lanmevel.wm.lorvirex
             }
 
             //menu bar
-            menuBar = new MenuBar(width, 16, App.getState() >= App.STATE_LOGIN_SUCCESS ? App.BUTTON_FAVES : App.ACTION_NONE);
+            menuBar = new MenuBar(width, App.BUTTON_BACK, App.getState() >= App.STATE_LOGIN_SUCCESS ? App.BUTTON_FAVES : App.ACTION_NONE);
             menuBar.setFgColor(App.BLACK);
 
             //add everything
@@ -333,8 +333,7 @@ namespace com.lanmevel.wm.lorvirex
 
         public override int onKeyPressed(int keyCode)
         {
-            int key = keyCode;
-            switch (key)
+            switch (keyCode)
             {
                 // Page keys are swallowed so they do not leave the screen.
                 case KeyConstants.VK_PAGE_UP:
