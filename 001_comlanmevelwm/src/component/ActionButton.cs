@@ -28,7 +28,7 @@ namespace com.lanmevel.wm.component
 		private string text;
 		private int textWidth;
 
-		public ActionButton(string text) : this(-1, null, text)
+		public ActionButton(string text) : this(App.ACTION_NONE, null, text)
 		{
 		}
 
@@ -48,10 +48,10 @@ namespace com.lanmevel.wm.component
 		{
 			this.text = text;
 			textWidth = App.fontDefaultBig.stringWidth(text);
-			int maxWidth = textWidth + 16;
-			if (maxWidth > width)
+			int minWidth = textWidth + 16;
+			if (minWidth > width)
 			{
-				setWidth(maxWidth);
+				setWidth(minWidth);
 			}
 		}
 
@@ -74,19 +74,19 @@ namespace com.lanmevel.wm.component
 			{
 				// Only the middle strip's width is taken from the centre image, so that image must
 				// be at least as wide as the widest button's middle.
-				g.drawRegion(imageMiddleFocused, 0, 0, width - LEFT_WIDTH - RIGHT_WIDTH, HEIGHT, 0, LEFT_WIDTH, 0, LEFT | TOP);
+				g.drawRegion(imageMiddleFocused, 0, 0, width - LEFT_WIDTH - RIGHT_WIDTH, HEIGHT, PRIVOLIXGraphics.TRANS_NONE, LEFT_WIDTH, 0, LEFT | TOP);
 				g.drawImage(imageLeftFocused, 0, 0, LEFT | TOP);
 				// Right-anchored at width, so the right cap ends flush with the button edge.
 				g.drawImage(imageRightFocused, width, 0, RIGHT | TOP);
 			}
 			else
 			{
-				g.drawRegion(imageMiddle, 0, 0, width - LEFT_WIDTH - RIGHT_WIDTH, HEIGHT, 0, LEFT_WIDTH, 0, LEFT | TOP);
+				g.drawRegion(imageMiddle, 0, 0, width - LEFT_WIDTH - RIGHT_WIDTH, HEIGHT, PRIVOLIXGraphics.TRANS_NONE, LEFT_WIDTH, 0, LEFT | TOP);
 				g.drawImage(imageLeft, 0, 0, LEFT | TOP);
 				g.drawImage(imageRight, width, 0, RIGHT | TOP);
 			}
 			g.setFont(App.fontDefaultBig);
-			g.setColor(unchecked((int) 0xFFFFFFFF));
+			g.setColor(App.WHITE);
 			g.drawString(text, width >> 1, height >> 1, HCENTER | VCENTER);
 		}
 	}

@@ -20,7 +20,7 @@ namespace com.lanmevel.wm.component
 		protected internal int action;
 		protected internal object actionData;
 
-		public ActionItem(int width, int height) : this(width, height, -1, null)
+		public ActionItem(int width, int height) : this(width, height, App.ACTION_NONE, null)
 		{
 		}
 
@@ -29,7 +29,7 @@ namespace com.lanmevel.wm.component
 		}
 
 		/// <summary>
-		/// An action of -1 with null data is what the two shorter constructors pass when no action
+		/// ACTION_NONE with null data is what the two shorter constructors pass when no action
 		/// is given.
 		/// </summary>
 		public ActionItem(int width, int height, int action, object actionData) : base(width, height)

@@ -22,13 +22,13 @@ namespace com.lanmevel.wm.component
         public static readonly int SPACING_X = 6;
         public static readonly int SPACING_Y = 2;
         public static readonly int ICON_WIDTH = ContentIcon.WIDTH;
-        public static readonly int START_WIDTH = imageStarOff.getWidth();
-        public static readonly int START_VCENTER = App.fontDefaultBig.getHeight() + SPACING_Y + App.fontDefaultNormal.getHeight();
+        public static readonly int STAR_WIDTH = imageStarOff.getWidth();
+        public static readonly int STAR_VCENTER = App.fontDefaultBig.getHeight() + SPACING_Y + App.fontDefaultNormal.getHeight();
         /// <summary>
         /// Space for five stars plus the right view margin; the description is narrowed by this
         /// when stars are shown.
         /// </summary>
-        public static readonly int RATING_WIDTH = START_WIDTH * 5 + App.VIEW_MARGIN_RIGHT;
+        public static readonly int RATING_WIDTH = STAR_WIDTH * 5 + App.VIEW_MARGIN_RIGHT;
         public static readonly int COLOR_SEPARATOR = unchecked((int)0xffcbcbcb);
         public static readonly int LOADING_TIME_OUT = 80;
         public const int SCROLL_LINE_NORMAL = 2;
@@ -100,14 +100,14 @@ namespace com.lanmevel.wm.component
             int type = content.optInt("type");
             int width = getContentWidth();
             int y = 0;
-            // Types 4 and 2 show an icon and no stars; every other type may show stars.
-            if (type == 4 || type == 2)
+            // Live video and live audio show an icon and no stars; every other type may show stars.
+            if (type == App.CONTENT_TYPE_LIVE_VIDEO || type == App.CONTENT_TYPE_LIVE_AUDIO)
             {
                 starNumber = -1;
                 if (nowPlaying)
                 {
                     Component cmp = new TextView(App.getString(
-                        53), App.fontDefaultNormal);
+                        App.MENU_OPTION_NOW_PLAYING), App.fontDefaultNormal);
                     addSubview(cmp, HCENTER);
                     y += App.fontDefaultNormal.getHeight() + SPACING_Y;
                     contentIcon = new ContentIcon(false);
@@ -130,7 +130,7 @@ namespace com.lanmevel.wm.component
                 {
                     RotateLabel rl = new RotateLabel(content.optString("name"),
                         App.fontDefaultBig, 0, 0, width);
-                    rl.setFgColor(unchecked((int)0xff0888d2));
+                    rl.setFgColor(App.LIGHT_BLUE);
                     rl.setFocused(true);
                     rl.setY(y);
                     addSubview(rl);
@@ -166,7 +166,7 @@ namespace com.lanmevel.wm.component
                 }
                 RotateLabel rl = new RotateLabel(content.optString(
                     "name"), App.fontDefaultBig, 0, 0, width);
-                rl.setFgColor(unchecked((int)0xff0888d2));
+                rl.setFgColor(App.LIGHT_BLUE);
                 rl.setFocused(true);
                 addSubview(rl);
                 y += rl.getHeight() + SPACING_Y;
@@ -202,8 +202,8 @@ namespace com.lanmevel.wm.component
                 for (int i = 0; i < 5; i++)
                 {
                     g.drawImage(i < starNumber ? imageStarOn :
-                        imageStarOff, sx + i * START_WIDTH,
-                        START_VCENTER, PRIVOLIXGraphics.VCENTER | PRIVOLIXGraphics.LEFT);
+                        imageStarOff, sx + i * STAR_WIDTH,
+                        STAR_VCENTER, PRIVOLIXGraphics.VCENTER | PRIVOLIXGraphics.LEFT);
                 }
             }
             g.setColor(COLOR_SEPARATOR);

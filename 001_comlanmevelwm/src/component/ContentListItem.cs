@@ -73,12 +73,11 @@ namespace com.lanmevel.wm.component
 		public override void update(){
 			// Separator colour and focus fill in onPaint depend on this flag, so update must run
 			// before painting after a background change.
-			isBlackBackground = (getBgColor()==unchecked((int)0xFF000000));
+			isBlackBackground = (getBgColor()==App.BLACK);
 
-			JSONObject ja = actionData;
-			rlText.setFgColor(!isFocused()&&getBgColor()!=unchecked((int)0xFF000000)?unchecked((int)0xFF000000):unchecked((int)0xFFFFFFFF));
+			rlText.setFgColor(!isFocused()&&getBgColor()!=App.BLACK?App.BLACK:App.WHITE);
 
-			bool newNowPlaying = App.isNowPlaying(ja);
+			bool newNowPlaying = App.isNowPlaying(actionData);
 			bool newHasLock = (App.getFeaturCodeAccessable(actionData)==null);
 
 			// Width and validity are reset only when an icon appears or disappears, so repeated
@@ -107,7 +106,7 @@ namespace com.lanmevel.wm.component
 			rlText.setFocused(autoScroll&focused);
 			// Text is black on a light unfocused row and white otherwise, on focus fill or a black
 			// background.
-			rlText.setFgColor(!isFocused()&&getBgColor()!=unchecked((int)0xFF000000)?unchecked((int)0xFF000000):unchecked((int)0xFFFFFFFF));
+			rlText.setFgColor(!isFocused()&&getBgColor()!=App.BLACK?App.BLACK:App.WHITE);
 		}
 
 		public override Component getActiveLeafComponent(){
@@ -159,7 +158,7 @@ namespace com.lanmevel.wm.component
 
 		public override void onPaint(PRIVOLIXGraphics g){
 			if(isFocused()){
-				g.setColor(isBlackBackground?unchecked((int)0xFF0888D2):unchecked((int)0xFF0B2B59));
+				g.setColor(isBlackBackground?App.LIGHT_BLUE:App.DARK_BLUE);
 				g.fillRect(0, 0, width, height-1);
 				g.drawImage(ContentListItem.imageFocus, 2, height>>1, PRIVOLIXGraphics.LEFT|PRIVOLIXGraphics.VCENTER);
 				if(isCategory){

@@ -11,27 +11,27 @@ namespace com.lanmevel.wm.component
     {
         public static readonly PRIVOLIXFont TEXT_FONT = App.fontDefaultBig;
         public static readonly int HEIGHT = TEXT_FONT.getHeight();
-        public static readonly int TEXT_COLOR = unchecked((int)0xff0888d2);
-        public static readonly int NUMBER_COLOR = unchecked((int)0xff0888d2);
+        public static readonly int TEXT_COLOR = App.LIGHT_BLUE;
+        public static readonly int NUMBER_COLOR = App.LIGHT_BLUE;
         private String text, numberText = null;
         private int textWidth;
 
         public IconLabel(int width, int type): base(width, HEIGHT)
         {
             setEnabled(false);
-            // Types other than 1 to 4 map to string id 45 + type - 1000, e.g. type 1002 gives 47.
-            int resId = 45 + type - 1000;
+            // Other (external) types map by offset, e.g. type 1002 gives string id 47.
+            int resId = App.EXTERNAL_CONTENT_NAME_RINGTONE + type - App.EXTERNAL_CONTENT_TYPE_RINGTONE;
             switch (type)
             {
-                case 1:
-                case 3:
-                    resId = 44;
+                case App.CONTENT_TYPE_AUDIO_CLIPS:
+                case App.CONTENT_TYPE_VIDEO_CLIPS:
+                    resId = App.MENU_MAIN_CLIPS;
                     break;
-                case 2:
-                    resId = 43;
+                case App.CONTENT_TYPE_LIVE_AUDIO:
+                    resId = App.MENU_MAIN_RADIO;
                     break;
-                case 4:
-                    resId = 42;
+                case App.CONTENT_TYPE_LIVE_VIDEO:
+                    resId = App.MENU_MAIN_TV;
                     break;
             }
             text = App.getString(resId);

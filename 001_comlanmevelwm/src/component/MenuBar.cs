@@ -24,17 +24,17 @@ namespace com.lanmevel.wm.component
         private int pointerKeyCode;
 
         /// <summary>
-        /// The right key is only shown once App.getState() reaches 1; -1 leaves it empty.
+        /// The right key is only shown once signed in; ACTION_NONE leaves it empty.
         /// </summary>
-        public MenuBar(int width): this(width, 15,
-            App.getState() >= 1 ? 12 : -1)
+        public MenuBar(int width): this(width, App.BUTTON_OPTION,
+            App.getState() >= App.STATE_LOGIN_SUCCESS ? App.BUTTON_FAVES : App.ACTION_NONE)
         {
         }
 
         public MenuBar(int width, int softKeyLeft, int softKeyRight): base(width,
             HEIGHT)
         {
-            setFgColor(-1);
+            setFgColor(App.WHITE);
             lastTime = App.getTimeString();
             setSoftKeyLeft(softKeyLeft);
             setSoftKeyRight(softKeyRight);
@@ -73,15 +73,15 @@ namespace com.lanmevel.wm.component
             // The left button takes the rightmost BUTTON_WIDTH pixels of the image and the right
             // button the leftmost, so one image serves both sides.
             g.drawRegion(isPointed() && softKeyLeft != -1
-                && pointerKeyCode == 112 ?
+                && pointerKeyCode == KeyConstants.VK_SOFT1 ?
                 imageDown : imageNormal, IMAGE_WIDTH - BUTTON_WIDTH,
-                0, BUTTON_WIDTH, HEIGHT, 0, 0, 0, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
+                0, BUTTON_WIDTH, HEIGHT, PRIVOLIXGraphics.TRANS_NONE, 0, 0, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
             g.drawRegion(isPointed() && softKeyRight != -1
-                && pointerKeyCode == 113 ?
-                imageDown : imageNormal, 0, 0, BUTTON_WIDTH, HEIGHT, 0,
+                && pointerKeyCode == KeyConstants.VK_SOFT2 ?
+                imageDown : imageNormal, 0, 0, BUTTON_WIDTH, HEIGHT, PRIVOLIXGraphics.TRANS_NONE,
                 width - BUTTON_WIDTH, 0, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.TOP);
             g.setFont(App.fontDefaultBig);
-            g.setColor(-1);
+            g.setColor(App.WHITE);
             // A negative key id means no label; the button image is still drawn.
             if(softKeyLeft >= 0)
             {
@@ -98,7 +98,7 @@ namespace com.lanmevel.wm.component
             }
             g.setFont(App.fontDefaultNormal);
             // The clock takes a fixed colour while app data is loaded from file.
-            g.setColor(App.appDataLoadFromFile ? unchecked((int)0xff0888d2) : getFgColor());
+            g.setColor(App.appDataLoadFromFile ? App.LIGHT_BLUE : getFgColor());
             g.drawString(lastTime, width >> 1, (height >> 1) + 2,
                 PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
         }
@@ -119,18 +119,18 @@ namespace com.lanmevel.wm.component
         }
 
         /// <summary>
-        /// Maps a touch to key code 112 on the left button, 113 on the right, and 0 between them.
+        /// Maps a touch to VK_SOFT1 on the left button, VK_SOFT2 on the right, and 0 between them.
         /// </summary>
         private int pointerMapToKeyCode(int px, int py)
         {
             int keyCode = 0;
             if(px >= 0 && px < BUTTON_WIDTH)
             {
-                keyCode = 112;
+                keyCode = KeyConstants.VK_SOFT1;
             }
             else if (px >= width - BUTTON_WIDTH && px < width)
             {
-                keyCode = 113;
+                keyCode = KeyConstants.VK_SOFT2;
             }
             return keyCode;
         }
@@ -154,7 +154,7 @@ namespace com.lanmevel.wm.component
             if (isPointed() && parent != null)
             {
                 pointerKeyCode = pointerMapToKeyCode(px, py);
-                ((Component) parent).onKeyPressed(pointerKeyCode);
+                parent.onKeyPressed(pointerKeyCode);
             }
             setPointed(false);
             return true;

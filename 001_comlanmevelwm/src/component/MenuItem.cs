@@ -34,7 +34,7 @@ namespace com.lanmevel.wm.component
 		{
 			if(isFocused())
 			{
-				g.setColor(-16217902);
+				g.setColor(com.lanmevel.wm.lorvirex.App.LIGHT_BLUE);
 				g.fillRect(0, 0, width, height);
 				g.drawImage(imageFocus, 1, height >> 1, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
 			}
@@ -43,7 +43,7 @@ namespace com.lanmevel.wm.component
 				g.setColor(COLOR_SEPARATOR);
 				g.drawLine(0, height - 1, width - 1, height - 1);
 			}
-			g.setColor(-1);
+			g.setColor(com.lanmevel.wm.lorvirex.App.WHITE);
 			g.setFont(com.lanmevel.wm.lorvirex.App.fontDefaultNormal);
 			g.drawString(text, com.lanmevel.wm.lorvirex.App.VIEW_MARGIN_LEFT, height >> 1, PRIVOLIXGraphics.LEFT | PRIVOLIXGraphics.VCENTER);
 		}

@@ -13,7 +13,7 @@ namespace com.lanmevel.wm.component
 	using App = com.lanmevel.wm.lorvirex.App;
 
 	/// <summary>
-	/// List row that shows a text label and, for action 22, a five-star rating the user can set by
+	/// List row that shows a text label and, for BUTTON_RATE, a five-star rating the user can set by
 	/// keys or touch.
 	/// </summary>
 	public class MoreLikeThisItem : ActionItem
@@ -46,9 +46,9 @@ namespace com.lanmevel.wm.component
 
 		public MoreLikeThisItem(int width, int action, JSONObject content) : base(width, HEIGHT, action, content)
 		{
-			// Action 22 is the rating row; any other action shows only its string, and starNumber
+			// BUTTON_RATE is the rating row; any other action shows only its string, and starNumber
 			// -1 keeps every star off.
-			if (action == 22)
+			if (action == App.BUTTON_RATE)
 			{
 				updateRate(content);
 			}
@@ -61,7 +61,7 @@ namespace com.lanmevel.wm.component
 
 		/// <summary>
 		/// A negative avgRating is clamped to 0. Once any votes exist the row is disabled and shows
-		/// the vote count instead of the prompt, using string 24 for one vote and 25 otherwise.
+		/// the vote count instead of the prompt: BUTTON_VOTE for one vote, BUTTON_VOTES otherwise.
 		/// </summary>
 		public virtual void updateRate(JSONObject content)
 		{
@@ -74,7 +74,7 @@ namespace com.lanmevel.wm.component
 			if (totalVotes > 0)
 			{
 				setEnabled(false);
-				text = totalVotes + " " + (totalVotes == 1 ? App.getString(24) : App.getString(25));
+				text = totalVotes + " " + (totalVotes == 1 ? App.getString(App.BUTTON_VOTE) : App.getString(App.BUTTON_VOTES));
 			}
 			else
 			{
@@ -86,7 +86,7 @@ namespace com.lanmevel.wm.component
 		{
 			base.setFocused(focused);
 			// Losing focus discards an unsubmitted star choice by reloading the stored avgRating.
-			if (action == 22 && !focused)
+			if (action == App.BUTTON_RATE && !focused)
 			{
 				starNumber = ((JSONObject) actionData).optInt("avgRating");
 				if (starNumber < 0)
@@ -98,7 +98,7 @@ namespace com.lanmevel.wm.component
 
 		public override int onKeyPressed(int keyCode)
 		{
-			if (action == 22)
+			if (action == App.BUTTON_RATE)
 			{
 				if (keyCode == KeyConstants.VK_FIRE)
 				{
@@ -112,7 +112,7 @@ namespace com.lanmevel.wm.component
 					{
 						// Submitting disables the row and writes the chosen stars back into
 						// avgRating, so the reload on unfocus keeps them.
-						text = App.getString(23);
+						text = App.getString(App.BUTTON_RATING);
 						setValid(false);
 						setEnabled(false);
 						try
@@ -143,7 +143,7 @@ namespace com.lanmevel.wm.component
 		{
 			if (isFocused())
 			{
-				g.setColor(unchecked((int) 0xFF0888D2));
+				g.setColor(App.LIGHT_BLUE);
 				g.fillRect(0, 0, width, height - 1);
 				g.drawImage(imageFocus, 1, height >> 1, Component.VCENTER | Component.LEFT);
 			}
@@ -151,11 +151,11 @@ namespace com.lanmevel.wm.component
 			g.setColor(COLOR_SEPARATOR);
 			g.drawLine(0, height - 1, width - 1, height - 1);
 
-			g.setColor(unchecked((int) 0xFFFFFFFF));
+			g.setColor(App.WHITE);
 			g.setFont(App.fontDefaultBig);
 			g.drawString(text, App.VIEW_MARGIN_LEFT, height >> 1, Component.VCENTER | Component.LEFT);
 
-			if (action == 22)
+			if (action == App.BUTTON_RATE)
 			{
 
 				// First star sits STAR_OFFSET right of the left arrow, at the start of the rating
@@ -195,7 +195,7 @@ namespace com.lanmevel.wm.component
 				return true;
 			}
 			focusedWhenPressed = false;
-			if (action == 22)
+			if (action == App.BUTTON_RATE)
 			{
 				// Taps left of the first star step down, taps on a star set the count directly,
 				// taps past the last star step up. With STAR_WIDTH 20, a tap 45 px into the stars

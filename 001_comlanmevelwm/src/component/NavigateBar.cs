@@ -18,8 +18,8 @@ namespace com.lanmevel.wm.component
             PRIVOLIXApplication.loadIImage("/images/nav_tv_on.png"),
             PRIVOLIXApplication.loadIImage("/images/nav_radio_on.png"),
             PRIVOLIXApplication.loadIImage("/images/nav_video_on.png") } };
-        public static readonly string[] names = {App.getString(42),
-                App.getString(43), App.getString(44) };
+        public static readonly string[] names = {App.getString(App.MENU_MAIN_TV),
+                App.getString(App.MENU_MAIN_RADIO), App.getString(App.MENU_MAIN_CLIPS) };
 
         public static readonly int IMAGE_WIDTH = imageBackground.getWidth();
         public static readonly int IMAGE_HEIGHT = imageBackground.getHeight();
@@ -50,14 +50,14 @@ namespace com.lanmevel.wm.component
                 PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
             // Side icons cycle through the three sections, e.g. with si = 2 the left shows (2+1)%3
             // = 0 and the right (2+2)%3 = 1.
-            g.drawImage(icons[isPointed() && pointerKeyCode == -10007
+            g.drawImage(icons[isPointed() && pointerKeyCode == KeyConstants.VK_LEFT
                 ? 1 : 0][(si + 1) % icons[0].Length], (width >> 1) - width / 3, height >> 1,
                 PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
-            g.drawImage(icons[isPointed() && pointerKeyCode == -10008
+            g.drawImage(icons[isPointed() && pointerKeyCode == KeyConstants.VK_RIGHT
                 ? 1 : 0][(si + 2) % icons[0].Length], (width >> 1) + width / 3, height >> 1,
                 PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
             g.setFont(App.fontDefaultNormal);
-            g.setColor(-1);
+            g.setColor(App.WHITE);
             g.drawString(names[si], width >> 1, TEXT_BOTTOM,
                     PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.BOTTOM);
         }
@@ -87,15 +87,15 @@ namespace com.lanmevel.wm.component
         private int pointerMapToKeyCode(int px, int py)
         {
             int keyCode = 0;
-            // The left two fifths map to -10007 and the right two fifths to -10008; the middle
+            // The left two fifths map to VK_LEFT and the right two fifths to VK_RIGHT; the middle
             // fifth maps to 0.
             if (px >= 0 && px < width * 2 / 5)
             {
-                keyCode = -10007;
+                keyCode = KeyConstants.VK_LEFT;
             }
             else if (px >= width * 3 / 5 && px < width)
             {
-                keyCode = -10008;
+                keyCode = KeyConstants.VK_RIGHT;
             }
             return keyCode;
         }
@@ -117,7 +117,7 @@ namespace com.lanmevel.wm.component
             if (isPointed() && parent != null)
             {
                 pointerKeyCode = pointerMapToKeyCode(px, py);
-                ((Component) parent).onKeyPressed(pointerKeyCode);
+                parent.onKeyPressed(pointerKeyCode);
             }
             setPointed(false);
             return true;

@@ -33,7 +33,7 @@ namespace com.lanmevel.wm.component
 				// thumb is at least 2 px tall.
 				int y = height * sliderPosition / 100;
 				int h = System.Math.Max(2, height * sliderWidth / 100);
-				g.drawRegion(imageScroller, 0, 0, IMAGE_WIDTH, h, 0, 0, y, Component.TOP | Component.LEFT);
+				g.drawRegion(imageScroller, 0, 0, IMAGE_WIDTH, h, PRIVOLIXGraphics.TRANS_NONE, 0, y, Component.TOP | Component.LEFT);
 				g.setColor(0x424242);
 				g.drawRect(0, y, width, h);
 			}

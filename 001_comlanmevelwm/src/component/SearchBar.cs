@@ -39,20 +39,19 @@ namespace com.lanmevel.wm.component
 			setFont(App.fontDefaultNormal);
 
 			btnGo = new ActionButton(App.getString(App.MENU_OPTION_SEARCH));
-			int buttonWidth = btnGo.getWidth();
 			// The Search button sits at the right edge, and the text frame ends 3 pixels left of
 			// it.
-			SearchBar.BUTTON_X = this.width-SearchBar.MARGIN_RIGHT-buttonWidth;
+			SearchBar.BUTTON_X = this.width-SearchBar.MARGIN_RIGHT-btnGo.getWidth();
 			btnGo.setLocation(SearchBar.BUTTON_X, SearchBar.BUTTON_Y);
 			SearchBar.BG_RIGHT = SearchBar.BUTTON_X-SearchBar.BG_BUTTON_SPACING-1;
 			
 			ti = new TextInput(SearchBar.TEXTINPUT_X, SearchBar.TEXTINPUT_Y, SearchBar.BG_RIGHT-SearchBar.TEXTINPUT_X, App.fontDefaultNormal.getHeight());
 			ti.setMode(TextInput.MODE_TEXT);
-			// Input is capped at 20 characters.
-			ti.setMaxCharacters(20);
+			// Input is capped at TEXTINPUT_MAX characters.
+			ti.setMaxCharacters(App.TEXTINPUT_MAX);
 			ti.setLocale(App.LOCALE);
 			
-			setBgColor(unchecked((int)0xFFFFFFFF));
+			setBgColor(App.WHITE);
 			addSubview(ti);
 		}
 		
@@ -96,10 +95,10 @@ namespace com.lanmevel.wm.component
 			case KeyConstants.VK_FIRE:
 				String keyword = ti.getText();
 				// Search runs only once the app state is no longer not-loaded; searches need at
-				// least 2 characters, and a shorter one shows a message instead.
+				// least TEXTINPUT_MIN characters, and a shorter one shows a message instead.
 				if(App.getState()!=App.STATE_OFFLINE){
-					if(keyword.Length<2){
-						String info = App.replaceString(App.getString(App.MESSAGE_SEARCH_KEYWORD), "<x>", ""+2);
+					if(keyword.Length<App.TEXTINPUT_MIN){
+						String info = App.replaceString(App.getString(App.MESSAGE_SEARCH_KEYWORD), "<x>", ""+App.TEXTINPUT_MIN);
 						App.showInfoMessage("Search", info);
 					}else{
 						App.userAgent.search(keyword);
@@ -113,7 +112,7 @@ namespace com.lanmevel.wm.component
 
 		public override void onPaint(PRIVOLIXGraphics g){
 			if(isFocused()){
-				g.setColor(unchecked((int)0xFF0B2B59));
+				g.setColor(App.DARK_BLUE);
 				g.fillRect(0,0, width, height);
 				g.drawImage(imageFocus, 2, height>>1, PRIVOLIXGraphics.LEFT|PRIVOLIXGraphics.VCENTER);
 			}else{
@@ -123,7 +122,7 @@ namespace com.lanmevel.wm.component
 			
 			// Only the part of the background image up to BG_RIGHT is drawn, so the frame fits the
 			// space left by the button.
-			g.drawRegion(imageBackground, 0, 0, BG_RIGHT-App.VIEW_MARGIN_LEFT, IMAGE_HEIGHT, 0, App.VIEW_MARGIN_LEFT, TEXTFRAME_Y, 20);
+			g.drawRegion(imageBackground, 0, 0, BG_RIGHT-App.VIEW_MARGIN_LEFT, IMAGE_HEIGHT, PRIVOLIXGraphics.TRANS_NONE, App.VIEW_MARGIN_LEFT, TEXTFRAME_Y, PRIVOLIXGraphics.TOP|PRIVOLIXGraphics.LEFT);
 			
 			g.setColor(isFocused()?COLOR_BOTTOM_RIGHT_ON:COLOR_BOTTOM_RIGHT_OFF);
 			g.drawLine(App.VIEW_MARGIN_LEFT-1, TEXTFRAME_Y+IMAGE_HEIGHT, BG_RIGHT, TEXTFRAME_Y+IMAGE_HEIGHT);
@@ -161,15 +160,14 @@ namespace com.lanmevel.wm.component
 			if(pointerPressed){
 				pointerPressed = false;
 				if(isFocused()){
-					int buttonX = SearchBar.BUTTON_X;
 					// A tap right of BUTTON_X acts as Search; any other tap on the focused bar
 					// opens the shared keypad, built once and reused.
-					if(px>buttonX && px<width){
+					if(px>SearchBar.BUTTON_X && px<width){
 						parent.onKeyPressed(KeyConstants.VK_FIRE);
 					}else{
 						if(keypad==null){
 							keypad = new KeypadView(ti);
-							keypad.setLocation(0,App.VIEW_HEIGHT-81);
+							keypad.setLocation(0,App.VIEW_HEIGHT-KeypadView.HEIGHT);
 						}
 						keypad.show();
 					}

@@ -22,7 +22,7 @@ namespace com.lanmevel.wm.component
         public TitleBar(String title, int width)
             : base(width, HEIGHT)
         {
-            setFgColor(-1);
+            setFgColor(App.WHITE);
             setEnabled(false);
 
             rlText = new RotateLabel(title, App.fontDefaultBig, App.TITLE_MARGIN_LEFT, 0, width - App.TITLE_MARGIN_LEFT);
@@ -38,7 +38,7 @@ namespace com.lanmevel.wm.component
         {
             // Painting the background before calling the base keeps the caption label drawn on top
             // of the header image.
-            g.drawImage(imageBackground, 0, 0, 20);
+            g.drawImage(imageBackground, 0, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
 
             base.onPaint(g);
         }

@@ -81,7 +81,7 @@ namespace com.lanmevel.wm.component
         public override void onPaint(PRIVOLIXGraphics g)
         {
             if (withShadow)
-                g.drawRegion(shadowDown, 0, 0, width, SHADOW_HEIGHT, 0, 0, 0, 20);
+                g.drawRegion(shadowDown, 0, 0, width, SHADOW_HEIGHT, PRIVOLIXGraphics.TRANS_NONE, 0, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
             base.onPaint(g);
         }
     }
@@ -145,13 +145,13 @@ namespace com.lanmevel.wm.component
         {
             if ((shadowPosition & Component.TOP) == Component.TOP)
             {
-                g.drawRegion(shadowDown, 0, 0, width, SHADOW_HEIGHT, 0, 0, 0, 20);
+                g.drawRegion(shadowDown, 0, 0, width, SHADOW_HEIGHT, PRIVOLIXGraphics.TRANS_NONE, 0, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
             }
             if ((shadowPosition & Component.BOTTOM) == Component.BOTTOM)
             {
                 // The bottom shadow is anchored at the view height with a bottom anchor, so it
                 // sits just above the lower edge.
-                g.drawRegion(shadowUp, 0, 0, width, SHADOW_HEIGHT, 0, 0, height, 36);
+                g.drawRegion(shadowUp, 0, 0, width, SHADOW_HEIGHT, PRIVOLIXGraphics.TRANS_NONE, 0, height, PRIVOLIXGraphics.BOTTOM | PRIVOLIXGraphics.LEFT);
             }
             base.onPaint(g);
         }
@@ -260,11 +260,11 @@ namespace com.lanmevel.wm.component
             g.setFont(getFont());
             if (isFocused())
             {
-                g.drawString(text, -offset, 0, 20);
+                g.drawString(text, -offset, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
             }
             else
             {
-                g.drawString(textShort, 0, 0, 20);
+                g.drawString(textShort, 0, 0, PRIVOLIXGraphics.TOP | PRIVOLIXGraphics.LEFT);
             }
         }
 
