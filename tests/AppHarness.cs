@@ -53,7 +53,7 @@ public class AppHarness : IDisposable
             }
         }
         List<string> lines = new List<string>();
-        foreach (string line in File.ReadAllLines(Path.GetFullPath(Path.Combine(dir, "../../../../001_comlanmevelwm/res/application.properties"))))
+        foreach (string line in File.ReadAllLines(Path.GetFullPath(Path.Combine(dir, "../../../../com.lanmevel.wm/res/application.properties"))))
         {
             lines.Add(line.StartsWith("Server-Url:") ? "Server-Url: " + (server != null ? server.getUrl() : "http://127.0.0.1:9/") : line);
         }
