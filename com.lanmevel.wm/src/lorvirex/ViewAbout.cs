@@ -19,7 +19,7 @@ namespace com.lanmevel.wm.lorvirex
 				"\n\n" + App.getString(App.MESSAGE_POWERED_BY) + 
 				"\n" + App.getString(App.MESSAGE_APP_VERSION)	+ " " + App.APPLICATION_VERSION + "." + App.APPLICATION_BUILD + "\n\n";
 			TextView tvAbout = new TextView(aboutText, App.fontDefaultNormal, getContentWidth());
-			tvAbout.setFgColor(-1);
+			tvAbout.setFgColor(App.WHITE);
 			tvAbout.setMargins(App.VIEW_MARGIN_TOP, App.VIEW_MARGIN_BOTTOM, App.TITLE_MARGIN_LEFT, App.TITLE_MARGIN_LEFT);
 			tvAbout.setY(TitleBar.HEIGHT);
 			

@@ -107,10 +107,10 @@ namespace com.lanmevel.wm.lorvirex
                     // The text width is reduced by both half margins, the 2-pixel left margin and
                     // the button width, so the text wraps before it reaches the button.
                     TextView tvChangeFavorite = new TextView(confirmMsg, App.fontDefaultNormal, w - iconMarginLeft - 2 - btnAdd.getWidth() - iconMarginRight);
-                    tvChangeFavorite.setFgColor(-1);
+                    tvChangeFavorite.setFgColor(App.WHITE);
 
                     View categoryDivider = new View(w, 2);
-                    categoryDivider.setBgColor(-1);
+                    categoryDivider.setBgColor(App.WHITE);
 
                     // The height is the 4-pixel top gap plus the taller of the text and the
                     // button, a 2-pixel gap, and the divider. The button is then placed

@@ -90,7 +90,7 @@ namespace com.lanmevel.wm.lorvirex
 			}
 
 			TextView tvHelp = new TextView(text, App.fontDefaultNormal, svMain.getContentWidth());
-			tvHelp.setFgColor(unchecked((int) 0xFFFFFFFF));
+			tvHelp.setFgColor(App.WHITE);
 			tvHelp.setMargins(App.VIEW_MARGIN_TOP, App.VIEW_MARGIN_BOTTOM, App.TITLE_MARGIN_LEFT, 0);
 			svMain.addSubview(tvHelp);
 

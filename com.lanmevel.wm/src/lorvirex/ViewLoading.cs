@@ -52,7 +52,7 @@ namespace com.lanmevel.wm.lorvirex
         {
             base.onPaint(g);
             if (message != null) {
-                g.setColor(-1);
+                g.setColor(App.WHITE);
                 g.setFont(App.fontDefaultBig);
                 g.drawString(message, width >> 1, TEXT_VCENTER, PRIVOLIXGraphics.HCENTER | PRIVOLIXGraphics.VCENTER);
             }

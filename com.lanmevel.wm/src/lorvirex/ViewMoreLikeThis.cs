@@ -29,7 +29,7 @@ namespace com.lanmevel.wm.lorvirex
                 App.DIALOG_MORE_LIKE_THIS), App.fontDefaultBig);
             textMoreLikeThis.setMarginTop(10);
             textMoreLikeThis.setX(App.VIEW_MARGIN_LEFT);
-            textMoreLikeThis.setFgColor(-1);
+            textMoreLikeThis.setFgColor(App.WHITE);
             addSubview(textMoreLikeThis);
             addSubview(ssvContents);
             addSubview(menuBar);

@@ -28,7 +28,7 @@ namespace com.lanmevel.wm.lorvirex
 
         public ViewPlayer(JSONObject contentToPlay, JSONObject parentCategory, bool isVideo) : base(parentCategory)
         {
-            setBgColor(unchecked((int)0xffffffff));
+            setBgColor(App.WHITE);
             this.contentToPlay = contentToPlay;
 
             // Content whose id begins with "file:" is local; it gets no related list and no idle

@@ -423,7 +423,7 @@ namespace com.lanmevel.wm.lorvirex
 					//draw progress bar
 					if(view.playerStarted && mediaDuration > 0)
 					{
-						g.setColor(-1);
+						g.setColor(App.WHITE);
 						g.setFont(App.fontDefaultNormal);
 						// Counts down from the pending seek target if there is one, otherwise from
 						// the player time, and clamps at 0.

@@ -27,7 +27,7 @@ namespace com.lanmevel.wm.lorvirex
                 tvMessage = new TextView(message, App.fontDefaultNormal, AppDialog.dialogContentWidth, Component.HCENTER);
                 // The message is placed so its bottom sits on TEXT_BOTTOM, just above the icon.
                 tvMessage.setY(TEXT_BOTTOM - tvMessage.getHeight());
-                tvMessage.setFgColor(-1);
+                tvMessage.setFgColor(App.WHITE);
                 this.addSubview(tvMessage, Component.HCENTER);
             }
             var icon = new ContentIcon(true);
